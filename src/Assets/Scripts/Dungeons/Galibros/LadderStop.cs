@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class LadderStop : MonoBehaviour
+{
+    public PCDungeonMovement player;
+    public float distance;
+    public Transform ladder;
+    // Start is called before the first frame update
+    void Start()
+    {
+        player = GameObject.FindGameObjectWithTag("Player").GetComponent<PCDungeonMovement>();
+        transform.position = new Vector3(transform.position.x, transform.position.y, player.transform.position.z);
+        ladder = transform.parent;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (player.ladder == ladder)
+        {
+            distance = Vector3.Distance(transform.position, player.transform.position);
+
+            if (player.isClimbing && distance < 1)
+            {
+                player.onLadderTop = true;
+            }
+            else
+            {
+                player.onLadderTop = false;
+            }
+
+            if (player.transform.position.y > this.transform.position.y)
+            {
+                player.canClimb = false;
+                player.ladder = null;
+            }
+        }
+    }
+}

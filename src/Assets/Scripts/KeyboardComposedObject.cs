@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+public class KeyboardComposedObject : MonoBehaviour
+{
+    public GameObject firstButton;
+    public GameObject secondbutton;
+}

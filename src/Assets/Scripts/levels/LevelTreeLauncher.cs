@@ -1,0 +1,7 @@
+public class LevelTreeLauncher : ActivableObject
+{
+    public override void Activate()
+    {
+    }
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BattleBoardControl : MonoBehaviour
+{
+    public TestBoardController board;
+
+    public TestBattleController GCP;
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class RotatingObject : MonoBehaviour
+{
+    public Vector3 axis;
+    public float speed;
+
+    void Update()
+    {
+        transform.Rotate(axis * speed * Time.deltaTime);
+    }
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+public class MusicDungeonController : MonoBehaviour {
+
+}

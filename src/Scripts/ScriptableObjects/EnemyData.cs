@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EnemyData : ScriptableObject
+{
+    public string enemyName;
+    public GameObject battlePrefab;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ContainerData : IngredientData {
+
+	public ContainerData() {}
+
+}

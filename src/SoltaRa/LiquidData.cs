@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class LiquidData : IngredientData {
+
+	public int speed;
+
+	public LiquidData() {
+	
+	}
+}

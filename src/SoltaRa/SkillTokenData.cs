@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SkillTokenData : EquipableData
+{
+    public Skill.SkillToken token;
+}

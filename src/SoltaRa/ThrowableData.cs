@@ -1,0 +1,23 @@
+using UnityEngine;
+using Pathfinding;
+using Pathfinding.Util;
+
+public class ThrowableData : ConsumableItemData
+{
+
+    public enum TrapType { Fire, Bolt, Ice, Poison}
+    public float damage;
+    public TrapType type;
+
+
+    public void throwItem() {
+        
+    }
+
+
+
+    public override void useItem(CharacterController user) {
+        
+
+    }
+}

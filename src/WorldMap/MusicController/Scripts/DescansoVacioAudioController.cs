@@ -1,0 +1,135 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+public class DescansoVacioAudioController : MonoBehaviour {
+
+	public PCController currentPlayer;
+
+	public AudioSource playingAmbient;
+
+	public int currentBlock;
+	public int nextBlock;
+	public bool playingMusicPause;
+	public bool playingMusicChange;
+
+	public float currentMusicTTime;
+	public float nextMusicTTime;
+
+	public AudioSource[] musicBlocks;
+	public float[] musicBlocksCuts;
+	public float[] musicBlocksTTime;
+
+	public float currentBlockTimeRunning;
+	public float blockInPauseVolume;
+
+
+	// Use this for initialization
+	void Start () {
+		// PLAYERS
+		currentPlayer = GameObject.FindWithTag("Player").GetComponent<PCController> ();
+
+		// MUSIC PLAYER
+		AudioController.current.worldMusic = musicBlocks[currentBlock];
+
+		// CHECK BLOCK LIMITS
+		CheckBlockLimits();
+		// MUSIC ON
+		MusicON ();
+		// AMBIENT ON
+		AmbientON();
+
+		StartCoroutine(AudioController.MixerFadeIN(AudioController.current.sfxWorldMixer, "sfxWorldVolume", 2f));
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (!GameInfo.current.narrativeMusic) {
+			currentBlockTimeRunning = musicBlocks [currentBlock].time;
+			UpdateMusicBlock ();
+		} else {
+			if (GameInfo.current.turnoffMusic && musicBlocks [currentBlock]) {
+				blockInPauseVolume = musicBlocks [currentBlock].volume;
+				fadeOutToPause (musicBlocks [currentBlock], 1f);
+				playingMusicPause = true;
+				GameInfo.current.turnoffMusic = false;
+			}
+		}
+	}
+
+	public void fadeOutAt(float time, AudioSource audioSource, float FadeTime) {
+		if (audioSource && audioSource.isPlaying) { 
+			if (audioSource.time == time) {
+				StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
+			}
+		}
+	}
+
+	public void fadeOutInstant(AudioSource audioSource, float FadeTime) {
+		if (audioSource && audioSource.isPlaying) { 
+			StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
+		}
+	}
+	
+	public void fadeOutToPause(AudioSource audioSource, float FadeTime) {
+		if (audioSource && audioSource.isPlaying) { 
+			StartCoroutine(AudioController.audioFadeOutPause(audioSource, FadeTime));
+		}
+	}
+
+
+	public void MusicON(){
+		if (FSM.currentState.current == FSM.State.NodeWorld && !GameInfo.current.narrativeMusic) {
+			if (!musicBlocks[currentBlock].isPlaying) {
+				AudioController.current.audioPS (musicBlocks[currentBlock], true);
+			}
+		}
+	}
+
+	public void AmbientON(){
+		if (FSM.currentState.current == FSM.State.NodeWorld ||
+			FSM.currentState.current == FSM.State.Dialogue) {
+			if (playingAmbient && !playingAmbient.isPlaying) {
+				StartCoroutine(AudioController.audioFadeIn (playingAmbient, 2.5f, 0.15f));
+			}
+		} 
+	}
+
+	public void UpdateMusicBlock(){
+		// NO ACTUALIZAR EN LA BATALLA
+		if (FSM.currentState.current != FSM.State.Dialogue &&
+		    FSM.currentState.current != FSM.State.Battle) {
+			
+			// CHECK BLOCK LIMITS
+			CheckBlockLimits();
+
+			// CAMBIO DE BLOQUE
+			if (currentBlock != currentPlayer.node.musicZone - 1 
+				&& currentPlayer.node.musicZone != 0) {
+				nextBlock = currentPlayer.node.musicZone - 1;
+				playingMusicChange = true;
+			}
+
+			if (playingMusicPause) {
+				StartCoroutine(AudioController.audioFadeInFromPause(musicBlocks[currentBlock], 1f, blockInPauseVolume));
+				playingMusicPause = false;
+			} else {
+				if (playingMusicChange && musicBlocks [currentBlock].time >= musicBlocksTTime[currentBlock] - musicBlocksCuts [currentBlock]) {
+					StartCoroutine (AudioController.audioFadeOut (musicBlocks [currentBlock], musicBlocksCuts[currentBlock]));
+					StartCoroutine (AudioController.audioFadeIn (musicBlocks [nextBlock], musicBlocksCuts[currentBlock], blockInPauseVolume));
+					currentBlock = nextBlock;
+					playingMusicChange = false;
+				}
+				MusicON ();
+			}
+		}
+	}
+
+	private void CheckBlockLimits() {
+		if (currentBlock < 0) {
+			currentBlock = 0;
+		}
+		if (currentBlock > (musicBlocks.Length - 1)) {
+			currentBlock = musicBlocks.Length - 1;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Event_FastTravel : EventSO 
+{
+
+	public override void Execute () 
+	{
+		FSM.currentState.ChangeState(FSM.State.FastTravel);
+	}
+
+}
