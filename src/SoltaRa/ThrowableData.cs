@@ -1,6 +1,4 @@
 using UnityEngine;
-using Pathfinding;
-using Pathfinding.Util;
 
 public class ThrowableData : ConsumableItemData
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System;
 using UnityEngine.AI;
 using System.Collections.Generic;
-using UITools;
 using System.Reflection;
 using TMPro;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 // BASIC LIBRARIES
 
-using MoreMountains.NiceVibrations;
 
 // UNITY LIBRARIES
 

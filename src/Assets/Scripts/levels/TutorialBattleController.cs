@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Rewired;
 using UnityEngine.SceneManagement;
 
 public class TutorialBattleController : BattleController

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RPG.Events;
 
 public abstract class GameState : MonoBehaviour
 {

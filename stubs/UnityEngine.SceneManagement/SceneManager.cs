@@ -1,0 +1,101 @@
+// Stand-in for UnityEngine.SceneManagement (Unity engine): scenes by name. The build holds no scene files: a scene exists
+// only when a test registers how to build it (StandIn.Engine.RegisterScene); loading any other one is reported as Unity does.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.StandIn;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    internal class SceneData
+    {
+        public string name;
+        public int buildIndex;
+        public int handle;
+        public bool loaded = true;
+    }
+
+    public struct Scene
+    {
+        internal readonly SceneData data;
+        internal Scene(SceneData data) { this.data = data; }
+        public string name => data?.name;
+        public int buildIndex => data?.buildIndex ?? -1;
+        public int handle => data?.handle ?? 0;
+        public bool isLoaded => data != null && data.loaded;
+        public bool IsValid() { return data != null; }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            var list = new List<GameObject>();
+            foreach (var go in Engine.objects)
+                if (go && go.transform.parent == null && go.sceneData == data) list.Add(go);
+            return list.ToArray();
+        }
+
+        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
+        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
+        public override bool Equals(object o) { return o is Scene s && s.data == data; }
+        public override int GetHashCode() { return data?.GetHashCode() ?? 0; }
+    }
+
+    public static class SceneManager
+    {
+        static int handles;
+        internal static SceneData activeSceneData = new SceneData { name = "", buildIndex = 0, handle = ++handles };
+        internal static readonly SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, handle = -1 };
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        public static int sceneCount => 1;
+        public static Scene GetActiveScene() { return new Scene(activeSceneData); }
+        public static bool SetActiveScene(Scene scene) { if (scene.data == null) return false; activeSceneData = scene.data; return true; }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (!Engine.HasScene(sceneName)) { Missing(sceneName); return; }
+            Engine.pendingScene = sceneName;
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            if (!Engine.HasScene(sceneName)) { Missing(sceneName); return null; }
+            Engine.pendingScene = sceneName;
+            pendingOperation = new AsyncOperation();
+            return pendingOperation;
+        }
+
+        static AsyncOperation pendingOperation;
+
+        static void Missing(string sceneName)
+        {
+            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
+        }
+
+        // Unloads the objects of the active scene that are not DontDestroyOnLoad, builds the new one, fires sceneLoaded.
+        internal static void DoLoad(string sceneName)
+        {
+            var old = activeSceneData;
+            foreach (var go in Engine.objects.ToArray())
+                if (go && go.transform.parent == null && go.sceneData == old) go.DestroyTree();
+            old.loaded = false;
+            int index = 1;
+            foreach (var n in Engine.SceneNames) { if (n == sceneName) break; index++; }
+            activeSceneData = new SceneData { name = sceneName, buildIndex = index, handle = ++handles };
+            Time.levelLoadTime = Time.time;
+            Engine.BuildScene(() => Engine.RunSceneBuilder(sceneName));
+            if (pendingOperation != null) { pendingOperation.finished = true; pendingOperation = null; }
+            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+            foreach (var mb in Engine.Behaviours()) Messages.Send(mb, "OnLevelWasLoaded", index);
+        }
+
+        internal static void ResetScenes()
+        {
+            activeSceneData = new SceneData { name = "", buildIndex = 0, handle = ++handles };
+            pendingOperation = null;
+            sceneLoaded = null;
+        }
+    }
+}

@@ -1,0 +1,113 @@
+// Stand-in for UnityEngine.Animator (Unity engine): keeps parameters (bool, int, float, trigger) and a current state.
+// There are no controller assets: the state is `defaultState` at first, then the one last Play()ed, or the one the last
+// trigger leads to through `triggerStates` (a trigger missing from the table makes its own name the state). As in Unity,
+// the change happens at the animator's update in the frame (after Update), not at the call.
+using System;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour, ITickable
+    {
+        // One row of the trigger table: `trigger` leads to `state`. Optional: after `duration` seconds in it, go to `then`.
+        [Serializable]
+        public class StateLink
+        {
+            public string trigger = "";
+            public string state = "";
+            public float duration;
+            public string then = "";
+        }
+
+        public StateLink[] triggerStates = new StateLink[0];
+        public string defaultState = "";
+        public float speed = 1f;
+
+        // Run-time state: a copy starts fresh, as an instantiated Animator does.
+        [NonSerialized] Dictionary<string, float> floats;
+        [NonSerialized] Dictionary<string, int> ints;
+        [NonSerialized] Dictionary<string, bool> bools;
+        [NonSerialized] List<string> pendingTriggers;
+        [NonSerialized] string pendingPlay;
+        [NonSerialized] string current;
+        [NonSerialized] float stateTime;
+        [NonSerialized] StateLink currentLink;
+
+        internal override void OnStandInAttached() { Engine.AddTickable(this); }
+
+        Dictionary<string, float> Floats => floats ?? (floats = new Dictionary<string, float>());
+        Dictionary<string, int> Ints => ints ?? (ints = new Dictionary<string, int>());
+        Dictionary<string, bool> Bools => bools ?? (bools = new Dictionary<string, bool>());
+        List<string> Triggers => pendingTriggers ?? (pendingTriggers = new List<string>());
+        string Current => current ?? (current = defaultState ?? "");
+
+        public bool isInitialized => true;
+
+        public void SetBool(string name, bool value) { Bools[name] = value; }
+        public bool GetBool(string name) { return Bools.TryGetValue(name, out var v) ? v : Triggers.Contains(name); }
+        public void SetInteger(string name, int value) { Ints[name] = value; }
+        public int GetInteger(string name) { return Ints.TryGetValue(name, out var v) ? v : 0; }
+        public void SetFloat(string name, float value) { Floats[name] = value; }
+        public float GetFloat(string name) { return Floats.TryGetValue(name, out var v) ? v : 0f; }
+
+        public void SetTrigger(string name)
+        {
+            Triggers.Remove(name);
+            Triggers.Add(name);
+            Engine.AddTickable(this);
+        }
+
+        public void ResetTrigger(string name) { Triggers.Remove(name); }
+
+        public void Play(string stateName)
+        {
+            pendingPlay = stateName ?? "";
+            Engine.AddTickable(this);
+        }
+
+        public bool IsInTransition(int layerIndex) { return false; }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(Current, stateTime / AnimatorStateInfo.StateLength);
+        }
+
+        // There are no transitions, so there is never a next state.
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(null, 0f); }
+
+        void Enter(string state, StateLink link, float time)
+        {
+            current = state ?? "";
+            currentLink = link;
+            stateTime = time;
+        }
+
+        // The animator's update: a Play() wins, else the trigger set last; then the state's clock runs.
+        void ITickable.Tick()
+        {
+            if (!isActiveAndEnabled) return;
+            if (pendingPlay != null)
+            {
+                Enter(pendingPlay, null, 0f);
+                pendingPlay = null;
+                Triggers.Clear();
+            }
+            else if (Triggers.Count > 0)
+            {
+                string trigger = Triggers[Triggers.Count - 1];
+                Triggers.Clear();
+                StateLink link = null;
+                foreach (var l in triggerStates ?? new StateLink[0])
+                    if (l != null && l.trigger == trigger) { link = l; break; }
+                Enter(link != null ? link.state : trigger, link, 0f);
+            }
+            else
+            {
+                stateTime += Time.deltaTime * speed;
+                if (currentLink != null && currentLink.duration > 0f && !string.IsNullOrEmpty(currentLink.then) && stateTime >= currentLink.duration)
+                    Enter(currentLink.then, null, 0f);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.RaycastHit (Unity engine): result of a 3D raycast, filled in by the Physics stand-in.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.Collision and Collision2D (Unity engine): what a collision message would carry. No physics
+// scene runs, so the stand-in never makes one.
+namespace UnityEngine
+{
+    public class Collision
+    {
+        internal Collision(Collider collider) { this.collider = collider; }
+        public Collider collider { get; }
+        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public class Collision2D
+    {
+        internal Collision2D(Collider2D collider) { this.collider = collider; }
+        public Collider2D collider { get; }
+        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+}
