@@ -165,7 +165,7 @@ public class MenuStateInventory : GameState {
                     {
                         bool A = false;
                         CatalystData catalyst = (CatalystData)GameInfo.current.playerInventory.slots[cursorPosition + wIndex * 8].data;
-                        if (catalyst.type == CatalystData.CatalystType.Effect && GameInfo.current.galina.hp < GameInfo.current.galina.hpMax)
+                        if (catalyst.type == CatalystData.CatalystType.Vitality && GameInfo.current.galina.hp < GameInfo.current.galina.hpMax)
                         {
                             A = true;
                         }
@@ -214,7 +214,7 @@ public class MenuStateInventory : GameState {
                     {
                         bool A = false;
                         CatalystData catalyst = (CatalystData)GameInfo.current.playerInventory.slots[cursorPosition + wIndex * 8].data;
-                        if (catalyst.type == CatalystData.CatalystType.Effect && GameInfo.current.stalos.hp < GameInfo.current.stalos.hpMax)
+                        if (catalyst.type == CatalystData.CatalystType.Vitality && GameInfo.current.stalos.hp < GameInfo.current.stalos.hpMax)
                         {
                             A = true;
                         }
@@ -260,7 +260,7 @@ public class MenuStateInventory : GameState {
                     {
                         bool A = false;
                         CatalystData catalyst = (CatalystData)GameInfo.current.playerInventory.slots[cursorPosition + wIndex * 8].data;
-                        if (catalyst.type == CatalystData.CatalystType.Effect && GameInfo.current.berani.hp < GameInfo.current.berani.hpMax)
+                        if (catalyst.type == CatalystData.CatalystType.Vitality && GameInfo.current.berani.hp < GameInfo.current.berani.hpMax)
                         {
                             A = true;
                         }

@@ -59,7 +59,7 @@ public class SphrinxController : CharacterController
 				}
 				else
 				{
-					if (this.board.boardMode == Board.BoardMode.Battle)
+					if (this.board.boardMode == BoardController.syncMode.Off)
 					{
 						this.cdts.cooldowns();
 						if (boss && bossRestCD > 0)

@@ -499,7 +499,7 @@ public class TutorialController : MonoBehaviour
         CharacterController cc = GetCharacter(character, enemyNumber); // the logic to reference the apropriate character
 		if (cc != null)
 		{ // if the character exists
-			cc.modifyHealth(ammount, null, false); // apply damage (according to the damage formulae within the main game)
+			cc.modifyHealth(ammount, null, false, null); // apply damage (according to the damage formulae within the main game)
 		}
     }
 
@@ -964,7 +964,7 @@ public class TutorialController : MonoBehaviour
 
             if (currentTime - lastMark > 1.0f)
             { // if the mark is displayed for more than 1 second
-                board.signArea((int)target.x, (int)target.y, 1.0f, (int)BoardController.attackType.normal); // draw image in the tile just over the tile
+                board.signArea((int)target.x, (int)target.y, 1.0f, 0); // draw image in the tile just over the tile
 
                 lastMark = Time.time;
                 currentTime = Time.time;

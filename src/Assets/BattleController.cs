@@ -735,7 +735,7 @@ public class BattleController : MonoBehaviour
 
     public bool isPJ(string tagPJ)
     {
-        if (tagPJ == CharacterData.Names.Berani || tagPJ == CharacterData.Names.Galina || tagPJ == CharacterData.Names.Stalos)
+        if (tagPJ == "Berani" || tagPJ == "Galina" || tagPJ == "Stalos")
         {
             return true;
         }
@@ -816,7 +816,7 @@ public class BattleController : MonoBehaviour
     {
         AudioController.current.StopBattleMusics();
 
-        if (board.tutorialMode && board.tutorialTempParty[0] == CharacterData.Names.Galina)    //tutorial
+        if (board.tutorialMode && board.tutorialTempParty[0] == "Galina")    //tutorial
         {
             AudioController.current.audioPSW(AudioController.current.musicAudio[17], true);
         }

@@ -237,25 +237,25 @@ public class MenuStateSubMenu : GameState
             upDownArrowOff.enabled = true;
 
             if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Down
-                || (InputController.current.myInput != InputController.InputType.gamePad && InputController.current.playerInput.item_A.buttonDown))
+                || (InputController.current.myInput != 0 && InputController.current.playerInput.item_A.buttonDown))
             {
                 if (!moved) SelectDown();
             }
 
             if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Up
-                || (InputController.current.myInput != InputController.InputType.gamePad && InputController.current.playerInput.item_C.buttonDown))
+                || (InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown))
             {
                 if (!moved) SelectUp();
             }
 
             if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right
-                || (InputController.current.myInput != InputController.InputType.gamePad && InputController.current.playerInput.item_B.buttonDown))
+                || (InputController.current.myInput != 0 && InputController.current.playerInput.item_B.buttonDown))
             {
                 if (!moved) SelectRight();
             }
 
             if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left
-                || (InputController.current.myInput != InputController.InputType.gamePad && InputController.current.playerInput.item_D.buttonDown))
+                || (InputController.current.myInput != 0 && InputController.current.playerInput.item_D.buttonDown))
             {
                 if (!moved) SelectLeft();
             }

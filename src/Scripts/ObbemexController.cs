@@ -65,7 +65,7 @@ public class ObbemexController : CharacterController {
                 Death();
                 cdts.RoundCDT = 1.5f;
             } else {
-                if(board.boardMode == Board.BoardMode.Selection) {
+                if(board.boardMode == BoardController.syncMode.Off) {
                     cdts.cooldowns();
 
                     if(boss) {

@@ -347,7 +347,7 @@ public class CatalystData : ConsumableItemData {
 
 		while (currentTime < end && !user.moving.death) {
 
-			if (user.board.boardMode == BoardController.boardModes.Neutral)
+			if (user.board.boardMode == BoardController.syncMode.Off)
 			{
 
 
@@ -432,7 +432,7 @@ public class CatalystData : ConsumableItemData {
 		}
 
 		while (currentTime < end) {
-			if (user.GetComponent<CharacterController> ().board.boardMode == BoardController.boardModes.Neutral) {
+			if (user.GetComponent<CharacterController> ().board.boardMode == BoardController.syncMode.Off) {
 
 				currentTime = Time.time;
 				yield return null;
@@ -531,7 +531,7 @@ public class CatalystData : ConsumableItemData {
 		while (currentTime < end)
 		{
 
-			if (user.board.boardMode == BoardController.boardModes.Neutral)
+			if (user.board.boardMode == BoardController.syncMode.Off)
 			{
 				currentTime = Time.time;
 				yield return null;

@@ -325,7 +325,7 @@ public class CharacterConds : MonoBehaviour {
 
 						battleTitleShown = true;
 					}
-					if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.BoardMode.battle
+					if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.syncMode.Off
 						&& actorController.board.GCP != null && !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 						if (user.hp > 1f) {
 							//si se agota el tiempo, se le hace daño y reinicia el contador
@@ -510,7 +510,7 @@ public class CharacterConds : MonoBehaviour {
 
 						battleTitleShown = true;
 					}
-					if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.BoardMode.battle
+					if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.syncMode.Off
 						&& actorController.board.GCP != null && !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 						if (user.hp > 0f) {
 							//si se agota el tiempo, se le hace daño y reinicia el contador
@@ -654,7 +654,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -719,7 +719,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -790,7 +790,7 @@ public class CharacterConds : MonoBehaviour {
 					}
 					battleTitleShown = true;
 				}
-				if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+				if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 					&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 					currentTime = Time.time;
 					yield return null;
@@ -924,7 +924,7 @@ public class CharacterConds : MonoBehaviour {
 					}
 					battleTitleShown = true;
 				}
-				if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+				if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 					&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 					actorController.moving.controllableCharacter = false;
 					currentTime = Time.time;
@@ -996,7 +996,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1051,7 +1051,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1113,7 +1113,7 @@ public class CharacterConds : MonoBehaviour {
 						}
 						battleTitleShown = true;
 					}
-					if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+					if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 						&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 						currentTime = Time.time;
 						yield return null;
@@ -1233,7 +1233,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1290,7 +1290,7 @@ public class CharacterConds : MonoBehaviour {
 					}
 					battleTitleShown = true;
 				}
-				if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle
+				if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off
 					&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 					if (user.hp > 0f) {
 						if (currentTime >= nextTick) {
@@ -1407,7 +1407,7 @@ public class CharacterConds : MonoBehaviour {
 					}
 					battleTitleShown = true;
 				}
-				if (actorController != null && actorController.board.boardMode != BoardController.BoardMode.battle 
+				if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 					&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 					//Bucle, el estado se ejecuta hasta que se acabe el tiempo o te mueras
 					currentTime = Time.time;
@@ -1497,7 +1497,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1548,7 +1548,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1603,7 +1603,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1653,7 +1653,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1703,7 +1703,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1754,7 +1754,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -1870,7 +1870,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				targetTiles = GetDischargeTargets (targetTiles);
 				if (targetTiles != null && targetTiles.Length > 0 && targetTiles [3, 0].attack) {
@@ -1921,7 +1921,7 @@ public class CharacterConds : MonoBehaviour {
 				hasGoneDown = true;
 			}
 			if (FSM.currentState.current == FSM.State.Battle) {
-				if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+				if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 					&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 					currentTime = Time.time;
 					yield return null;
@@ -1973,7 +1973,7 @@ public class CharacterConds : MonoBehaviour {
 					particleEffect = myVFX.stunVFX;
 				}
 			}
-			if (actorController != null && actorController.board.boardMode == BoardController.BoardMode.battle 
+			if (actorController != null && actorController.board.boardMode == BoardController.syncMode.Off 
 				&& !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				currentTime = Time.time;
 				yield return null;
@@ -2042,7 +2042,7 @@ public class CharacterConds : MonoBehaviour {
 				}
 				battleTitleShown = true;
 			}
-			if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.BoardMode.battle
+			if (actorController != null && actorController.board != null && actorController.board.boardMode == BoardController.syncMode.Off
 				&& actorController.board.GCP != null && !actorController.board.GCP.victoryMode && !actorController.board.GCP.gamePaused) {
 				if (user.hp > 1f) {
 					//si se agota el tiempo, se le hace daño y reinicia el contador

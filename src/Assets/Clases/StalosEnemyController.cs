@@ -31,7 +31,7 @@ public class StalosEnemyController : CharacterController {
     public int[] trapsCounter; /// Guarda la cantidad de trampas disponibles.
     public int trapSelection;
 
-    public StalosEnemySkills skillSet; /// Referencia de la habilidades para la A.I.
+    public StalosSkills skillSet; /// Referencia de la habilidades para la A.I.
     public Transform arma, manoIzquieda; /// Puntos de unión con las armas
     public GameObject chargedAttackEffect; /// Efecto visual que se muestra si el ataque está cargado
     private float chargedEffectCD = 1f; /// Tiempo en el que aparecerá el siguiente
@@ -63,7 +63,7 @@ public class StalosEnemyController : CharacterController {
 
         initUI ();
         currentWeaponEquiped = stats.equipedWeapon;
-        skillSet = new StalosEnemySkills (board, this);
+        skillSet = new StalosSkills (board, this);
         startAttackTime = 0;
         initAttack = false;
         Apressed = false;
@@ -149,7 +149,7 @@ public class StalosEnemyController : CharacterController {
                     Death ();
                     cdts.RoundCDT = 1.5f;
                 } else {
-                    if (board.boardMode == BoardController.BoardMode.Battle) {
+                    if (board.boardMode == BoardController.syncMode.Off) {
                         cdts.cooldowns ();
                         moving.isPerformingAction = (!animador.GetCurrentAnimatorStateInfo (0).IsName ("IdleState") || animador.IsInTransition (0) || moving.isMoving)
                         && moving.controllableCharacter;

@@ -103,7 +103,7 @@ public class ArdaliaController : CharacterController
                 //Reduce el CD de la ronda para que Ardalia desaparezca mas rapido del tablero.
                 cdts.RoundCDT = 1.5f;
             }
-            else if (board.boardMode == BoardManager.actionMode.freeMode)
+            else if (board.boardMode == BoardController.syncMode.Off)
             {
                 cdts.cooldowns(); //Reduce todos los cooldowns que tenga Ardalia.
 
@@ -305,7 +305,7 @@ public class ArdaliaController : CharacterController
                                 retreatCDCounter = 3f;
                             }
                         }
-                        else if (!wasSongSynced && skillSet.usableSkill[(int)ARDALIASKILLS.SINCRO] && cdts.ThinkCDT <= 0)
+                        else if (!wasSongSynced && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.Synchrony] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
 
@@ -326,66 +326,66 @@ public class ArdaliaController : CharacterController
                                 cdts.ThinkCDT = 1.5f;
                             }
 
-                            skill = (int)ARDALIASKILLS.SINCRO;
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.SINCRO);
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.Synchrony;
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.Synchrony);
                         }
-                        else if (imEnemy && wasSongSynced && skillSet.usableSkill[(int)ARDALIASKILLS.ULTIMA] && cdts.ThinkCDT <= 0)
+                        else if (imEnemy && wasSongSynced && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.BlueWind] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
                             cdts.ThinkCDT = 5;
 
-                            skill = (int)ARDALIASKILLS.ULTIMA;
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.ULTIMA);
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.BlueWind;
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.BlueWind);
                         }
-                        else if (skillSet.usableSkill[(int)ARDALIASKILLS.FLECHA] && cdts.AttackCDT <= 0)
+                        else if (skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.ArrowRain] && cdts.AttackCDT <= 0)
                         {
                             inmune = true;
                             cdts.AttackCDT = 0.5f;
 
-                            skill = (int)ARDALIASKILLS.FLECHA;
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.FLECHA);
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.ArrowRain;
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.ArrowRain);
                         }
-                        else if (wasSongSynced && skillSet.usableSkill[(int)ARDALIASKILLS.ANGUSTIA] && cdts.ThinkCDT <= 0)
+                        else if (wasSongSynced && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.Anguish] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
                             cdts.ThinkCDT = 0.5f;
 
-                            skill = (int)ARDALIASKILLS.ANGUSTIA;
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.ANGUSTIA);
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.Anguish;
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.Anguish);
                         }
-                        else if (imEnemy && wasSongSynced && notSeducedSong && skillSet.usableSkill[(int)ARDALIASKILLS.SEDUCCION] && cdts.ThinkCDT <= 0)
+                        else if (imEnemy && wasSongSynced && notSeducedSong && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.Seduction] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
                             cdts.ThinkCDT = 0.5f;
 
-                            skill = (int)ARDALIASKILLS.SEDUCCION;
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.SEDUCCION);
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.Seduction;
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.Seduction);
                         }
-                        else if (imEnemy && wasSongSynced && skillSet.usableSkill[(int)ARDALIASKILLS.PACIFICACION] && cdts.ThinkCDT <= 0)
+                        else if (imEnemy && wasSongSynced && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.Pacification] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
                             cdts.ThinkCDT = 0.5f;
 
-                            skill = (int)ARDALIASKILLS.PACIFICACION;
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.PACIFICACION);
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.Pacification;
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.Pacification);
                         }
-                        else if (wasSongSynced && skillSet.usableSkill[(int)ARDALIASKILLS.NANA] && cdts.ThinkCDT <= 0)
+                        else if (wasSongSynced && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.Nana] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
                             cdts.ThinkCDT = 0.5f;
 
-                            skill = (int)ARDALIASKILLS.NANA;
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.Nana;
                             Debug.Log("----------------------- START EXECUTING SKILL " + skill + "---------------");
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.NANA);
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.Nana);
                         }
-                        else if (wasSongSynced && skillSet.usableSkill[(int)ARDALIASKILLS.DOLOR] && cdts.ThinkCDT <= 0)
+                        else if (wasSongSynced && skillSet.usableSkill[(int)ArdaliaSkills.ArdaliaSkillset.Pain] && cdts.ThinkCDT <= 0)
                         {
                             inmune = true;
                             cdts.ThinkCDT = 0.5f;
 
-                            skill = (int)ARDALIASKILLS.DOLOR;
+                            skill = (int)ArdaliaSkills.ArdaliaSkillset.Pain;
                             Debug.Log("----------------------- START EXECUTING SKILL " + skill + "---------------");
-                            animador.SetInteger("Skill", (int)ARDALIASKILLS.DOLOR);
+                            animador.SetInteger("Skill", (int)ArdaliaSkills.ArdaliaSkillset.Pain);
                         }
                         else if (moving.posX != moving.target.moving.posX && moving.posY != moving.target.moving.posY)
                         {
@@ -433,9 +433,9 @@ public class ArdaliaController : CharacterController
         {
             Debug.Log("Executing Skill: " + skill);
             skillSet.ExecuteSkill(skill, 0, moving.target);
-            animador.SetInteger("Skill", (int)ARDALIASKILLS.NONE);
+            animador.SetInteger("Skill", -1);
             inmune = false;
-            skill = (int)ARDALIASKILLS.NONE;
+            skill = -1;
         }
 
         animador.SetBool("SynchSuccess", true);
@@ -465,49 +465,49 @@ public class ArdaliaController : CharacterController
     {
         switch (skill)
         {
-            case (int)ARDALIASKILLS.SINCRO:
+            case (int)ArdaliaSkills.ArdaliaSkillset.Synchrony:
                 {
                     aria_sincroniaM();
                     aria_sincroniaSFX();
                     SelloMoradoSFX();
                     break;
                 }
-            case (int)ARDALIASKILLS.DOLOR:
+            case (int)ArdaliaSkills.ArdaliaSkillset.Pain:
                 {
                     aria_dolorM();
                     aria_dolorSFX();
                     break;
                 }
-            case (int)ARDALIASKILLS.NANA:
+            case (int)ArdaliaSkills.ArdaliaSkillset.Nana:
                 {
                     aria_nanaM();
                     aria_nanaSFX();
                     break;
                 }
-            case (int)ARDALIASKILLS.PACIFICACION:
+            case (int)ArdaliaSkills.ArdaliaSkillset.Pacification:
                 {
                     aria_pacificacionM();
                     aria_pacificacionSFX();
                     break;
                 }
-            case (int)ARDALIASKILLS.SEDUCCION:
+            case (int)ArdaliaSkills.ArdaliaSkillset.Seduction:
                 {
                     aria_seduccionM();
                     aria_seduccionSFX();
                     break;
                 }
-            case (int)ARDALIASKILLS.ANGUSTIA:
+            case (int)ArdaliaSkills.ArdaliaSkillset.Anguish:
                 {
                     aria_angustiaM();
                     aria_angustiaSFX();
                     break;
                 }
-            case (int)ARDALIASKILLS.FLECHA:
+            case (int)ArdaliaSkills.ArdaliaSkillset.ArrowRain:
                 {
                     //ex-flecha
                     break;
                 }
-            case (int)ARDALIASKILLS.ULTIMA:
+            case (int)ArdaliaSkills.ArdaliaSkillset.BlueWind:
                 {
                     ar_ultimaM();
                     ar_ultimaSFX();
@@ -581,7 +581,7 @@ public class ArdaliaController : CharacterController
         {
             board.tileEffect(moving.posX, moving.posY, attacker, CharacterConds.enumsStatus.stunned, 0f, 0f, 5f);
             animador.SetBool("SynchSuccess", false);
-            animador.SetInteger("Skill", (int)ARDALIASKILLS.NONE);
+            animador.SetInteger("Skill", -1);
             GetComponent<ArdaliaVignetteUltimate>().StopVignetting();
         }
         else if (skillSet.syncedTargets != null && skillSet.syncedTargets.Count > 0)

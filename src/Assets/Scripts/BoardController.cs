@@ -772,11 +772,11 @@ public class BoardController : MonoBehaviour
                                     {
                                         if (instantiateMachine)
                                         {
-                                            AudioController.current.audioPS(AudioController.current.musicAudio[16], true, false);
+                                            AudioController.current.audioPS(AudioController.current.musicAudio[16], true);
                                         }
                                         else
                                         {
-                                            AudioController.current.audioPS(AudioController.current.musicAudio[4], true, false);
+                                            AudioController.current.audioPS(AudioController.current.musicAudio[4], true);
                                         }
                                     }
                                 }
@@ -793,7 +793,7 @@ public class BoardController : MonoBehaviour
                             {
                                 dropMessage = battleInterfaceInstance.transform.Find("TreasureMessage");
                                 dropMessage.gameObject.SetActive(true);
-                                AudioController.current.audioPS(AudioController.current.dungeonAudio[13], true, false);
+                                AudioController.current.audioPS(AudioController.current.dungeonAudio[13], true);
                                 InputController.current.SetPopupButtonImage("BattleDropButton", dropMessage.Find("ButtonPoint").gameObject, InputController.InputButtonType.WorldAction, true, true);
                             }
 
@@ -916,7 +916,7 @@ public class BoardController : MonoBehaviour
                         {
                             if (InputController.current.playerInput.worldAction.buttonDown)
                             {
-                                AudioController.current.audioPS(AudioController.current.interfaceAudio[13], true, false);
+                                AudioController.current.audioPS(AudioController.current.interfaceAudio[13], true);
                                 battleInterfaceInstance.GetComponent<BattleMonologueController>().ShowNextSentence();
                             }
                         }
@@ -944,11 +944,11 @@ public class BoardController : MonoBehaviour
                                     {
                                         if (instantiateMachine)
                                         {
-                                            AudioController.current.audioPS(AudioController.current.musicAudio[16], true, false);
+                                            AudioController.current.audioPS(AudioController.current.musicAudio[16], true);
                                         }
                                         else
                                         {
-                                            AudioController.current.audioPS(AudioController.current.musicAudio[4], true, false);
+                                            AudioController.current.audioPS(AudioController.current.musicAudio[4], true);
                                         }
                                     }
                                     fanfareAlreadyPlayed = true;
@@ -1054,7 +1054,7 @@ public class BoardController : MonoBehaviour
     {
         if (item.CanUseCatalyst(aggroReferences[activeCharacter]))
         {
-            if(item.type == CatalystData.CatalystType.Revitalize)
+            if(item.type == CatalystData.CatalystType.Vitality)
             {
                 if(aggroReferences[activeCharacter].stats.hp < aggroReferences[activeCharacter].stats.hpMax)
                 {
@@ -2117,7 +2117,7 @@ public class BoardController : MonoBehaviour
     }
 
     // DAÑO NORMAL A UN PERSONAJE OBJETIVO -> src/conds/CharacterController
-    public void tileDamage(int X, int Y, CharacterController A, bool interrupts)
+    public void tileDamage(int X, int Y, CharacterController A, bool interrupts = false)
     {
         if (X >= 0 && X < tilesX && Y >= 0 && Y < tilesY && !GCP.victoryMode)
         {
@@ -2187,7 +2187,7 @@ public class BoardController : MonoBehaviour
                                         TileRawHeal(A.moving.posX, A.moving.posY, Mathf.RoundToInt(calculatedDamage / 2f), A);
                                         if (A.tag == "Galina")
                                         {
-                                            ((GalinaController)A).skillVFX.CastSkillEffect(GalinaSkillsVFX.GalinaSkill.IntercambioEquivalente, D.transform, 0f);
+                                            ((GalinaSkillsVFX)((GalinaController)A).skillVFX).CastSkillEffect(GalinaSkillsVFX.GalinaSkill.IntercambioEquivalente, D.transform, 0f);
                                         }
                                     }
 
@@ -2385,7 +2385,7 @@ public class BoardController : MonoBehaviour
     }
 
     // DAÑO FUERTE A UN PERSONAJE OBJETIVO -> src/conds/CharacterController
-    public void tileDamage(int X, int Y, CharacterController A, int skillNumber, bool useDefense, CharacterStats.DamageTypes attacktype, bool interrupts, bool halfDamage)
+    public void tileDamage(int X, int Y, CharacterController A, int skillNumber, bool useDefense = true, CharacterStats.DamageTypes attacktype = CharacterStats.DamageTypes.none, bool interrupts = false, bool halfDamage = false)
     {
 
         if (X >= 0 && X < tilesX && Y >= 0 && Y < tilesY && ValidTile(A.moving.posX, A.moving.posY) && !GCP.victoryMode)
@@ -3226,7 +3226,7 @@ public class BoardController : MonoBehaviour
 
                 if (danio > 0)
                 {
-                    ((StalosController)Defender).skillVFX.HitWindShield();
+                    ((StalosSkillsVFX)((StalosController)Defender).skillVFX).HitWindShield();
                 }
 
             }
@@ -3241,7 +3241,7 @@ public class BoardController : MonoBehaviour
 
                 if (danio > 0)
                 {
-                    ((StalosEnemyController)Defender).skillVFX.HitWindShield();
+                    ((StalosSkillsVFX)((StalosEnemyController)Defender).skillVFX).HitWindShield();
                 }
             }
             else
@@ -3293,7 +3293,7 @@ public class BoardController : MonoBehaviour
 
             if (danio > 0)
             {
-                ((StalosController)Defender).skillVFX.HitWindShield();
+                ((StalosSkillsVFX)((StalosController)Defender).skillVFX).HitWindShield();
             }
 
         }
@@ -3311,7 +3311,7 @@ public class BoardController : MonoBehaviour
 
             if (danio > 0)
             {
-                ((StalosEnemyController)Defender).skillVFX.HitWindShield();
+                ((StalosSkillsVFX)((StalosEnemyController)Defender).skillVFX).HitWindShield();
             }
         }
         else

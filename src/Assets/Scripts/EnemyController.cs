@@ -303,7 +303,7 @@ public class EnemyNode {
 			if (nextNode != null && enemyPath != null && enemyPath.Count > 1) {
 				if (nextNode.transform.GetChild(0) != null) {
 					if (nextNode.transform.GetChild(0).transform.Find("P0") != null) {
-						NodeDirection direction = NodeDirection.north;
+						NodeDirection direction = NodeDirection.Forward;
 						direction = currentNode.GetDirection(currentNode, nextNode);
 						
 						cnMov.Move(nextNode.transform.GetChild(0).transform.Find("P0").position, direction);

@@ -39,7 +39,7 @@ public partial class InputController : MonoBehaviour {
 
 	#region BUTTON_IMAGES_OPERATIONS
 
-	public void SetButtonImage(string name, GameObject parent, InputButtonType button, bool reduced, bool canUseComposedButton) {
+	public void SetButtonImage(string name, GameObject parent, InputButtonType button, bool reduced = false, bool canUseComposedButton = false) {
         if (button != InputButtonType.none) {
 
             if (instancesTag.Count > 0 && instancesTag.Contains(name)) {
@@ -191,7 +191,7 @@ public partial class InputController : MonoBehaviour {
         }
     }
 
-	public void SetPopupButtonImage(string name, GameObject parent, InputButtonType button, bool reduced, bool canUseComposedButton) {
+	public void SetPopupButtonImage(string name, GameObject parent, InputButtonType button, bool reduced = false, bool canUseComposedButton = true) {
         if (button != InputButtonType.none) {
 
             if (instancesTag.Count > 0 && instancesTag.Contains(name)) {

@@ -191,7 +191,7 @@ public partial class InputController : MonoBehaviour
 
         List<string> controllerList = savedControllers[index]; 
 
-        Vector2 stickInput = new Vector2(Input.GetAxisRaw(controllerList[(int)CustomInputButton.rightStick_X_Axis]), Input.GetAxisRaw(controllerList[(int)CustomInputButton.rightStick_Y_Axis]));
+        Vector2 stickInput = new Vector2(Input.GetAxisRaw(controllerList[(int)CustomInputButton.rightStick_X_Axis + 1]), Input.GetAxisRaw(controllerList[(int)CustomInputButton.rightStick_Y_Axis + 1]));
 
         //Check if input value is greater than or eqyal to the threshold
         if (Mathf.Abs(stickInput.x) < ambientInputThreshold )

@@ -104,7 +104,7 @@ public class LaushaniSkills : Skill
             for (int i = 0; i < cone.Count; i++)
             {
                 board.tileDamage(cone[i].First, cone[i].Second, actor, 0, false);
-                board.signArea(cone[i].First, cone[i].Second, 1.5f);
+                board.signArea(cone[i].First, cone[i].Second, 1.5f, 1);
                 if (board.ValidTile(cone[i].First, cone[i].Second))
                 {
                     float random = Random.Range(0, 100);
@@ -133,12 +133,12 @@ public class LaushaniSkills : Skill
                 if (actor.moving.facingRight)
                 {
                     board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, 1, true, CharacterStats.DamageTypes.piercing);
-                    board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f);
+                    board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 1);
                 }
                 else
                 {
                     board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, 1, true, CharacterStats.DamageTypes.piercing);
-                    board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f);
+                    board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 1);
                 }
             }
             else
@@ -147,7 +147,7 @@ public class LaushaniSkills : Skill
                 for (int i = 0; i < lane.Count; i++)
                 {
                     board.tileDamage(lane[i].First, lane[i].Second, actor, 0, true);
-                    board.signArea(lane[i].First, lane[i].Second, 1.5f);
+                    board.signArea(lane[i].First, lane[i].Second, 1.5f, 1);
                     if (board.ValidTile(lane[i].First, lane[i].Second))
                     {
                         {

@@ -137,7 +137,7 @@ public class LoruncSkills : Skill
             for (int i = 0; i < square.Count; i++)
             {
                 board.tileDamage(square[i].First, square[i].Second, actor, 0, true);
-                board.signArea(square[i].First, square[i].Second, 1.5f);
+                board.signArea(square[i].First, square[i].Second, 1.5f, 1);
             }
             actor.StartCoroutine(RetreatCounter());
             usableSkill[0] = false;
@@ -157,7 +157,7 @@ public class LoruncSkills : Skill
             for (int i = 0; i < square.Count; i++)
             {
                 board.tileEffect(square[i].First, square[i].Second, actor, CharacterConds.enumsStatus.blind, 0, 0, 15);
-                board.signArea(square[i].First, square[i].Second, 1.5f);
+                board.signArea(square[i].First, square[i].Second, 1.5f, 1);
             }
             actor.StartCoroutine(RetreatCounter());
             usableSkill[1] = false;
@@ -218,22 +218,22 @@ public class LoruncSkills : Skill
             {
                 if (ally.moving.posY >= tiksYHalf)
                 {
-                    quadrantAlliesCount[(int)BoardController.Quadrant.top_right]++;
+                    quadrantAlliesCount[3]++;
                 }
                 else
                 {
-                    quadrantAlliesCount[(int)BoardController.Quadrant.bot_right]++;
+                    quadrantAlliesCount[1]++;
                 }
             }
             else
             {
                 if (ally.moving.posY >= tiksYHalf)
                 {
-                    quadrantAlliesCount[(int)BoardController.Quadrant.top_left]++;
+                    quadrantAlliesCount[2]++;
                 }
                 else
                 {
-                    quadrantAlliesCount[(int)BoardController.Quadrant.bot_left]++;
+                    quadrantAlliesCount[0]++;
                 }
             }
         }
@@ -282,12 +282,12 @@ public class LoruncSkills : Skill
             if (actor.moving.facingRight)
             {
                 board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, false);
-                board.signArea(actor.moving.posX + 1, actor.moving.posY, 0.3f);
+                board.signArea(actor.moving.posX + 1, actor.moving.posY, 0.3f, 1);
             }
             else
             {
                 board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, false);
-                board.signArea(actor.moving.posX - 1, actor.moving.posY, 0.3f);
+                board.signArea(actor.moving.posX - 1, actor.moving.posY, 0.3f, 1);
             }
             actor.stats.tempStats.attack += defaultAtk / 2;
             multiPerforationCounter++;
@@ -312,7 +312,7 @@ public class LoruncSkills : Skill
             else if (skillModifier == 1)
             {
                 board.tileDamage(skillTarget.moving.posX, skillTarget.moving.posY, actor, false);
-                board.signArea(skillTarget.moving.posX, skillTarget.moving.posY, 0.3f);
+                board.signArea(skillTarget.moving.posX, skillTarget.moving.posY, 0.3f, 1);
                 if (((LoruncController)actor).skillsVFX != null)
                 {
                     ((LoruncController)actor).skillsVFX.CounterAttack(skillTarget.gameObject.transform);
@@ -477,7 +477,7 @@ public class LoruncSkills : Skill
                 if (counter <= 0 && currentBoardTile <= actor.moving.posX + 3)
                 {
                     board.tileDamage(currentBoardTile, actor.moving.posY, actor, 5, true, CharacterStats.DamageTypes.blunt, true);
-                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 1);
                     currentBoardTile++;
                     counter = tick;
                 }
@@ -501,7 +501,7 @@ public class LoruncSkills : Skill
                 if (counter <= 0 && currentBoardTile >= actor.moving.posX - 3)
                 {
                     board.tileDamage(currentBoardTile, actor.moving.posY, actor, 5, true, CharacterStats.DamageTypes.blunt, true);
-                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 1);
                     currentBoardTile--;
                     counter = tick;
                 }

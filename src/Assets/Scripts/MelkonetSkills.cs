@@ -154,7 +154,7 @@ public class MelkonetSkills : Skill
         }
             //celda con dot (4 seg) + modificador (es1)/(op1)
             // mods: inflige veneno / cada turno pierde attack/defense
-        board.signArea(finalPosX, finalPosY, 1.2f);
+        board.signArea(finalPosX, finalPosY, 1.2f, 1);
     }
 
     void ConstrictorStrand()

@@ -185,7 +185,7 @@ public class OdritumSkills : Skill
                 GameObject target = board.GetCharacterInTile(actor.moving.posX + 1, actor.moving.posY);
                 if (target != null)
                 {
-                    if (target.GetComponent<CharacterController>().typeCharacter == CharacterController.enumTypeCharacter.P.ToString())
+                    if (target.GetComponent<CharacterController>().typeCharacter == "P")
                     {
                         float a = target.GetComponent<CharacterController>().stats.attack * 0.1f;
                         board.tileEffect(actor.moving.posX + 1, actor.moving.posY, actor, CharacterConds.enumsStatus.sickness, a, 0, 10f);
@@ -199,7 +199,7 @@ public class OdritumSkills : Skill
                 GameObject target = board.GetCharacterInTile(actor.moving.posX - 1, actor.moving.posY);
                 if (target != null)
                 {
-                    if (target.GetComponent<CharacterController>().typeCharacter == CharacterController.enumTypeCharacter.P.ToString())
+                    if (target.GetComponent<CharacterController>().typeCharacter == "P")
                     {
                         float a = target.GetComponent<CharacterController>().stats.attack * 0.1f;
                         board.tileEffect(actor.moving.posX - 1, actor.moving.posY, actor, CharacterConds.enumsStatus.sickness, a, 0, 10f);
@@ -222,7 +222,7 @@ public class OdritumSkills : Skill
                 GameObject target = board.GetCharacterInTile(actor.moving.posX + 1, actor.moving.posY);
                 if (target != null)
                 {
-                    if (target.GetComponent<CharacterController>().typeCharacter == CharacterController.enumTypeCharacter.P.ToString())
+                    if (target.GetComponent<CharacterController>().typeCharacter == "P")
                     {
                         float a = target.GetComponent<CharacterController>().stats.defense * 0.1f;
                         board.tileEffect(actor.moving.posX + 1, actor.moving.posY, actor, CharacterConds.enumsStatus.weakness, a, 0, 10f);
@@ -236,7 +236,7 @@ public class OdritumSkills : Skill
                 GameObject target = board.GetCharacterInTile(actor.moving.posX - 1, actor.moving.posY);
                 if (target != null)
                 {
-                    if (target.GetComponent<CharacterController>().typeCharacter == CharacterController.enumTypeCharacter.P.ToString())
+                    if (target.GetComponent<CharacterController>().typeCharacter == "P")
                     {
                         float a = target.GetComponent<CharacterController>().stats.defense * 0.1f;
                         board.tileEffect(actor.moving.posX - 1, actor.moving.posY, actor, CharacterConds.enumsStatus.weakness, a, 0, 10f);

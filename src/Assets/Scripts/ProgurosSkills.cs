@@ -186,7 +186,7 @@ public class ProgurosSkills : Skill
                 if (counter <= 0 && currentBoardTile <= actor.moving.posX + 4)
                 {
                     board.tileDamage(currentBoardTile, actor.moving.posY, actor, 0);
-                    board.signArea(currentBoardTile, actor.moving.posY);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 1);
                     currentBoardTile++;
                     counter = tick;
                 }
@@ -210,7 +210,7 @@ public class ProgurosSkills : Skill
                 if (counter <= 0 && currentBoardTile >= actor.moving.posX - 4)
                 {
                     board.tileDamage(currentBoardTile, actor.moving.posY, actor, 0);
-                    board.signArea(currentBoardTile, actor.moving.posY);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 1);
                     currentBoardTile--;
                     counter = tick;
                 }
@@ -315,7 +315,7 @@ public class ProgurosSkills : Skill
                 for (int i = 0; i < targetTiles.Count; i++)
                 {
                     board.tileDamage(targetTiles[i].First, targetTiles[i].Second, actor, 5, false);
-                    board.signArea(targetTiles[i].First, targetTiles[i].Second);
+                    board.signArea(targetTiles[i].First, targetTiles[i].Second, 1.5f, 1);
                 }
             }
 
@@ -363,7 +363,7 @@ public class ProgurosSkills : Skill
                     for (int i = 0; i < effectedTiles.Count; i++)
                     {
                         board.tileDamage(effectedTiles[i].First, effectedTiles[i].Second, actor, 1, true, CharacterStats.DamageTypes.none, false, false);
-                        board.signArea(effectedTiles[i].First, effectedTiles[i].Second);
+                        board.signArea(effectedTiles[i].First, effectedTiles[i].Second, 1.5f, 1);
                     }
                 }
 
@@ -424,7 +424,7 @@ public class ProgurosSkills : Skill
             for (int i = 1; i < 5; i++)
             {
                 board.tileDamage(currentBoardTile + i, actor.moving.posY, actor, 5, true, CharacterStats.DamageTypes.blunt, true, false);
-                board.signArea(currentBoardTile + i, actor.moving.posY);
+                board.signArea(currentBoardTile + i, actor.moving.posY, 1.5f, 1);
             }
 
             while (timeToReachTarget >= 0)
@@ -460,7 +460,7 @@ public class ProgurosSkills : Skill
             for (int i = 1; i < 5; i++)
             {
                 board.tileDamage(currentBoardTile - i, actor.moving.posY, actor, 5, true, CharacterStats.DamageTypes.blunt, true, false);
-                board.signArea(currentBoardTile - i, actor.moving.posY);
+                board.signArea(currentBoardTile - i, actor.moving.posY, 1.5f, 1);
             }
 
             while (timeToReachTarget >= 0)
@@ -513,7 +513,7 @@ public class ProgurosSkills : Skill
             for (int i = 0; i < effectedTiles.Count; i++)
             {
                 board.tileDamage(effectedTiles[i].First, effectedTiles[i].Second, actor, 3, true, CharacterStats.DamageTypes.none, false, false);
-                board.signArea(effectedTiles[i].First, effectedTiles[i].Second);
+                board.signArea(effectedTiles[i].First, effectedTiles[i].Second, 1.5f, 1);
             }
 
 
@@ -535,7 +535,7 @@ public class ProgurosSkills : Skill
             for (int i = 0; i < effectedTiles.Count; i++)
             {
                 board.tileDamage(effectedTiles[i].First, effectedTiles[i].Second, actor, 4, true, CharacterStats.DamageTypes.none, false, false);
-                board.signArea(effectedTiles[i].First, effectedTiles[i].Second);
+                board.signArea(effectedTiles[i].First, effectedTiles[i].Second, 1.5f, 1);
             }
 
             GameObject fireShield = ((ProgurosSkillsVFX)((ProgurosController)actor).skillVFX).fireShield;
@@ -557,7 +557,7 @@ public class ProgurosSkills : Skill
         for (int i = 0; i < effectedTiles.Count; i++)
         {
             board.tileDamage(effectedTiles[i].First, effectedTiles[i].Second, actor, 4, true, CharacterStats.DamageTypes.none, false, false);
-            board.signArea(effectedTiles[i].First, effectedTiles[i].Second);
+            board.signArea(effectedTiles[i].First, effectedTiles[i].Second, 1.5f, 1);
         }
 
         if (AudioBattle.baudio.escudo_fuego_golpe)

@@ -1,11 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameInfo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public class SceneController : MonoBehaviour, Isaveable<SaveData>
+public class SceneController : MonoBehaviour, GameInfo.Isaveable<SaveData>
 {
 
     public static SceneController scene;
@@ -45,7 +44,7 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
             scene = this; 
             NodeWorldState.StateLoaded += SceneLoadEnds;
             InterfaceInfo.NonWorldSceneLoaded += SceneLoadEnds;
-            GameInfo.GameInfo.SaveGame += SaveInfo;
+            GameInfo.SaveGame += SaveInfo;
             CharacterStats.AllCharactersLoaded += LoadInfo; 
             SceneControllerLoadedFromData += AllLoadFromDataOK;
             DontDestroyOnLoad(gameObject);
@@ -61,7 +60,7 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
         
         if (scene != null && scene == this)
         {
-            if (GameInfo.GameInfo.current.index == 0 && !initialized )
+            if (GameInfo.current.index == 0 && !initialized )
             {
                 Init();                
             }
@@ -76,18 +75,18 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
 
     void Init()
     {
-        if (!GameInfo.GameInfo.current.loading)
+        if (!GameInfo.current.loading)
         {
             sceneLoaded = false;
             initialized = true;
             if (stats == null)           
                 stats = StatsGameObject.current.transform;
-            GameInfo.GameInfo.current.playerInventory = stats.transform.Find("PJStats").Find("PlayerInventory").GetComponent<Inventory>();
-            GameInfo.GameInfo.current.battleItems = stats.transform.Find("PJStats").Find("PlayerBattleItems").GetComponent<Inventory>();
-            GameInfo.GameInfo.current.stalos = stats.Find("PJStats").Find("GSStalos").GetComponent<CharacterStats>();
-            GameInfo.GameInfo.current.galina = stats.Find("PJStats").Find("GSGalina").GetComponent<CharacterStats>();
-            GameInfo.GameInfo.current.berani = stats.Find("PJStats").Find("GSBerani").GetComponent<CharacterStats>();
-            LoadScene(GameInfo.GameInfo.current.dungeonSceneName);
+            GameInfo.current.playerInventory = stats.transform.Find("PJStats").Find("PlayerInventory").GetComponent<Inventory>();
+            GameInfo.current.battleItems = stats.transform.Find("PJStats").Find("PlayerBattleItems").GetComponent<Inventory>();
+            GameInfo.current.stalos = stats.Find("PJStats").Find("GSStalos").GetComponent<CharacterStats>();
+            GameInfo.current.galina = stats.Find("PJStats").Find("GSGalina").GetComponent<CharacterStats>();
+            GameInfo.current.berani = stats.Find("PJStats").Find("GSBerani").GetComponent<CharacterStats>();
+            LoadScene(GameInfo.current.dungeonSceneName);
         }
         
     }
@@ -95,7 +94,7 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
     {
         if (scene != null && scene == this)
         {
-            if (GameInfo.GameInfo.current.index != 0 && !initialized)
+            if (GameInfo.current.index != 0 && !initialized)
             {
                 Init();
             }
@@ -121,17 +120,17 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
 
         if (scene != null && scene == this && (sceneLoaded == false))
         {
-            if (grid == null && GameInfo.GameInfo.current.gameState == GameState.World )
+            if (grid == null && GameInfo.current.gameState == GameInfo.GameState.World )
                 grid = GameObject.FindGameObjectWithTag("Grid").GetComponent<GridMap>();
-            if (GameInfo.GameInfo.current.gameState == GameState.World && sceneLoaded == false)
+            if (GameInfo.current.gameState == GameInfo.GameState.World && sceneLoaded == false)
             {
                 Movement mov = GameObject.Find("SceneContainer").transform.Find("PlayingCharacterISO").GetComponent<Movement>();
                 SetActiveScene(SceneManager.GetActiveScene().name);
-                mov.SetCurrentNode(GameInfo.GameInfo.current.node);                
+                mov.SetCurrentNode(GameInfo.current.node);                
             }
             sceneLoaded = true;
-            Debug.Log("------------------------------------------------------------------------------------------- Scene Load Ends " + GameInfo.GameInfo.current.index);
-            GameInfo.GameInfo.current.index++;
+            Debug.Log("------------------------------------------------------------------------------------------- Scene Load Ends " + GameInfo.current.index);
+            GameInfo.current.index++;
             initialized = false;
         }
     }
@@ -148,7 +147,7 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
                
                 activeScene = scenes[i];
                 GridInfo zone = GameObject.FindGameObjectWithTag("Grid").GetComponent<GridInfo>();
-                GameInfo.GameInfo.current.dm.action = zone.GetComponent<NarrativeAction>();
+                GameInfo.current.dm.action = zone.GetComponent<NarrativeAction>();
                 if (zone != null)
                     activeScene.grid = zone;
             }
@@ -158,7 +157,7 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
             activeScene =new SceneInfo( thisSceneName);
             scenes.Add(activeScene);
             GridInfo zone = GameObject.FindGameObjectWithTag("Grid").GetComponent<GridInfo>();
-            GameInfo.GameInfo.current.dm.action = zone.GetComponent<NarrativeAction>();
+            GameInfo.current.dm.action = zone.GetComponent<NarrativeAction>();
             activeScene.grid = zone;         
             activeScene.activePresetIndex = 0;
         }
@@ -200,7 +199,7 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
                                 bool inCampfireRoom = false;
 
                                 //This part of the code checks if the player is camping or if the campire is on the same room.
-                               WorldNode playerPosition= GameInfo.GameInfo.current.node;
+                               WorldNode playerPosition= GameInfo.current.node;
                                 if(playerPosition != null)
                                 {
                                     for (int n = 0; n < playerPosition.myEvents.Count; n++)
@@ -412,19 +411,19 @@ public class SceneController : MonoBehaviour, Isaveable<SaveData>
         {
             StartCoroutine(AudioController.audioFadeIn(AudioController.current.worldMusic, 0.5f,1f));
             changeZone = false;
-            if (GameInfo.GameInfo.current.loadingSavedGame)
+            if (GameInfo.current.loadingSavedGame)
             {
-                GameInfo.GameInfo.current.loadingSavedGame = false;
+                GameInfo.current.loadingSavedGame = false;
             }
             else
             {
-                GameInfo.GameInfo.current.ResetZoneTurn();
+                GameInfo.current.ResetZoneTurn();
             }
             MainCameraController.mainCam.currentCamera.target.SetParent(null);
             MainCameraController.mainCam.currentCamera.target.localPosition = Vector3.zero;
-            GameInfo.GameInfo.current.facing = GameInfo.GameInfo.current.zoneLinkFacing;
+            GameInfo.current.facing = GameInfo.current.zoneLinkFacing;
 
-			SceneManager.LoadScene(GameInfo.GameInfo.current.dungeonSceneName);
+			SceneManager.LoadScene(GameInfo.current.dungeonSceneName);
             FSM.currentState.ChangeState(FSM.State.NodeWorld);
             fade.SetTrigger("fundidoDNegro");
             faiding = false;

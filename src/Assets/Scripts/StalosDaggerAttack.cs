@@ -39,7 +39,7 @@ public class StalosDaggerAttack : MonoBehaviour
 
                 if (board.ValidTile(myPositionX, myPositionY))
                 {
-                    board.signArea(myPositionX, myPositionY, 1.5f, (int)Target.Enemies);
+                    board.signArea(myPositionX, myPositionY, 1.5f, 0);
                     if (board.tiles[myPositionX, myPositionY].typeContent != string.Empty && board.tiles[myPositionX, myPositionY].typeContent != stalos.typeCharacter)
                     {
                         GameObject obj = board.GetCharacterInTile(myPositionX, myPositionY);

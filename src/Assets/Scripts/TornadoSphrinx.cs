@@ -55,7 +55,7 @@ public class TornadoSphrinx : MonoBehaviour
 
         if (oldX != x || oldY != y)
         {
-            board.signArea(x, y, 0.5f, (int)Target.Allies);
+            board.signArea(x, y, 0.5f, 1);
             oldX = x;
             oldY = y;
 
@@ -67,24 +67,24 @@ public class TornadoSphrinx : MonoBehaviour
                     board.tileDamage(x + 1, y, sphrinx);
                     board.tileDamage(x + 1, y - 1, sphrinx);
 
-                    board.signArea(x + 1, y + 1, 0.5f, (int)Target.Allies);
-                    board.signArea(x + 1, y, 0.5f, (int)Target.Allies);
-                    board.signArea(x + 1, y - 1, 0.5f, (int)Target.Allies);
+                    board.signArea(x + 1, y + 1, 0.5f, 1);
+                    board.signArea(x + 1, y, 0.5f, 1);
+                    board.signArea(x + 1, y - 1, 0.5f, 1);
 
                     board.tileDamage(x, y + 1, sphrinx);
                     board.tileDamage(x, y, sphrinx);
                     board.tileDamage(x, y - 1, sphrinx);
 
-                    board.signArea(x, y + 1, 0.5f, (int)Target.Allies);
-                    board.signArea(x, y - 1, 0.5f, (int)Target.Allies);
+                    board.signArea(x, y + 1, 0.5f, 1);
+                    board.signArea(x, y - 1, 0.5f, 1);
 
                     board.tileDamage(x - 1, y + 1, sphrinx);
                     board.tileDamage(x - 1, y, sphrinx);
                     board.tileDamage(x - 1, y - 1, sphrinx);
 
-                    board.signArea(x - 1, y + 1, 0.5f, (int)Target.Allies);
-                    board.signArea(x - 1, y, 0.5f, (int)Target.Allies);
-                    board.signArea(x - 1, y - 1, 0.5f, (int)Target.Allies);
+                    board.signArea(x - 1, y + 1, 0.5f, 1);
+                    board.signArea(x - 1, y, 0.5f, 1);
+                    board.signArea(x - 1, y - 1, 0.5f, 1);
                 }
                 else
                 {

@@ -139,6 +139,9 @@ public class ResetGame : MonoBehaviour
                 break;
             case "ArtisticVariablesController":
                 break;
+            case "BestdiaryController":
+                destination.GetComponent<BestdiaryController>().diary_thresholdCounters = (int[])((BestdiaryController)original).diary_thresholdCounters.Clone();
+                break;
             case "MainCameraController":
                 MainCameraController.mainCam.ChangeCamera(MainCameraController.mainCam.GetComponent<MenuCam>());
 

@@ -28,7 +28,7 @@ public class LaushaniController : CharacterController
             {
                 Death();
                 cdts.RoundCDT = 1.5f;
-            }else if(board.boardMode == BoardController.boardModes.fight)
+            }else if(board.boardMode == BoardController.syncMode.Off)
             {
                 cdts.cooldowns();
                 if (stats.hp <= 0 && moving.death)

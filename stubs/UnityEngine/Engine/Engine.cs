@@ -175,6 +175,7 @@ namespace UnityEngine.StandIn
             SceneManager.ResetScenes();
             Input.Clear();
             Time.ResetClock();
+            AssetLoader.Forget(); // loaded assets too: the next run reads them afresh
         }
     }
 

@@ -74,7 +74,7 @@ public class ValvathosController : CharacterController {
 					Death();
 				}
 				cdts.RoundCDT = 1.5f;
-			} else if (board.boardMode == Board.Mode.combat) {
+			} else if (board.boardMode == BoardController.syncMode.Off) {
 				cdts.cooldowns(); // 1st: UPDATE THE CORRESPONDING COOLDOWNS
 				if (stats.hp <= 0 && moving.death) {
 					if (cdts.RoundCDT <= 0) {

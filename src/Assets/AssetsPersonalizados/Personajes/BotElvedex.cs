@@ -92,7 +92,7 @@ public class ProgurosController : CharacterController {
                 cdts.RoundCDT = 1.5f;
             }
 
-            else if (board.boardMode == Board.Mode.Combat)
+            else if (board.boardMode == BoardController.syncMode.Off)
             {
                 cdts.cooldowns();
 

@@ -223,7 +223,7 @@ public class BattleInterfaceInfo : MonoBehaviour {
         switch (GameInfo.current.currentParty.partyMembers[0])
         {
             case "Galina":
-                if (StatsGameObject.current.galinaStats.equipedTokens[0] == TokenItem.TokenType.Peon)
+                if (StatsGameObject.current.galinaStats.equipedTokens[0] == Skill.SkillToken.Peon)
                 {
                     skillSlot_A.sprite = galinaSkill_A_Peon;
                 }
@@ -240,7 +240,7 @@ public class BattleInterfaceInfo : MonoBehaviour {
                 basicActionGlow = -1;
                 break;
             case "Stalos":
-                if (StatsGameObject.current.stalosStats.equipedTokens[0] == TokenItem.TokenType.Peon)
+                if (StatsGameObject.current.stalosStats.equipedTokens[0] == Skill.SkillToken.Peon)
                 {
                     skillSlot_X.sprite = stalosSkill_A_Peon;
                 }

@@ -187,7 +187,7 @@ public class CharacterMoving : MonoBehaviour
         }
     }
 
-    public void AICharacterMove(bool forceHorizontal, bool evadeHorizontal)
+    public void AICharacterMove(bool forceHorizontal, bool evadeHorizontal = false)
     {
         if (!foundWay)
         {

@@ -293,7 +293,7 @@ public class Dialogue {
 
 								int.TryParse (((XmlNode)info.Attributes ["ID"]).Value, out nodeId);
 
-								if (InterfaceInfo.current.languaje != Language.English) {
+								if (InterfaceInfo.current.languaje != InterfaceInfo.Lang.ENG) {
 
 									XmlNodeList possibleNodes = subsubfield.ParentNode.ParentNode.ChildNodes;
 									mood = "";
@@ -380,7 +380,7 @@ public class Dialogue {
 								List<int> fnId = new List<int>();
 								DialogueLine ln = new DialogueLine();
 
-								if (InterfaceInfo.current.languaje == Language.English) {
+								if (InterfaceInfo.current.languaje == InterfaceInfo.Lang.ENG) {
 
 									ln = new DialogueLine (subsubfield.NextSibling.InnerText, "", "");
 

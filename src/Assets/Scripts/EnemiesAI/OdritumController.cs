@@ -62,7 +62,7 @@ public class OdritumController : CharacterController {
 				cdts.RoundCDT = 1.5f; //cd to dissapear
                 
 			} else {
-                if (board.boardMode == Board.enumBoardMode.battle)
+                if (board.boardMode == BoardController.syncMode.Off)
                 {
                     cdts.cooldowns(); //reduce all available cooldowns
                     if (boss)
@@ -357,23 +357,23 @@ public class OdritumController : CharacterController {
             if (attackDirection == InputController.InputDirection.Up)
             {
                 board.tileDamage(moving.posX, moving.posY + 1, this);
-                board.signArea(moving.posX, moving.posY + 1, 1.2f);
+                board.signArea(moving.posX, moving.posY + 1, 1.2f, 1);
             }
             else if (attackDirection == InputController.InputDirection.Down)
             {
                 board.tileDamage(moving.posX, moving.posY - 1, this);
-                board.signArea(moving.posX, moving.posY - 1, 1.2f);
+                board.signArea(moving.posX, moving.posY - 1, 1.2f, 1);
             }
 
             else if (attackDirection == InputController.InputDirection.Left)
             {
                 board.tileDamage(moving.posX - 1, moving.posY, this);
-                board.signArea(moving.posX - 1, moving.posY, 1.2f);
+                board.signArea(moving.posX - 1, moving.posY, 1.2f, 1);
             }
             else
             {
                 board.tileDamage(moving.posX + 1, moving.posY, this);
-                board.signArea(moving.posX + 1, moving.posY, 1.2f);
+                board.signArea(moving.posX + 1, moving.posY, 1.2f, 1);
             }
         }else //boss attack
         {
@@ -391,7 +391,7 @@ public class OdritumController : CharacterController {
             for (int i = 0; i < effectSquare.Count; i++)
             {
                 board.tileDamage(effectSquare[i].First, effectSquare[i].Second, this); //do damage there
-                board.signArea(effectSquare[i].First, effectSquare[i].Second, 1.2f); //sign the area
+                board.signArea(effectSquare[i].First, effectSquare[i].Second, 1.2f, 1); //sign the area
             }
         }
     }
@@ -401,13 +401,13 @@ public class OdritumController : CharacterController {
         {
             board.tileDamage(moving.posX, moving.posY + 1, this);
 			board.tileEffect (moving.posX,  moving.posY + 1, this, CharacterConds.enumsStatus.stunned, 0,0,5f); //flank stun
-            board.signArea(moving.posX, moving.posY + 1, 1.2f);
+            board.signArea(moving.posX, moving.posY + 1, 1.2f, 1);
         }
         else if (attackDirection == InputController.InputDirection.Down)
         {
             board.tileDamage(moving.posX, moving.posY - 1, this);
 			board.tileEffect (moving.posX,  moving.posY - 1, this, CharacterConds.enumsStatus.stunned, 0,0,5f); //flank stun
-            board.signArea(moving.posX, moving.posY - 1, 1.2f);
+            board.signArea(moving.posX, moving.posY - 1, 1.2f, 1);
         }
 	}
 
@@ -590,7 +590,7 @@ public class OdritumController : CharacterController {
             for (int i = 0; i < effectSquare.Count; i++)
             {
                 board.tileDamage(effectSquare[i].First, effectSquare[i].Second, this, true);
-                board.signArea(effectSquare[i].First, effectSquare[i].Second, 1.5f);
+                board.signArea(effectSquare[i].First, effectSquare[i].Second, 1.5f, 1);
             }
         }
     }

@@ -144,7 +144,7 @@ public abstract class Skill : MonoBehaviour
     /// <param name="effectWide"></param>
     /// <param name="includeSides"></param>
     /// <returns></returns>
-    public List<Pair<int, int>> EffectLane(int effectLength, int effectWide, bool includeSides)
+    public List<Pair<int, int>> EffectLane(int effectLength, int effectWide = 0, bool includeSides = false)
     {
         bool facingRight = actor.moving.facingRight;
         List<Pair<int, int>> laneTiles = new List<Pair<int, int>>();

@@ -279,17 +279,17 @@ public class BeraniSkills : Skill
                 case SkillToken.Peon:
                     if (actor.moving.facingRight)
                     {
-                        board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, knockbackable: true);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY);
-                        board.tileDamage(actor.moving.posX + 2, actor.moving.posY, actor, knockbackable: true);
-                        board.signArea(actor.moving.posX + 2, actor.moving.posY);
+                        board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, true);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
+                        board.tileDamage(actor.moving.posX + 2, actor.moving.posY, actor, true);
+                        board.signArea(actor.moving.posX + 2, actor.moving.posY, 1.5f, 0);
                     }
                     else
                     {
-                        board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, knockbackable: true);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY);
-                        board.tileDamage(actor.moving.posX - 2, actor.moving.posY, actor, knockbackable: true);
-                        board.signArea(actor.moving.posX - 2, actor.moving.posY);
+                        board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, true);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
+                        board.tileDamage(actor.moving.posX - 2, actor.moving.posY, actor, true);
+                        board.signArea(actor.moving.posX - 2, actor.moving.posY, 1.5f, 0);
                     }
                     break;
                 case SkillToken.Alfil:
@@ -297,58 +297,58 @@ public class BeraniSkills : Skill
                     {
                         if (actor.moving.facingRight)
                         {
-                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY + 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY + 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY + 2, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 3, actor.moving.posY + 2, actor, knockbackable: true);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY + 1);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 1);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 2);
-                            board.signArea(actor.moving.posX + 3, actor.moving.posY + 2);
+                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, true);
+                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY + 1, actor, true);
+                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY + 1, actor, true);
+                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY + 2, actor, true);
+                            board.tileDamage(actor.moving.posX + 3, actor.moving.posY + 2, actor, true);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY + 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 3, actor.moving.posY + 2, 1.5f, 0);
                         }
                         else
                         {
-                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY + 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY + 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY + 2, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 3, actor.moving.posY + 2, actor, knockbackable: true);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY + 1);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 1);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 2);
-                            board.signArea(actor.moving.posX - 3, actor.moving.posY + 2);
+                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, true);
+                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY + 1, actor, true);
+                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY + 1, actor, true);
+                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY + 2, actor, true);
+                            board.tileDamage(actor.moving.posX - 3, actor.moving.posY + 2, actor, true);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY + 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 3, actor.moving.posY + 2, 1.5f, 0);
                         }
                     }
                     else if (skillModifier == 1)
                     {
                         if (actor.moving.facingRight)
                         {
-                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY - 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY - 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY - 2, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX + 3, actor.moving.posY - 2, actor, knockbackable: true);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY - 1);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 1);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 2);
-                            board.signArea(actor.moving.posX + 3, actor.moving.posY - 2);
+                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, true);
+                            board.tileDamage(actor.moving.posX + 1, actor.moving.posY - 1, actor, true);
+                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY - 1, actor, true);
+                            board.tileDamage(actor.moving.posX + 2, actor.moving.posY - 2, actor, true);
+                            board.tileDamage(actor.moving.posX + 3, actor.moving.posY - 2, actor, true);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY - 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 3, actor.moving.posY - 2, 1.5f, 0);
                         }
                         else
                         {
-                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY - 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY - 1, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY - 2, actor, knockbackable: true);
-                            board.tileDamage(actor.moving.posX - 3, actor.moving.posY - 2, actor, knockbackable: true);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY - 1);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 1);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 2);
-                            board.signArea(actor.moving.posX - 3, actor.moving.posY - 2);
+                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, true);
+                            board.tileDamage(actor.moving.posX - 1, actor.moving.posY - 1, actor, true);
+                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY - 1, actor, true);
+                            board.tileDamage(actor.moving.posX - 2, actor.moving.posY - 2, actor, true);
+                            board.tileDamage(actor.moving.posX - 3, actor.moving.posY - 2, actor, true);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY - 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 1, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 3, actor.moving.posY - 2, 1.5f, 0);
                         }
                     }
                     break;
@@ -396,8 +396,8 @@ public class BeraniSkills : Skill
                 timeToReachTarget -= currentDeltaTime;
                 if(counter <= 0 && currentBoardTile <= actor.moving.posX + 5)
                 {
-                    board.tileDamage(currentBoardTile, actor.moving.posY, actor, knockbackable: true);
-                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f);
+                    board.tileDamage(currentBoardTile, actor.moving.posY, actor, true);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 0);
                     currentBoardTile++;
                     counter = tick;
                 }
@@ -414,8 +414,8 @@ public class BeraniSkills : Skill
                 timeToReachTarget -= currentDeltaTime;
                 if (counter <= 0 && currentBoardTile >= actor.moving.posX - 5)
                 {
-                    board.tileDamage(currentBoardTile, actor.moving.posY, actor, knockbackable: true);
-                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f);
+                    board.tileDamage(currentBoardTile, actor.moving.posY, actor, true);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 0);
                     currentBoardTile--;
                     counter = tick;
                 }
@@ -499,7 +499,7 @@ public class BeraniSkills : Skill
             float randomValue = UnityEngine.Random.Range(0, 100);
             if (randomValue < 25)
             {
-                board.tileEffect(targetController.moving.posX, targetController.moving.posY, actor, CharacterConds.enumsStatus.stunned, effectDuration: 5f);
+                board.tileEffect(targetController.moving.posX, targetController.moving.posY, actor, CharacterConds.enumsStatus.stunned, 0f, 0f, 5f);
             }
         }
     }
@@ -545,11 +545,11 @@ public class BeraniSkills : Skill
                         board.tileDamage(actor.moving.posX, actor.moving.posY, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX + 1, actor.moving.posY + 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX + 1, actor.moving.posY - 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY);
-                        board.signArea(actor.moving.posX + 2, actor.moving.posY);
-                        board.signArea(actor.moving.posX, actor.moving.posY);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY + 1);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY - 1);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX + 2, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY + 1, 1.5f, 0);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY - 1, 1.5f, 0);
                     }
                     else
                     {
@@ -558,11 +558,11 @@ public class BeraniSkills : Skill
                         board.tileDamage(actor.moving.posX - 2, actor.moving.posY, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX - 1, actor.moving.posY + 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX - 1, actor.moving.posY - 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY);
-                        board.signArea(actor.moving.posX - 2, actor.moving.posY);
-                        board.signArea(actor.moving.posX, actor.moving.posY);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY + 1);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY - 1);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX - 2, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY + 1, 1.5f, 0);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY - 1, 1.5f, 0);
                     }
                     actor.stats.tempStats.technique -= charge;
                     ChargedJumpStep = 0;
@@ -574,7 +574,7 @@ public class BeraniSkills : Skill
                     for (int i = 0; i < sq1Tiles.Count; i++)
                     {
                         board.tileDamage(sq1Tiles[i].First, sq1Tiles[i].Second, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                        board.signArea(sq1Tiles[i].First, sq1Tiles[i].Second);
+                        board.signArea(sq1Tiles[i].First, sq1Tiles[i].Second, 1.5f, 0);
                     }
                     actor.inmune = false;
                     break;
@@ -678,7 +678,7 @@ public class BeraniSkills : Skill
                 for (int i = 0; i < tilesEffect.Count; i++)
                 {
                     board.tileDamage(tilesEffect[i].First, tilesEffect[i].Second, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                    board.signArea(tilesEffect[i].First, tilesEffect[i].Second, totalTime / 3);
+                    board.signArea(tilesEffect[i].First, tilesEffect[i].Second, totalTime / 3, 0);
                 }
                 hits++;
                 if (hits >= 3)

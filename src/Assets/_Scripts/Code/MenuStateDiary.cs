@@ -158,11 +158,11 @@ public class MenuStateDiary : GameState
 			{
 				characterDescription.GetComponent<RectTransform>().sizeDelta = new Vector2(450, LayoutUtility.GetPreferredHeight(characterDescription.rectTransform));
 
-				if (input.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != InputController.InputType.None && InputController.current.playerInput.item_C.buttonDown)
+				if (input.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown)
 				{
 					scrollFloat = scrollSens;
 				}
-				else if (input.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != InputController.InputType.None && InputController.current.playerInput.item_A.buttonDown)
+				else if (input.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != 0 && InputController.current.playerInput.item_A.buttonDown)
 				{
 					scrollFloat = -scrollSens;
 				}
@@ -190,10 +190,10 @@ public class MenuStateDiary : GameState
 			}
 			else if (!pageSelected)
 			{
-				if (!(input.characterMovement == InputController.InputDirection.None && !(InputController.current.myInput != InputController.InputType.None && InputController.current.playerInput.item_C.buttonDown) && !(InputController.current.playerInput.item_A.buttonDown)))
+				if (!(input.characterMovement == InputController.InputDirection.None && !(InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown) && !(InputController.current.playerInput.item_A.buttonDown)))
 				{
 
-					if (input.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != InputController.InputType.None && InputController.current.playerInput.item_C.buttonDown)
+					if (input.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown)
 					{
 						if (inputCD <= 0)
 						{
@@ -216,7 +216,7 @@ public class MenuStateDiary : GameState
 						}
 					}
 
-					if (input.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != InputController.InputType.None && InputController.current.playerInput.item_A.buttonDown)
+					if (input.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != 0 && InputController.current.playerInput.item_A.buttonDown)
 					{
 						if (inputCD <= 0)
 						{

@@ -677,7 +677,7 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
                 Inventory inv = StatsGameObject.current.playerInventory;
                 for (int i = 0; i < inv.slots.Count; i++) {
                     if (inv.slots[i] != null && inv.slots[i].data.GetType() == typeof(AccesoryData)) {
-                        if (((AccesoryData)inv.slots[i].data).type == AccesoryData.AccesoryType.Armguard ||
+                        if (((AccesoryData)inv.slots[i].data).type == AccesoryData.AccesoryType.Belt ||
                             ((AccesoryData)inv.slots[i].data).type == AccesoryData.AccesoryType.Breastplate ||
                             ((AccesoryData)inv.slots[i].data).type == AccesoryData.AccesoryType.Vest) {
                             if (!collectedArmors.Contains(inv.slots[i].data.ID)) {
@@ -693,7 +693,7 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
                 systemArmors.Add(StatsGameObject.current.beraniStats.equipedGear1);
                 for (int i = 0; i < systemArmors.Count; i++) {
                     if (systemArmors[i] != null && systemArmors[i].GetType() == typeof(AccesoryData)) {
-                        if (systemArmors[i].type == AccesoryData.AccesoryType.Armguard ||
+                        if (systemArmors[i].type == AccesoryData.AccesoryType.Belt ||
                             systemArmors[i].type == AccesoryData.AccesoryType.Breastplate ||
                             systemArmors[i].type == AccesoryData.AccesoryType.Vest) {
                             if (!collectedArmors.Contains(systemArmors[i].ID)) {

@@ -168,7 +168,7 @@ public class GalinaController : CharacterController {
 		{
 			generalVars = ArtisticVariablesController.current.GetComponent<BattleSyncVariables>();
 		}
-		if(!animador.GetCurrentAnimatorStateInfo(0).IsName("SincroniaState") && !board.GCP.gamePaused && !board.tutorialMode && (quivaluin == null || (quivaluin != null && quivaluin.qMode == QuivaluinController.QuivaluinMode.PureQuival)))
+		if(!animador.GetCurrentAnimatorStateInfo(0).IsName("SincroniaState") && !board.GCP.gamePaused && !board.tutorialMode && (quivaluin == null || (quivaluin != null && quivaluin.qMode == QuivaluinController.QuivaluinMode.Battle)))
 		{
 			DecaySyncCurrentAmounts();
 		}
@@ -419,7 +419,7 @@ public class GalinaController : CharacterController {
 									}
 									else
 									{
-										if(quivaluin != null && quivaluin.qMode == QuivaluinController.QuivaluinMode.PureQuival)
+										if(quivaluin != null && quivaluin.qMode == QuivaluinController.QuivaluinMode.Battle)
 										{
 											quivaluinSyncLevel = 0;
 											quivaluinSync = 0;

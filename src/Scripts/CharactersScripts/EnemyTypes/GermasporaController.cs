@@ -70,7 +70,7 @@ public class GermasporaController : CharacterController
             movementActive = true;
             movementUp = true;
         }
-        else skillSet = new GermasporaSkills(board, this);
+        else skillSet = new GermasporaSkills(board, this, false);
 
         skillSet.sporigeneSpawn = EsporigeneSpawn;
         controlledByAI = true;
@@ -111,7 +111,7 @@ public class GermasporaController : CharacterController
                 cdts.RoundCDT = 1.5f;
             }
             // Combat behavior
-            else if (board.boardMode == BoardManager.Mode.Game)
+            else if (board.boardMode == BoardController.syncMode.Off)
             {
                 cdts.cooldowns();
 

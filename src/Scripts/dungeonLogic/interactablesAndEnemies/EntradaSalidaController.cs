@@ -50,7 +50,7 @@ public class EntradaSalidaController : MonoBehaviour
 
             if (doorCooldown <= 0)
             {
-                if (InputController.current.playerInput.characterMovement == Direction.NoDirection && move.isGrounded && !GameInfo.current.isMovementOverridden && !goingIn)
+                if (InputController.current.playerInput.characterMovement == InputController.InputDirection.None && move.isGrounded && !GameInfo.current.isMovementOverridden && !goingIn)
                 {
                     anim.SetFloat("xVel", 0);
                     Quaternion fixRot = Quaternion.Euler(new Vector3(0, 0, 0));

@@ -278,7 +278,7 @@ public class AudioController : MonoBehaviour {
 	#region MANAGE AUDIO
 
 	// MANAGE SFX
-	public void audioPS(AudioSource clip, bool PS)
+	public void audioPS(AudioSource clip, bool PS = true)
 	{
 		if (clip) {
 			if (PS)
@@ -297,7 +297,7 @@ public class AudioController : MonoBehaviour {
 			}
 		}
 	}
-	public void audioPSW(AudioSource clip, bool PS)
+	public void audioPSW(AudioSource clip, bool PS = true)
 	{
 		if (clip) {
 			if (PS)

@@ -94,7 +94,7 @@ public class BeraniController : CharacterController
 					}
 				}
 
-				if(!quivaluinExpulsionActive && board.boardMode == BoardController.enumsMode.battleMode)
+				if(!quivaluinExpulsionActive && board.boardMode == BoardController.syncMode.Off)
 				{
 					if((animador.GetCurrentAnimatorStateInfo(0).IsName("IdleState") && !animador.IsInTransition(0) && !moving.isMoving) || !moving.controllableCharacter)
 						moving.isPerformingAction = false;
@@ -132,7 +132,7 @@ public class BeraniController : CharacterController
 						shieldInstance.GetComponent<HexagonShield>().DisappearShield();
 					}
 
-					if(board.GCP.gameBattle && !board.GCP.gamePaused && !AudioController.current.musicAudio[(int)AudioBattle.music.proguros_calor].isPlaying && !AudioController.current.musicAudio[(int)AudioBattle.music.proguros_corrupcion].isPlaying)
+					if(board.GCP.gameBattle && !board.GCP.gamePaused && !AudioController.current.musicAudio[(int)AudioController.battleMusics.fanfare].isPlaying && !AudioController.current.musicAudio[(int)AudioController.battleMusics.fanfareBOX].isPlaying)
 					{
 						UseMachineMode();
 

@@ -67,7 +67,7 @@ public class GorienController : CharacterController {
                     this.cdts.RoundCDT = 1.5f;
                 }
             } else {
-                if (this.board.boardMode == BoardController.BoardMode.test) {
+                if (this.board.boardMode == BoardController.syncMode.Off) {
                     this.cdts.cooldowns();
                     if (this.stats.hp <= 0 && this.moving.death) {
                         if (this.boss){
@@ -248,14 +248,14 @@ public class GorienController : CharacterController {
             this.animador.SetInteger("Flank", -1);
             if(this.moving.facingRight) {
                 if (this.board.tutorialMode) {
-                    this.board.tileRawDamage(this.moving.posX, this.moving.posY - 1, this);
+                    this.board.tileRawDamage(this.moving.posX, this.moving.posY - 1, this, 1, false);
                 } else {
                     this.board.tileDamage(this.moving.posX, this.moving.posY - 1, this);
                 }
                 this.board.signArea(this.moving.posX, this.moving.posY - 1, 1.2f, 1);
             } else {
                 if (this.board.tutorialMode) {
-                    this.board.tileRawDamage(this.moving.posX, this.moving.posY + 1, this);
+                    this.board.tileRawDamage(this.moving.posX, this.moving.posY + 1, this, 1, false);
                 } else {
                     this.board.tileDamage(this.moving.posX, this.moving.posY + 1, this);
                 }
@@ -271,14 +271,14 @@ public class GorienController : CharacterController {
             this.animador.SetInteger("Flank", -1);
             if(this.moving.facingRight) {
                 if (this.board.tutorialMode) {
-                    this.board.tileRawDamage(this.moving.posX, this.moving.posY + 1, this);
+                    this.board.tileRawDamage(this.moving.posX, this.moving.posY + 1, this, 1, false);
                 } else {
                     this.board.tileDamage(this.moving.posX, this.moving.posY + 1, this);
                 }
                 this.board.signArea(this.moving.posX, this.moving.posY + 1, 1.2f, 1);
             } else {
                 if (this.board.tutorialMode) {
-                    this.board.tileRawDamage(this.moving.posX, this.moving.posY - 1, this);
+                    this.board.tileRawDamage(this.moving.posX, this.moving.posY - 1, this, 1, false);
                 } else {
                     this.board.tileDamage(this.moving.posX, this.moving.posY - 1, this);
                 }

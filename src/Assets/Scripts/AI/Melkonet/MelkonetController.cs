@@ -54,7 +54,7 @@ public class MelkonetController : CharacterController
                 Death();
                 this.cdts.RoundCDT = 1.5f;
             } else {
-                if (this.board.boardMode == BoardController.BoardMode.test) {
+                if (this.board.boardMode == BoardController.syncMode.Off) {
                     this.cdts.cooldowns();
                     if (this.stats.hp <= 0 && this.moving.death) {
                         if (this.cdts.RoundCDT <= 0 && !this.dissapearingEffectActive) {

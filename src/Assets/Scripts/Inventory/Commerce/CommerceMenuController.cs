@@ -74,7 +74,7 @@ public class CommerceMenuController : MonoBehaviour
         }
     }
 
-    public bool MoveItem (int cursorPosition, CommerceWindow fromWindow, bool inStack)
+    public bool MoveItem (int cursorPosition, CommerceWindow fromWindow, bool inStack = false)
     {
         switch (fromWindow)
         {

@@ -231,14 +231,14 @@ public class MenuStateEquipment : GameState {
 		{
 			#region Non-EquipMode Selection
 
-			if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Up || (InputController.current.myInput != InputController.InputType.KeyboardMouse && InputController.current.playerInput.item_C.buttonDown))
+			if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Up || (InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown))
 			{
 				if(!moved)
 				{
 					SelectUp();
 				}
 			}
-			else if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Down || (InputController.current.myInput != InputController.InputType.KeyboardMouse && InputController.current.playerInput.item_A.buttonDown))
+			else if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Down || (InputController.current.myInput != 0 && InputController.current.playerInput.item_A.buttonDown))
 			{
 				if(!moved)
 				{
@@ -381,14 +381,14 @@ public class MenuStateEquipment : GameState {
 		else
 		{	
 			#region EquipMode Selection
-			if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || (InputController.current.myInput != InputController.InputType.KeyboardMouse && InputController.current.playerInput.item_D.buttonDown))
+			if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || (InputController.current.myInput != 0 && InputController.current.playerInput.item_D.buttonDown))
 			{
 				if(!moved)
 				{
 					SelectLeft();
 				}
 			}
-			else if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || (InputController.current.myInput != InputController.InputType.KeyboardMouse && InputController.current.playerInput.item_B.buttonDown))
+			else if(InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || (InputController.current.myInput != 0 && InputController.current.playerInput.item_B.buttonDown))
 			{
 				if(!moved)
 				{
@@ -1540,7 +1540,7 @@ public class MenuStateEquipment : GameState {
 				if(GameInfo.current.playerInventory.slots[i].data != null && GameInfo.current.playerInventory.slots[i].data.GetType() == typeof(AccesoryData))
 				{
 					AccesoryData whichObj = (AccesoryData)GameInfo.current.playerInventory.slots[i].data;
-					if(whichObj.type == AccesoryData.AccesoryType.CapeHead)
+					if(whichObj.type == AccesoryData.AccesoryType.Belt)
 					{
 						availableGear1.Add(whichObj);
 					}
@@ -1567,7 +1567,7 @@ public class MenuStateEquipment : GameState {
 					if(GameInfo.current.playerInventory.slots[i].data != null && GameInfo.current.playerInventory.slots[i].data.GetType() == typeof(WeaponItemData))
 					{
 						WeaponItemData whichObj = (WeaponItemData)GameInfo.current.playerInventory.slots[i].data;
-						if(whichObj.type == WeaponItemData.WeaponType.Axe)
+						if(whichObj.type == WeaponItemData.WeaponType.Spear)
 						{
 							availableWeapons.Add(whichObj);
 						}

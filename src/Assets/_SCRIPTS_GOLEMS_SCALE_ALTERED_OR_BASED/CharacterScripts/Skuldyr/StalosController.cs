@@ -212,7 +212,7 @@ public class StalosController: CharacterController
                 if (!quivaluinExpulsionActive)
                 {
                     //Check if animator commands that the character is performing an action, or if the character is already performing an action
-                    if (board.boardMode == BoardController.BoardMode.BattleMode)
+                    if (board.boardMode == BoardController.syncMode.Off)
                     {
                         moving.isPerformingAction = ((!animador.GetCurrentAnimatorStateInfo(0).IsName("IdleState") || animador.IsInTransition(0)) || moving.isMoving) && moving.controllableCharacter;
 
@@ -458,7 +458,7 @@ public class StalosController: CharacterController
 
             //INICIO Comprobaciones de si los objetivos de las habilidades son validos
             List<Pair<int, int>> firstEffectSkill = new List<Pair<int, int>>();
-            if (stats.equipedTokens[0] == Skill.SkillToken.NoToken)
+            if (stats.equipedTokens[0] == Skill.SkillToken.Peon)
             {
                 firstEffectSkill = this.skillSet.EffectLane(3, 0, false);
                 int targets = 0;
@@ -520,7 +520,7 @@ public class StalosController: CharacterController
             }
 
             List<Pair<int, int>> secondEffectSkill = new List<Pair<int, int>>();
-            if (stats.equipedTokens[0] == Skill.SkillToken.NoToken)
+            if (stats.equipedTokens[0] == Skill.SkillToken.Peon)
             {
                 secondEffectSkill = this.skillSet.EffectLane(2, 1, true);
                 int targets = 0;
@@ -569,7 +569,7 @@ public class StalosController: CharacterController
             }
 
             List<Pair<int, int>> thirdEffectSkill = new List<Pair<int, int>>();
-            if (stats.equipedTokens[0] == Skill.SkillToken.NoToken)
+            if (stats.equipedTokens[0] == Skill.SkillToken.Peon)
             {
                 thirdEffectSkill = this.skillSet.EffectFrontColumn(1, this.moving.facingRight);
                 if (this.moving.facingRight)
@@ -819,7 +819,7 @@ public class StalosController: CharacterController
                         }
                         if (moving.target.boss && (moving.target.tag == "Germaspora" || moving.target.tag == "Odritum" || moving.target.tag == "Sphrinx" || moving.target.tag == "Obbemex"))
                         {
-                            moving.AICharacterMoveToBossPosition();
+                            moving.AICharacterMoveToBossPosition(false);
                         }
                         else if (moving.target.boss && moving.target.tag == "Ivanquil")
                         {
@@ -835,13 +835,13 @@ public class StalosController: CharacterController
                             }
                             else
                             {
-                                moving.AICharacterMove();
+                                moving.AICharacterMove(false, true);
                             }
                             
                         }
                         else
                         {
-                            moving.AICharacterMove();
+                            moving.AICharacterMove(false, true);
                         }
                     }
                     else if (cdts.AttackCDT <= 0)

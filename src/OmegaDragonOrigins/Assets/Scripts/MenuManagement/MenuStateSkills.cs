@@ -244,28 +244,28 @@ public class MenuStateSkills : GameState
 
         if (!tokenMode)
         {
-            if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != InputController.MyInput.Default && InputController.current.playerInput.item_C.buttonDown)
+            if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown)
             {
                     if (!moved)
                     {
                         SelectUp();
                     }
             }
-            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != InputController.MyInput.Default && InputController.current.playerInput.item_A.buttonDown)
+            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != 0 && InputController.current.playerInput.item_A.buttonDown)
             {
                     if (!moved)
                     {
                         SelectDown();
                     }
             }
-            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || InputController.current.myInput != InputController.MyInput.Default && InputController.current.playerInput.item_D.buttonDown)
+            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || InputController.current.myInput != 0 && InputController.current.playerInput.item_D.buttonDown)
             {
                     if (!moved)
                     {
                         SelectLeft();
                     }
             }
-            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || InputController.current.myInput != InputController.MyInput.Default && InputController.current.playerInput.item_B.buttonDown)
+            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || InputController.current.myInput != 0 && InputController.current.playerInput.item_B.buttonDown)
             {
                     if (!moved)
                     {
@@ -397,14 +397,14 @@ public class MenuStateSkills : GameState
                 skillIsSet = true;
             }
 
-            if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || InputController.current.myInput != InputController.MyInput.Default && InputController.current.playerInput.item_D.buttonDown)
+            if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || InputController.current.myInput != 0 && InputController.current.playerInput.item_D.buttonDown)
             {
                 if (!moved)
                 {
                     SelectLeft();
                 }
             }
-            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || InputController.current.myInput != InputController.MyInput.Default && InputController.current.playerInput.item_B.buttonDown)
+            else if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || InputController.current.myInput != 0 && InputController.current.playerInput.item_B.buttonDown)
             {
                 if (!moved)
                 {
@@ -429,7 +429,7 @@ public class MenuStateSkills : GameState
                     UnequipToken(stats.equipedTokens[selectedSkill]);
                 }
 
-                AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.Click1], true);
+                AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.accept], true);
 
                 if (selectedSkill == 0 && stats.tree.unlockedSkills.branch0[0])
                 {
@@ -461,7 +461,7 @@ public class MenuStateSkills : GameState
                         EquipToken(stats.equipedTokens[selectedSkill]);
                     }
 
-                    AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.Click1], true);
+                    AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.accept], true);
 
                     wheels[selectedSkill].speed = 0;
 
@@ -480,7 +480,7 @@ public class MenuStateSkills : GameState
                 }
                 else
                 {
-                    AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.Error1], true);
+                    AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.cancel], true);
                     wheels[selectedSkill].speed = 0;
                 }
             }
@@ -491,7 +491,7 @@ public class MenuStateSkills : GameState
 
             if (!tokenMode)
             {
-                AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.Error1], true);
+                AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.cancel], true);
                 wheels[selectedSkill].speed = 0;
                 FSM.currentState.ChangeState(FSM.State.SubMenu);
                 availables[selectedSkill].enabled = false;
@@ -503,7 +503,7 @@ public class MenuStateSkills : GameState
                     EquipToken(stats.equipedTokens[selectedSkill]);
                 }
 
-                AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.Error1], true);
+                AudioController.current.audioPSW(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.cancel], true);
 
                 wheels[selectedSkill].speed = 0;
 
@@ -565,7 +565,7 @@ public class MenuStateSkills : GameState
 
         cooldown_ = cooldown;
 
-        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.OpenMenu], true);
+        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.menuON], true);
 
         if (showPassiveInfo)
         {
@@ -589,7 +589,7 @@ public class MenuStateSkills : GameState
 
         cooldown_ = cooldown;
 
-        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.OpenMenu], true);
+        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.menuON], true);
 
         if (showPassiveInfo)
         {
@@ -623,7 +623,7 @@ public class MenuStateSkills : GameState
             ShowPassiveInfo(showPassiveInfo);
         }
 
-        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.OpenMenu], true);
+        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.menuON], true);
         cooldown_ = cooldown;
     }
 
@@ -643,7 +643,7 @@ public class MenuStateSkills : GameState
             ShowPassiveInfo(showPassiveInfo);
         }
 
-        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.InterfaceAudio.OpenMenu], true);
+        AudioController.current.audioPS(AudioController.current.interfaceAudio[(int)AudioController.interfaceSFXe.menuON], true);
         cooldown_ = cooldown;
     }
 

@@ -54,7 +54,7 @@ public class GardenHeartController : CharacterController
                 }
                 
                 
-                if (board.boardMode == GameMode.CombatRound)
+                if (board.boardMode == BoardController.syncMode.Off)
                 {
                     cdts.cooldowns();
 

@@ -133,7 +133,7 @@ public class IvanquilController : CharacterController
             else
             {
                 
-                if (board.boardMode == GameMode.CombatRound)
+                if (board.boardMode == BoardController.syncMode.Off)
                 {
                     if (stats.hp < stats.hpMax * 0.75f)
                     {
@@ -596,7 +596,7 @@ public class IvanquilController : CharacterController
         portal.indexPortal = index;
         portal.teleport = true;           
         
-        while(portal.portalMode == IvanquilPortal.PortalActiveMode.Sucking || portal.portalMode == IvanquilPortal.PortalActiveMode.False)
+        while(portal.portalMode == IvanquilPortal.PortalActiveMode.Sucking || portal.portalMode == IvanquilPortal.PortalActiveMode.StandBy)
         {
             yield return null;
         }
@@ -604,7 +604,7 @@ public class IvanquilController : CharacterController
         target.moving.posY = newY;
         target.StartCoroutine(CharacterTeleportCoolDown(target));
 
-        while(portal.portalMode != IvanquilPortal.PortalActiveMode.False)
+        while(portal.portalMode != IvanquilPortal.PortalActiveMode.StandBy)
         {
             yield return null;
         }

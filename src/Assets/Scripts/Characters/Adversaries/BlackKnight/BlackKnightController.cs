@@ -72,7 +72,7 @@ public class BlackKnightController : CharacterController
             }
             else
             {
-                if (board.boardMode == Board.BoardModes.notFighting) //Fuera de combate
+                if (board.boardMode == BoardController.syncMode.Off) //Fuera de combate
                 {// cooldowns
                     cdts.cooldowns();
                     if ((stats.hp <= 0) && (moving.death))

@@ -174,7 +174,7 @@ public class MenuStateStatus : GameState
             moved = false;
         }
 
-        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != InputController.MyInputController.Player1 && InputController.current.playerInput.item_A.buttonDown)
+        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Down || InputController.current.myInput != 0 && InputController.current.playerInput.item_A.buttonDown)
         {
             if (!moved)
             {
@@ -182,7 +182,7 @@ public class MenuStateStatus : GameState
             }
         }
 
-        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != InputController.MyInputController.Player1 && InputController.current.playerInput.item_C.buttonDown)
+        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Up || InputController.current.myInput != 0 && InputController.current.playerInput.item_C.buttonDown)
         {
             if (!moved)
             {
@@ -190,7 +190,7 @@ public class MenuStateStatus : GameState
             }
         }
 
-        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || InputController.current.myInput != InputController.MyInputController.Player1 && InputController.current.playerInput.item_B.buttonDown)
+        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Right || InputController.current.myInput != 0 && InputController.current.playerInput.item_B.buttonDown)
         {
             if (!moved)
             {
@@ -198,7 +198,7 @@ public class MenuStateStatus : GameState
             }
         }
 
-        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || InputController.current.myInput != InputController.MyInputController.Player1 && InputController.current.playerInput.item_D.buttonDown)
+        if (InputController.current.playerInput.characterMovement == InputController.InputDirection.Left || InputController.current.myInput != 0 && InputController.current.playerInput.item_D.buttonDown)
         {
             if (!moved)
             {

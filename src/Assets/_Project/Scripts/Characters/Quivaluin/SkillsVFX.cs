@@ -73,7 +73,7 @@ public class SkillsVFX : MonoBehaviour
         }
     }
 
-    public GameObject InstantiateEffect(Transform target, GameObject go, bool keepParented, Vector3 offset)
+    public GameObject InstantiateEffect(Transform target, GameObject go, bool keepParented = true, Vector3 offset = default(Vector3))
     {
         GameObject currentGO =
             Instantiate(go, target.position, Quaternion.identity, target);

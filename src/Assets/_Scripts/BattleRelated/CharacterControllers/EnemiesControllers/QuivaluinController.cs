@@ -43,7 +43,7 @@ public class QuivaluinController : CharacterController
             else
             {
 
-                if (board.boardMode == Board.BoardMode.WaitingTurn)
+                if (board.boardMode == BoardController.syncMode.Off)
                 {
 
                     cdts.cooldowns();

@@ -46,7 +46,7 @@ public class LoruncController : CharacterController
                 Death();
                 cdts.RoundCDT = 1.5f;
             }
-            else if (board.boardMode == BoardController.BoardModes.InBattle)
+            else if (board.boardMode == BoardController.syncMode.Off)
             {
                 cdts.cooldowns();
 

@@ -1,0 +1,10 @@
+// Mantiene su objeto entre escenas.
+using UnityEngine;
+
+public class DontDestroy : MonoBehaviour
+{
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+}
