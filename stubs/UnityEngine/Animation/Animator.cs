@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Animator (Unity engine): keeps parameters (bool, int, float, trigger) and a current state.
 // There are no controller assets: the state is `defaultState` at first, then the one last Play()ed, or the one the last
-// trigger leads to through `triggerStates` (a trigger missing from the table makes its own name the state). As in Unity,
-// the change happens at the animator's update in the frame (after Update), not at the call.
+// trigger leads to through `triggerStates` (a trigger missing from the table makes its own name the state), or, from the
+// default state, the one a row without trigger leads to while its int parameter has its value (a bool counts as 1). As in
+// Unity, the change happens at the animator's update in the frame (after Update), not at the call. A state's animation
+// events call their function on the animator's object when the state's clock passes their time.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -10,7 +12,8 @@ namespace UnityEngine
 {
     public class Animator : Behaviour, ITickable
     {
-        // One row of the trigger table: `trigger` leads to `state`. Optional: after `duration` seconds in it, go to `then`.
+        // One row of the trigger table: `trigger` (or, without trigger, `parameter` == `value` in the default state) leads to
+        // `state`. Optional: after `duration` seconds in it, go to `then`; `events` are its animation events.
         [Serializable]
         public class StateLink
         {
@@ -18,6 +21,18 @@ namespace UnityEngine
             public string state = "";
             public float duration;
             public string then = "";
+            public string parameter = "";
+            public int value;
+            public StateEvent[] events = new StateEvent[0];
+        }
+
+        // An animation event: `function` (given `intParameter` if it takes an argument) at `time` seconds into the state.
+        [Serializable]
+        public class StateEvent
+        {
+            public float time;
+            public string function = "";
+            public int intParameter;
         }
 
         public StateLink[] triggerStates = new StateLink[0];
@@ -87,6 +102,8 @@ namespace UnityEngine
         void ITickable.Tick()
         {
             if (!isActiveAndEnabled) return;
+            float before = -1f;
+            StateLink byParameter = Current == (defaultState ?? "") ? ParameterLink() : null;
             if (pendingPlay != null)
             {
                 Enter(pendingPlay, null, 0f);
@@ -102,11 +119,45 @@ namespace UnityEngine
                     if (l != null && l.trigger == trigger) { link = l; break; }
                 Enter(link != null ? link.state : trigger, link, 0f);
             }
+            else if (byParameter != null)
+            {
+                Enter(byParameter.state, byParameter, 0f);
+            }
             else
             {
+                before = stateTime;
                 stateTime += Time.deltaTime * speed;
                 if (currentLink != null && currentLink.duration > 0f && !string.IsNullOrEmpty(currentLink.then) && stateTime >= currentLink.duration)
+                {
+                    FireEvents(currentLink, before, currentLink.duration);
                     Enter(currentLink.then, null, 0f);
+                    return;
+                }
+            }
+            FireEvents(currentLink, before, stateTime);
+        }
+
+        StateLink ParameterLink()
+        {
+            foreach (var l in triggerStates ?? new StateLink[0])
+                if (l != null && string.IsNullOrEmpty(l.trigger) && !string.IsNullOrEmpty(l.parameter)
+                    && (Ints.TryGetValue(l.parameter, out var i) ? i == l.value : Bools.TryGetValue(l.parameter, out var b) && b == (l.value == 1)))
+                    return l;
+            return null;
+        }
+
+        // Animation events whose time is in (from, to], sent to the scripts of this object as Unity does.
+        void FireEvents(StateLink link, float from, float to)
+        {
+            if (link?.events == null) return;
+            foreach (var e in link.events)
+            {
+                if (e == null || string.IsNullOrEmpty(e.function) || e.time <= from || e.time > to) continue;
+                foreach (var script in GetComponents<MonoBehaviour>())
+                {
+                    if (Messages.Find(script.GetType(), e.function, 0) != null) Messages.Send(script, e.function);
+                    else Messages.Send(script, e.function, e.intParameter);
+                }
             }
         }
     }

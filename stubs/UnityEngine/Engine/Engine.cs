@@ -83,14 +83,20 @@ namespace UnityEngine.StandIn
             Input.BeginFrame();
             if (pendingScene != null) { string s = pendingScene; pendingScene = null; SceneManager.DoLoad(s); }
 
-            var starting = new List<MonoBehaviour>(startQueue);
-            startQueue.Clear();
-            foreach (var mb in starting)
+            // As in Unity, behaviours created by a Start (objects it instantiates) start in the same frame, before Update.
+            for (bool startedAny = true; startedAny && startQueue.Count > 0; )
             {
-                if (!mb || mb.started) continue;
-                if (!mb.isActiveAndEnabled) { startQueue.Add(mb); continue; }
-                mb.started = true;
-                Messages.Send(mb, "Start");
+                startedAny = false;
+                var starting = new List<MonoBehaviour>(startQueue);
+                startQueue.Clear();
+                foreach (var mb in starting)
+                {
+                    if (!mb || mb.started) continue;
+                    if (!mb.isActiveAndEnabled) { startQueue.Add(mb); continue; }
+                    mb.started = true;
+                    startedAny = true;
+                    Messages.Send(mb, "Start");
+                }
             }
 
             foreach (var mb in Behaviours())

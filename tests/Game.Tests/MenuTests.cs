@@ -1,0 +1,272 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The pause wheel and its menus, driven through the FSM with keys (default bindings: arrows, Return = worldAction,
+// Backspace = worldSkill, Escape = gameMenu, M = worldMap).
+public class MenuTests : GameTest
+{
+    FSM fsm;
+    CharacterStats galina;
+    Inventory bag;
+    readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+
+    public MenuTests() { Application.logMessageReceived += Logged; }
+
+    void Logged(string text, string trace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error) errors.Add(text + "\n" + trace);
+    }
+
+    // Every menu path must run without an exception or an error logged by the engine.
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= Logged;
+        base.Dispose();
+        Assert.Empty(errors);
+    }
+
+    static T Item<T>(string path) where T : ItemData { return Resources.Load<T>("Scriptable_Objects/Items/" + path); }
+
+    static GameObject Go(string name, Transform parent, string tag = null)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        if (tag != null) go.tag = tag;
+        return go;
+    }
+
+    // Opens the game as the program does (its persistent objects from Resources), but in the node world of zone "TestZone",
+    // whose scene holds a grid of two nodes joined by a path (0,0 and 0,1 in front of it), the merchant Rory (three vitality
+    // catalysts) and the player object. Galina leads, on node 0,0.
+    void StartInWorld()
+    {
+        Engine.RegisterScene("TestZone", () =>
+        {
+            var container = new GameObject("SceneContainer").transform;
+            var grid = Go("Grid", container, "Grid");
+            grid.AddComponent<GridMap>();
+            grid.AddComponent<GridInfo>().gridDimensions = new IntVector3(1, 1, 2);
+            var layer = Go("GridLayer0", grid.transform).transform;
+            for (int z = 0; z < 2; z++)
+            {
+                var node = Go("Node_0_" + z, layer);
+                node.transform.position = new Vector3(0, 0, 4 * z);
+                node.AddComponent<WorldNode>().nodeEdges[(int)(z == 0 ? NodeDirection.Forward : NodeDirection.Back)].edgeType = NodeEdge.EdgeType.path;
+                var points = Go("Points", node.transform);
+                for (int p = 0; p < 3; p++) Go("P" + p, points.transform);
+            }
+            var rory = Go("Rory", Go("Merchants", container).transform).AddComponent<MerchantInfo>();
+            rory.merchantInventory = rory.gameObject.AddComponent<Inventory>();
+            rory.merchantInventory.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 3));
+            var player = Go("PlayingCharacterISO", container, "Player");
+            player.AddComponent<PCController>().galinaPrefab = (GameObject)Resources.Load("Characters/GalinaWorld");
+            player.AddComponent<Movement>();
+        });
+        Engine.BuildScene(() =>
+        {
+            foreach (var name in Program.PersistentRoot) Object.Instantiate(Resources.Load(name)).name = name;
+            fsm = GameObject.Find("GameMaster").GetComponent<FSM>();
+            fsm.activeState = fsm.GetComponent<NodeWorldState>();
+            fsm.current = FSM.State.NodeWorld;
+            var info = GameObject.Find("GameInfo").GetComponent<GameInfo>();
+            info.dungeonSceneName = "TestZone";
+            info.zoneLinkNodePosition = new IntVector3(0, 0, 0);
+            info.gameState = GameInfo.GameState.World;
+        });
+        SceneManager.LoadScene("TestZone");
+        Assert.True(Engine.RunUntil(() => SceneController.scene.sceneLoaded && GameInfo.current.node != null && !GameInfo.current.camIsMoving, 300));
+        galina = StatsGameObject.current.galinaStats;
+        bag = StatsGameObject.current.playerInventory;
+    }
+
+    static void Press(KeyCode key, int frames = 3)
+    {
+        InputFeed.Press(key);
+        Engine.Step(frames);
+    }
+
+    GameObject Screen(int i) { return fsm.screen[i]; }
+
+    // Opens the wheel from the node world and turns it to the menu at `index` (0 status ... 7 equipment), the shorter way.
+    void OpenMenu(int index)
+    {
+        Press(KeyCode.Escape, 20);
+        KeyCode turn = index <= 4 ? KeyCode.DownArrow : KeyCode.UpArrow;
+        for (int i = 0; i < (index <= 4 ? index : 8 - index); i++) Press(turn, 30);
+        Press(KeyCode.Return);
+    }
+
+    static int Count(Inventory inventory, ItemData item)
+    {
+        int n = 0;
+        foreach (var slot in inventory.slots) if (slot.data == item) n += slot.currentAmount;
+        return n;
+    }
+
+    // Escape in the node world opens the pause wheel; Up turns it to the equipment and Return opens it.
+    [Fact]
+    public void WheelOpensAndTurnsToAMenu()
+    {
+        StartInWorld();
+        Assert.Equal(FSM.State.NodeWorld, fsm.current);
+
+        Press(KeyCode.Escape, 20);
+        Assert.Equal(FSM.State.SubMenu, fsm.current);
+        Assert.True(Screen(1).activeSelf);
+
+        Press(KeyCode.UpArrow, 30);
+        Assert.Equal(7, fsm.GetComponent<MenuStateSubMenu>().menuIndex);
+
+        Press(KeyCode.Return);
+        Assert.Equal(FSM.State.Equipment, fsm.current);
+        Assert.True(Screen(1).transform.Find("Equipment").gameObject.activeSelf);
+    }
+
+    // In the inventory, the map key uses the catalyst under the cursor on the party leader: Galina heals 30% of her
+    // maximum health and one catalyst is gone.
+    [Fact]
+    public void InventoryUsesACatalystOnTheLeader()
+    {
+        StartInWorld();
+        var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
+        bag.slots.Add(new InventorySlot(vitality, 15, 2));
+        galina.hp = 10;
+
+        OpenMenu(6);
+        Assert.Equal(FSM.State.Inventory, fsm.current);
+
+        Press(KeyCode.M);
+        Assert.Equal(10 + Mathf.FloorToInt(galina.hpMax * 0.3f), galina.hp);
+        Assert.Equal(1, Count(bag, vitality));
+    }
+
+    // In the equipment menu, Return on the weapon row lists Galina's sickles in the bag and Return again equips the
+    // first: the new sickle leaves the bag, the old one goes back into it and her aim follows the new weapon.
+    [Fact]
+    public void EquipmentSwapsGalinasWeapon()
+    {
+        StartInWorld();
+        var oldSickle = Item<WeaponItemData>("Weapons/GalinaSickle");
+        var newSickle = Item<WeaponItemData>("Weapons/GalinaSickleMoon");
+        galina.EquipWeapon(oldSickle);
+        bag.slots.Add(new InventorySlot(newSickle));
+        int aim = galina.aim;
+
+        OpenMenu(7);
+        Assert.Equal(FSM.State.Equipment, fsm.current);
+        Press(KeyCode.Return);
+        Assert.True(fsm.GetComponent<MenuStateEquipment>().equipMode);
+        Press(KeyCode.Return);
+
+        Assert.Same(newSickle, galina.equipedWeapon);
+        Assert.Equal(aim + newSickle.aim, galina.tempStats.aim);
+        Assert.Equal(0, Count(bag, newSickle));
+        Assert.Equal(1, Count(bag, oldSickle));
+    }
+
+    // Trading with Rory (event_Commerce): the ore goes to the exchange (Return), the cursor crosses to the merchant's
+    // side (Left) and takes a catalyst (Return); Escape asks to confirm and Return closes the deal: the ore leaves the
+    // bag, the catalyst moves from the merchant to the bag. Backspace and Return leave the shop.
+    [Fact]
+    public void CommerceTradesOreForACatalyst()
+    {
+        StartInWorld();
+        var ore = Item<MineralData>("Materials/CopperOre");
+        var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
+        bag.slots.Add(new InventorySlot(ore, 15, 2));
+        var merchant = GameObject.Find("Rory").GetComponent<MerchantInfo>().merchantInventory;
+
+        var shop = ScriptableObject.CreateInstance<event_Commerce>();
+        shop.merchant = "Rory";
+        shop.Execute();
+        Engine.Step(2);
+        Assert.Equal(FSM.State.Commerce, fsm.current);
+
+        Press(KeyCode.Return);
+        Press(KeyCode.LeftArrow, 15);
+        Press(KeyCode.Return);
+        Press(KeyCode.Escape);
+        Assert.NotNull(GameObject.Find("QuitConfirmCommerce(Clone)"));
+        Press(KeyCode.Return);
+
+        Assert.Equal(1, Count(bag, ore));
+        Assert.Equal(1, Count(bag, vitality));
+        Assert.Equal(2, Count(merchant, vitality));
+
+        Press(KeyCode.Backspace);
+        Press(KeyCode.Return);
+        Assert.Equal(FSM.State.NodeWorld, fsm.current);
+    }
+
+    // Saving at a save point (MenuStateSave with saving on) to slot 0 writes Saves/savedGame0.dat; after the party walks
+    // to the next node, is hurt and loses its catalysts, loading slot 0 from the wheel reloads the zone with the party
+    // back on its node, with its health and its bag.
+    [Fact]
+    public void SaveToASlotAndLoadItBack()
+    {
+        StartInWorld();
+        var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
+        bag.slots.Add(new InventorySlot(vitality, 15, 2));
+        galina.hp = 31;
+
+        fsm.GetComponent<MenuStateSave>().saving = true;
+        fsm.ChangeState(FSM.State.SaveLoad);
+        Press(KeyCode.Return);
+        Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/Saves/savedGame0.dat"));
+        Assert.Equal(FSM.State.NodeWorld, fsm.current);
+
+        Press(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => !GameInfo.current.isCharacterMoving && !GameInfo.current.camIsMoving, 600));
+        Assert.Equal(new IntVector3(0, 0, 1), GameInfo.current.node.positionIndex);
+        galina.hp = 3;
+        bag.slots.Clear();
+
+        OpenMenu(2);
+        Assert.Equal(FSM.State.SaveLoad, fsm.current);
+        Assert.NotEqual("", Screen(5).transform.Find("Wraper/SaveFile0/Background/TimeDisplay").GetComponent<Text>().text);
+        Assert.Equal("", Screen(5).transform.Find("Wraper/SaveFile1/Background/TimeDisplay").GetComponent<Text>().text);
+        int loads = GameInfo.current.index;
+        Press(KeyCode.Return);
+        Assert.True(Engine.RunUntil(() => GameInfo.current.index > loads && SceneController.scene.sceneLoaded, 600));
+
+        Assert.Equal(FSM.State.NodeWorld, fsm.current);
+        Assert.Equal(new IntVector3(0, 0, 0), GameInfo.current.node.positionIndex);
+        Assert.Equal(31, galina.hp);
+        Assert.Equal(2, Count(bag, vitality));
+    }
+
+    // Options, video tab: the quality row (two Down) is changed with Return, Left, Return and applied with Escape and
+    // Return; audio tab: the general volume slider (Return on its row) goes down with Left. Both land in PlayerPrefs.
+    [Fact]
+    public void OptionsSaveGraphicsAndVolumeInPlayerPrefs()
+    {
+        StartInWorld();
+        QualitySettings.SetQualityLevel(3);
+        OpenMenu(4);
+        Assert.Equal(FSM.State.Options, fsm.current);
+
+        Press(KeyCode.Return);
+        Press(KeyCode.DownArrow, 12);
+        Press(KeyCode.DownArrow, 12);
+        Press(KeyCode.Return, 12);
+        Press(KeyCode.LeftArrow, 12);
+        Press(KeyCode.Return, 12);
+        Press(KeyCode.Escape, 12);
+        Press(KeyCode.Return, 12);
+        Assert.Equal(2, PlayerPrefs.GetInt("QualityLevelValue"));
+        Assert.Equal(2, QualitySettings.GetQualityLevel());
+
+        Press(KeyCode.Backspace, 12);
+        Press(KeyCode.DownArrow, 12);
+        Press(KeyCode.Return, 12);
+        Assert.False(PlayerPrefs.HasKey("GeneralMixerVolume"));
+        Press(KeyCode.Return, 12);
+        for (int i = 0; i < 10; i++) Press(KeyCode.LeftArrow, 1);
+        Assert.True(PlayerPrefs.HasKey("GeneralMixerVolume"));
+        Assert.True(PlayerPrefs.GetFloat("GeneralMixerVolume") < 0);
+    }
+}
