@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AI.NavMeshAgent (Unity engine): a positioned mover without a navmesh. Warp places it (and drops
-// its path); SetDestination walks its transform there in a straight line at `speed` units a second, one step a frame,
-// facing the way it goes.
+// its path, as disabling it does); SetDestination walks its transform there in a straight line at `speed` units a second,
+// one step a frame, facing the way it goes.
 using System;
 using UnityEngine.StandIn;
 
@@ -43,7 +43,8 @@ namespace UnityEngine.AI
         void ITickable.Tick()
         {
             if (!pathSet) { Engine.RemoveTickable(this); return; }
-            if (isStopped || !isActiveAndEnabled) return;
+            if (!isActiveAndEnabled) { pathSet = false; return; } // as Unity: a disabled agent drops its path
+            if (isStopped) return;
             var pos = transform.position;
             var offset = target - pos;
             float distance = offset.magnitude;

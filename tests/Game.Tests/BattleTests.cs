@@ -1,97 +1,38 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
 // Battle: a world node's Event_Combat opens the battle board (NewBattle3D) with Berani against a Melkonet; turns run until
 // the enemy falls and the game is back in the node world. Also the damage rule, an enemy's AI skill and an altered state.
-public class BattleTests : GameTest
+public class BattleTests : TestWorld
 {
-    readonly List<string> errors = new List<string>();
+    BoardController board;
+    CharacterController berani, melkonet;
 
-    public BattleTests() { Application.logMessageReceived += OnLog; }
-
-    void OnLog(string text, string trace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error) errors.Add(text + "\n" + trace);
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    // A zone of two nodes as its scene holds them (SceneContainer, the Tag "Grid" object with GridLayer0/Node_0_z and their
-    // standing points, PlayingCharacterISO), the second node's event being the fight; the game opened as the program does
-    // (persistent objects from Resources) with Berani leading, in the node world on the first node.
-    static WorldNode StartOnZone(Event_Combat combat)
-    {
-        WorldNode fightNode = null;
-        Engine.RegisterScene("Zone", () =>
-        {
-            var container = new GameObject("SceneContainer").transform;
-            var grid = new GameObject("Grid", typeof(GridMap), typeof(GridInfo)) { tag = "Grid" };
-            grid.transform.SetParent(container);
-            grid.GetComponent<GridInfo>().gridDimensions = new IntVector3(1, 1, 2);
-            var layer = new GameObject("GridLayer0").transform;
-            layer.SetParent(grid.transform);
-            for (int z = 0; z < 2; z++)
-            {
-                var node = new GameObject("Node_0_" + z, typeof(WorldNode));
-                node.transform.SetParent(layer);
-                node.transform.position = new Vector3(0, 0, 4 * z);
-                var points = new GameObject("Points").transform;
-                points.SetParent(node.transform, false);
-                for (int p = 0; p < 3; p++) new GameObject("P" + p).transform.SetParent(points, false);
-                fightNode = node.GetComponent<WorldNode>();
-            }
-            var from = layer.Find("Node_0_0").GetComponent<WorldNode>();
-            from.nodeEdges[(int)NodeDirection.Forward].edgeType = fightNode.nodeEdges[(int)NodeDirection.Back].edgeType = NodeEdge.EdgeType.path;
-            fightNode.myEvents.Add(combat);
-            var player = new GameObject("PlayingCharacterISO", typeof(PCController), typeof(Movement)) { tag = "Player" };
-            player.transform.SetParent(container);
-            player.GetComponent<PCController>().beraniPrefab = (GameObject)Resources.Load("Characters/BeraniWorld");
-        });
-        Engine.BuildScene(() =>
-        {
-            foreach (var name in Program.PersistentRoot) UnityEngine.Object.Instantiate(Resources.Load(name)).name = name;
-            var master = GameObject.Find("GameMaster").GetComponent<FSM>();
-            master.activeState = master.GetComponent<NodeWorldState>();
-            master.current = FSM.State.NodeWorld;
-            var info = GameObject.Find("GameInfo").GetComponent<GameInfo>();
-            info.dungeonSceneName = "Zone";
-            info.zoneLinkNodePosition = new IntVector3(0, 0, 0);
-            info.currentParty = new PartyController("Berani");
-        });
-        SceneManager.LoadScene("Zone");
-        Assert.True(Engine.RunUntil(() => SceneController.scene.sceneLoaded && GameInfo.current.node != null, 30));
-        return fightNode;
-    }
-
-    static Event_Combat MelkonetFight()
-    {
-        var combat = ScriptableObject.CreateInstance<Event_Combat>();
-        combat.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
-        combat.numberOfEnemies = 1;
-        combat.initialPosition = Event_Combat.battlePosition.Left;
-        return combat;
-    }
-
-    // The party steps onto the fight's node, whose event opens the battle board; returns the board once it has spawned
-    // the characters.
-    BoardController StartBattle()
+    // A new game with Berani alone, on the first of two nodes whose second holds the fight against a Melkonet; the party
+    // steps onto it, whose event opens the battle board, which spawns the characters.
+    void StartBattle()
     {
         UnityEngine.Random.InitState(3);
-        var fightNode = StartOnZone(MelkonetFight());
-        Engine.Step(5);
+        var zone = new Zone("Zone", 1, 2, z =>
+        {
+            z.Path(0, 0, NodeDirection.Forward);
+            z[0, 1].myEvents.Add(Asset<Event_Combat>(c =>
+            {
+                c.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
+                c.numberOfEnemies = 1;
+                c.initialPosition = Event_Combat.battlePosition.Left;
+            }));
+        });
+        NewGame("Berani", zone);
         InputFeed.Press(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => FSM.currentState.current == FSM.State.Battle, 600));
-        Assert.Same(fightNode, GameInfo.current.node);
+        StepUntil(() => State == FSM.State.Battle);
+        Assert.Same(zone[0, 1], Here);
         Engine.Step();
-        return BoardController.currentBoard;
+        board = BoardController.currentBoard;
+        (berani, melkonet) = (board.activeAllies[0], board.activeEnemies[0]);
     }
 
     // Presses the key that brings the party member to the enemy, or the attack key towards it when it is in reach.
@@ -108,32 +49,30 @@ public class BattleTests : GameTest
     [Fact]
     public void BattleRunsUntilTheEnemyFallsAndReturnsToTheNodeWorld()
     {
-        var board = StartBattle();
-        var berani = board.activeAllies[0];
-        var melkonet = board.activeEnemies[0];
+        StartBattle();
         Assert.Equal(("Berani", "Melkonet", 1, 3), (berani.tag, melkonet.tag, berani.moving.posX, berani.moving.posY));
 
-        Assert.True(Engine.RunUntil(() =>
+        StepUntil(() =>
         {
             if (melkonet.moving.death) return true;
             if (Time.frameCount % 10 == 0) PlayTurn(berani, melkonet);
             return false;
-        }, 6000));
+        }, 6000);
         Assert.Equal((0, 0f), (board.numEnemy, melkonet.stats.hp));
         Assert.True(board.GCP.hitsExec > 0);
         Assert.True(berani.stats.hp < berani.stats.hpMax);
         Engine.Step();
         Assert.True(board.GCP.victoryMode);
 
-        Assert.True(Engine.RunUntil(() => FSM.currentState.current == FSM.State.NodeWorld, 1200));
+        StepUntil(() => State == FSM.State.NodeWorld, 1200);
         Engine.Step();
         Assert.Equal(GameInfo.GameState.World, GameInfo.current.gameState);
         Assert.Null(GameObject.Find("NewBattle3D(Clone)"));
-        Assert.True(GameInfo.current.node.myExecutedEvents[0]);
+        Assert.True(Here.myExecutedEvents[0]);
         Assert.False(NodeEventController.eventController.executingEvent);
         var leader = GameObject.Find("BeraniWorld(Clone)").transform;
-        Assert.True(Vector3.Distance(leader.position, GameInfo.current.node.transform.Find("Points/P0").position) < 0.05f);
-        Assert.Empty(errors);
+        Assert.True(Vector3.Distance(leader.position, Here.transform.Find("Points/P0").position) < 0.05f);
+        AssertNoErrors();
     }
 
     // A hit is attack + weapon - defence, times the matrix of the defender's strength against the attack's type
@@ -141,9 +80,7 @@ public class BattleTests : GameTest
     [Fact]
     public void DamageFollowsDefenceAgainstTheTypeCriticalsAndMisses()
     {
-        var board = StartBattle();
-        var berani = board.activeAllies[0];
-        var melkonet = board.activeEnemies[0];
+        StartBattle();
         melkonet.stats.tempStats.attack = 21;
         melkonet.stats.weaponMin = melkonet.stats.weaponMax = 4;
         Assert.Equal((9, CharacterStats.DamageTypes.piercing), (berani.stats.tempStats.defense, melkonet.stats.attackType));
@@ -165,7 +102,7 @@ public class BattleTests : GameTest
         Assert.Equal(0, board.GCP.missExec);
         Assert.Equal(0f, Hit(CharacterStats.DamageStrengths.Weak, 0, 100));
         Assert.Equal(1, board.GCP.missExec);
-        Assert.Empty(errors);
+        AssertNoErrors();
     }
 
     // Left alone, the Melkonet comes next to Berani and, once its cooldown allows, chooses its charged sting: skill damage
@@ -173,29 +110,25 @@ public class BattleTests : GameTest
     [Fact]
     public void EnemyAIChoosesAndUsesItsSkill()
     {
-        var board = StartBattle();
-        var berani = board.activeAllies[0];
-        var melkonet = board.activeEnemies[0];
+        StartBattle();
         var conds = StatsGameObject.current.beraniConds;
         bool stung = false;
-        Assert.True(Engine.RunUntil(() =>
+        StepUntil(() =>
         {
             stung |= melkonet.animador.GetCurrentAnimatorStateInfo(0).IsName("MelkonetChargedSting");
             return conds.poison != null;
-        }, 1800));
+        }, 1800);
         Assert.True(stung);
         Assert.Equal(0, melkonet.CalculateDistance(berani));   // side by side
         Assert.True(berani.stats.hp < berani.stats.hpMax);
-        Assert.Empty(errors);
+        AssertNoErrors();
     }
 
     // An altered state from a tile effect changes the character's current values for its time, then wears off.
     [Fact]
     public void AlteredStateAppliesAndWearsOff()
     {
-        var board = StartBattle();
-        var berani = board.activeAllies[0];
-        var melkonet = board.activeEnemies[0];
+        StartBattle();
         var conds = StatsGameObject.current.beraniConds;
         board.tileEffect(berani.moving.posX, berani.moving.posY, melkonet, CharacterConds.enumsStatus.weakness, 4, 0, 2f);
         Assert.NotNull(conds.weak);
@@ -205,6 +138,6 @@ public class BattleTests : GameTest
         Engine.Step(40);
         Assert.Null(conds.weak);
         Assert.Equal(9, berani.stats.tempStats.defense);
-        Assert.Empty(errors);
+        AssertNoErrors();
     }
 }

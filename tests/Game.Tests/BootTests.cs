@@ -1,24 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 // The start: the persistent root from Resources (player's own Boot), FSM in the start state, the title screen's first input.
-public class BootTests : GameTest
+public class BootTests : TestWorld
 {
-    readonly List<string> log = new List<string>();
-
-    public BootTests() { Application.logMessageReceived += Log; }
-
-    void Log(string text, string trace, LogType type) { log.Add(type + ": " + text); }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= Log;
-        base.Dispose();
-    }
-
     // Every persistent object is created, every Awake runs before FSM.Start enters the start state, which asks for the title
     // scene (missing here, as a scene not in the build), and the boot chain's scene load ends with the language set (the one
     // chosen in an earlier run).
@@ -26,11 +12,10 @@ public class BootTests : GameTest
     public void BootEntersTheStartStateAndAsksForTheTitleScene()
     {
         PlayerPrefs.SetInt("languajeSet", 3);
-        Program.Boot();
-        Engine.Step();
+        Boot();
 
         Assert.IsType<GameStateStartGame>(FSM.currentState.activeState);
-        Assert.Equal(FSM.State.Start, FSM.currentState.current);
+        Assert.Equal(FSM.State.Start, State);
         Assert.True(FSM.currentState.started);
         Assert.All(FSM.currentState.screen, s => Assert.False(s.activeSelf));
         Assert.NotNull(GameInfo.current);
@@ -51,46 +36,13 @@ public class BootTests : GameTest
         Assert.StartsWith("Error: Scene 'PressStart' couldn't be loaded", Assert.Single(problems));
     }
 
-    // The title scene as it holds what GameStateStartGame.GetButtons looks up.
-    static void PressStartScene()
-    {
-        GameObject Add(string name, Transform parent, params System.Type[] types)
-        {
-            var go = new GameObject(name, types);
-            if (parent != null) go.transform.SetParent(parent);
-            return go;
-        }
-        var canvas = Add("Canvas", null, typeof(Canvas)).transform;
-        Add("MenuStart", canvas);
-        Add("BackgroundImage", canvas, typeof(Image));
-        Add("Comenzar", canvas, typeof(Animator));
-        var helpers = Add("Helpers", canvas).transform;
-        for (int i = 0; i < 2; i++) Add("Text", Add("Image (" + i + ")", helpers, typeof(Image)).transform, typeof(Text));
-        var menus = new Dictionary<string, string[]>
-        {
-            { "MenuPpal", new[] { "NewGame", "LoadGame", "Options", "Options2", "Quit" } },
-            { "MenuLang", new[] { "LangSelector", "VideoSelector", "SubtitlesSelector", "Lang", "Video", "Subtitles" } },
-        };
-        foreach (var menu in menus)
-        {
-            var m = Add(menu.Key, canvas).transform;
-            foreach (var b in menu.Value)
-            {
-                var button = Add(b, m, typeof(Animator), typeof(Text)).transform;
-                Add("Cursor", button, typeof(Image));
-                Add("Line", button, typeof(Image));
-            }
-        }
-    }
-
     // On the title scene any key opens the main menu on "new game"; Down moves the cursor to "load game", Up back; new game
     // fades to black, then enters the world state and asks for the start zone.
     [Fact]
     public void AnyKeyOnTheTitleOpensTheMainMenuAndNewGameGoesToTheStartZone()
     {
-        Engine.RegisterScene("PressStart", PressStartScene);
-        Program.Boot();
-        Engine.Step(2);
+        Engine.RegisterScene("PressStart", TitleScene);
+        Boot(2);
         var title = FSM.currentState.GetComponent<GameStateStartGame>();
         Assert.False(title.startMenu);
         Assert.False(title.buttons[0].activeSelf);
@@ -103,7 +55,7 @@ public class BootTests : GameTest
         Assert.False(title.buttons[5].activeSelf);
 
         Engine.Step(10);
-        Assert.Equal(LocalizedText.LocalizeCode("MN_OK"), title.buttons[0].transform.parent.parent.Find("Helpers/Image (0)/Text").GetComponent<Text>().text);
+        Assert.Equal(LocalizedText.LocalizeCode("MN_OK"), TextAt(title.buttons[0].transform.parent.parent, "Helpers/Image (0)/Text"));
         InputFeed.Press(KeyCode.DownArrow);
         Engine.Step(2);
         Assert.Equal(1, title.index);
@@ -115,10 +67,10 @@ public class BootTests : GameTest
         Engine.Step(10);
         InputFeed.Press(KeyCode.Return);
         Engine.Step(10);
-        Assert.Equal((0, FSM.State.Start), (title.index, FSM.currentState.current));
+        Assert.Equal((0, FSM.State.Start), (title.index, State));
         Assert.True(title.fades.GetCurrentAnimatorStateInfo(0).IsName("cameraBlack"));
         Engine.Step(60);
-        Assert.Equal(FSM.State.NodeWorld, FSM.currentState.current);
+        Assert.Equal(FSM.State.NodeWorld, State);
         Assert.Equal(-1, GameInfo.current.loadFile);
         Assert.Contains(log, l => l.StartsWith("Error: Scene 'EntradaRuinosa' couldn't be loaded"));
         Assert.DoesNotContain(log, l => l.StartsWith("Exception"));

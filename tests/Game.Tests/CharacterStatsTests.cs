@@ -6,59 +6,44 @@ using UnityEngine.Audio;
 using Xunit;
 
 // CharacterStats: a party member's stats from its level tree and equipment, the damage-strength rule, and the save/load chain.
-public class CharacterStatsTests : GameTest
+public class CharacterStatsTests : TestWorld
 {
-    static LevelNode Levels()
+    static LevelNode Levels() => Asset<LevelNode>(l => l.myNodes = new List<LevelNode.Node>
     {
-        var levels = ScriptableObject.CreateInstance<LevelNode>();
-        levels.myNodes = new List<LevelNode.Node>
-        {
-            new LevelNode.Node { hpMax = 100, attack = 10, defense = 8, technique = 6, speed = 5, critical = 3, RT_concentration = 2, RT_echo = 1.5f },
-            new LevelNode.Node { hpMax = 20, attack = 2, defense = 1, unlockUltimate = true },
-        };
-        return levels;
-    }
+        new LevelNode.Node { hpMax = 100, attack = 10, defense = 8, technique = 6, speed = 5, critical = 3, RT_concentration = 2, RT_echo = 1.5f },
+        new LevelNode.Node { hpMax = 20, attack = 2, defense = 1, unlockUltimate = true },
+    });
 
-    static WeaponItemData Spear()
+    static WeaponItemData Spear() => Asset<WeaponItemData>(w =>
     {
-        var spear = ScriptableObject.CreateInstance<WeaponItemData>();
-        spear.name = "LanzaDeHueso";
-        spear.damageMin = 4; spear.damageMax = 9; spear.aim = 15;
-        spear.damageType = CharacterStats.DamageTypes.piercing;
-        return spear;
-    }
+        w.name = "LanzaDeHueso";
+        w.damageMin = 4; w.damageMax = 9; w.aim = 15;
+        w.damageType = CharacterStats.DamageTypes.piercing;
+    });
 
-    static AccesoryData Gear(string name, int attack, int defense, bool strongToBlunt)
+    static AccesoryData Gear(string name, int attack, int defense, bool strongToBlunt) => Asset<AccesoryData>(g =>
     {
-        var gear = ScriptableObject.CreateInstance<AccesoryData>();
-        gear.name = name;
-        gear.attackModifier = attack; gear.defenseModifier = defense;
-        gear.bluntModifierActive = strongToBlunt; gear.bluntModifier = CharacterStats.DamageStrengths.Strong;
-        return gear;
-    }
+        g.name = name;
+        g.attackModifier = attack; g.defenseModifier = defense;
+        g.bluntModifierActive = strongToBlunt; g.bluntModifier = CharacterStats.DamageStrengths.Strong;
+    });
 
     // The persistent GameStats object: PJStats/GSGalina, GSStalos, GSBerani and the two inventories; its Awake inits the stats.
-    static StatsGameObject GameStats()
+    static StatsGameObject GameStats() => Spawn<StatsGameObject>("GameStats", root =>
     {
-        var root = new GameObject("GameStats");
-        root.SetActive(false);
-        var pj = new GameObject("PJStats");
-        pj.transform.SetParent(root.transform);
+        var pj = Child(root.transform, "PJStats").transform;
         foreach (var member in new[] { "Galina", "Stalos", "Berani" })
         {
-            var go = new GameObject("GS" + member) { tag = member };
-            go.transform.SetParent(pj.transform);
+            var go = Child(pj, "GS" + member);
+            go.tag = member;
             var stats = go.AddComponent<CharacterStats>();
             stats.myNodesList = Levels();
             stats.aim = 70;
             stats.defendType.blunt = CharacterStats.DamageStrengths.Weak;
         }
         foreach (var bag in new[] { "PlayerInventory", "PlayerBattleItems" })
-            new GameObject(bag, typeof(Inventory)).transform.SetParent(pj.transform);
-        var gameStats = root.AddComponent<StatsGameObject>();
-        root.SetActive(true);
-        return gameStats;
-    }
+            Child(pj, bag, typeof(Inventory));
+    });
 
     // A party member starts with the first level's stats; weapon, armour and accessory add to the current values, the armour
     // changes the resistance it names and gives the own one back when it is replaced; a new level adds under the equipment.
@@ -98,33 +83,15 @@ public class CharacterStatsTests : GameTest
         Assert.Equal(CharacterStats.DamageStrengths.Neutral, enemy.defendType.GetDefendStrength(CharacterStats.DamageTypes.none));
     }
 
-    static T Inactive<T>(string name, Action<T> set) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        set(c);
-        go.SetActive(true);
-        return c;
-    }
-
     // The persistent objects the save and load chains go through, with what they read.
     static void PersistentRoot(params ItemData[] items)
     {
-        var general = new GameObject("GeneralVariables", typeof(ArtisticVariablesController), typeof(BestdiaryController), typeof(InventoryItems_Variables));
-        general.GetComponent<InventoryItems_Variables>().items = items;
-        var grid = new GameObject("GridLayer0");
-        var node = new GameObject("Node_2_3");
-        node.transform.SetParent(grid.transform);
-        var gameInfo = Inactive<GameInfo>("GameInfo", g => { g.currentParty = new PartyController("Galina", "Stalos", "Berani"); g.dungeonSceneName = "EntradaRuinosa"; });
-        gameInfo.node = node.AddComponent<WorldNode>();
-        var master = Inactive<FSM>("GameMaster", f => f.gameObject.AddComponent<DialogueManager>());
+        Child(null, "GeneralVariables", typeof(ArtisticVariablesController), typeof(BestdiaryController), typeof(InventoryItems_Variables))
+            .GetComponent<InventoryItems_Variables>().items = items;
+        var master = SaveRoot().dm.gameObject.AddComponent<FSM>();
         master.activeState = master.gameObject.AddComponent<NodeWorldState>();
-        gameInfo.dm = master.GetComponent<DialogueManager>();
-        new GameObject("SceneController", typeof(SceneController)).GetComponent<SceneController>().sceneLoaded = true;
-        var camera = new GameObject("cam_World", typeof(Camera));
-        Inactive<MainCameraController>("CameraSystem", m => m.cam_World = camera.transform);
-        Inactive<AudioController>("GameAudio", a =>
+        Spawn<MainCameraController>("CameraSystem", m => m.cam_World = Child(null, "cam_World", typeof(Camera)).transform);
+        Spawn<AudioController>("GameAudio", a =>
         {
             var sources = new GameObject("Music");
             for (int i = 0; i < 20; i++) sources.AddComponent<AudioSource>();

@@ -1,27 +1,12 @@
-using System;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 // Conversations in the node world: an Event_Dialogue on a node starts its Chat-Mapper conversation (loaded by DialogueManager
 // in the scene-load chain) in the Dialogue state; lines are typed out in the player's language, the player continues, picks
 // an option or skips, the lines' actions run through NarrativeAction, and the end gives the node world back.
-public class DialogueTests : GameTest
+public class DialogueTests : TestWorld
 {
-    public DialogueTests() { ClearGameEvents(); }
-    public override void Dispose() { base.Dispose(); ClearGameEvents(); }
-
-    // Every Awake wires the game's static events again; a fresh start has none of the objects of the tests before.
-    static void ClearGameEvents()
-    {
-        foreach (var type in typeof(DialogueManager).Assembly.GetTypes())
-            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
-    }
-
     // Lorunc asks; a group offers two answers; the second runs the action KnownDivider, then Lorunc says his name.
     const string Xml = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <ChatMapperProject>
@@ -91,80 +76,29 @@ public class DialogueTests : GameTest
 </ChatMapperProject>";
 
     Event_Dialogue dialogueEvent;
-    WorldNode start, talkNode;
-
-    // The persistent objects from Resources, then a new game into a zone of two nodes whose second holds the conversation
-    // (its Grid carries the zone's NarrativeAction); the player chose Spanish in the language menu.
-    void NewGame(bool skippable)
-    {
-        Engine.RegisterScene("Zone", () =>
-        {
-            var container = new GameObject("SceneContainer").transform;
-            var grid = new GameObject("Grid", typeof(GridMap), typeof(GridInfo), typeof(NarrativeAction)) { tag = "Grid" };
-            grid.transform.SetParent(container);
-            grid.GetComponent<GridInfo>().gridDimensions = new IntVector3(1, 1, 2);
-            var layer = new GameObject("GridLayer0").transform;
-            layer.SetParent(grid.transform);
-            for (int z = 0; z < 2; z++)
-            {
-                var node = new GameObject("Node_0_" + z, typeof(WorldNode));
-                node.transform.SetParent(layer);
-                node.transform.position = new Vector3(0, 0, 4 * z);
-                var points = new GameObject("Points").transform;
-                points.SetParent(node.transform);
-                points.localPosition = Vector3.zero;
-                for (int p = 0; p < 3; p++) new GameObject("P" + p).transform.SetParent(points, false);
-            }
-            start = layer.Find("Node_0_0").GetComponent<WorldNode>();
-            talkNode = layer.Find("Node_0_1").GetComponent<WorldNode>();
-            start.nodeEdges[(int)NodeDirection.Forward].edgeType = NodeEdge.EdgeType.path;
-            talkNode.nodeEdges[(int)NodeDirection.Back].edgeType = NodeEdge.EdgeType.path;
-            dialogueEvent = ScriptableObject.CreateInstance<Event_Dialogue>();
-            dialogueEvent.dialogueFile = new TextAsset(Xml) { name = "Test" };
-            dialogueEvent.skippable = skippable;
-            talkNode.myEvents.Add(dialogueEvent);
-            var player = new GameObject("PlayingCharacterISO", typeof(PCController), typeof(Movement)) { tag = "Player" };
-            player.transform.SetParent(container);
-            player.GetComponent<PCController>().galinaPrefab = (GameObject)Resources.Load("Characters/GalinaWorld");
-            new GameObject("GameAudio").transform.SetParent(player.transform);
-        });
-        PlayerPrefs.SetInt("languajeSet", 3);
-        Program.Boot();
-        Engine.Step();
-        // The title scene is not built here: its handler, which it would have taken off, goes as if it had been loaded.
-        SceneManager.sceneLoaded -= (UnityEngine.Events.UnityAction<Scene, LoadSceneMode>)Delegate.CreateDelegate(
-            typeof(UnityEngine.Events.UnityAction<Scene, LoadSceneMode>), FSM.currentState.GetComponent<GameStateStartGame>(), "GetButtons");
-        GameInfo.current.dungeonSceneName = "Zone";
-        GameInfo.current.zoneLinkNodePosition = new IntVector3(0, 0, 0);
-        GameInfo.current.zoneLinkFacing = NodeDirection.Forward;
-        FSM.currentState.ChangeState(FSM.State.NodeWorld);
-        SceneManager.LoadScene("Zone");
-        Assert.True(Engine.RunUntil(() => SceneController.scene.sceneLoaded && GameInfo.current.node != null, 60));
-        Engine.Step(5);
-    }
-
-    static DialogueManager Dm => GameInfo.current.dm;
+    WorldNode talkNode;
     Transform box;
-    string Shown => box.Find("Text").GetComponent<Text>().text;
-    string Speaker => box.Find("Name").GetComponent<Text>().text;
+    static DialogueManager Dm => GameInfo.current.dm;
+    string Shown => TextAt(box, "Text");
+    string Speaker => TextAt(box, "Name");
 
-    // worldAction steps onto the next node, whose event starts the conversation.
-    void WalkIntoTheConversation()
+    // A new game (the player chose Spanish in the language menu) into a zone of two nodes whose second holds the
+    // conversation; worldAction steps onto it, whose event starts the conversation.
+    void WalkIntoTheConversation(bool skippable)
     {
+        dialogueEvent = Asset<Event_Dialogue>(e => { e.dialogueFile = new TextAsset(Xml) { name = "Test" }; e.skippable = skippable; });
+        var zone = new Zone("Zone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); z[0, 1].myEvents.Add(dialogueEvent); });
+        PlayerPrefs.SetInt("languajeSet", 3);
+        NewGame(zone);
+        talkNode = zone[0, 1];
         InputFeed.Press(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => FSM.currentState.current == FSM.State.Dialogue, 600));
+        StepUntil(() => State == FSM.State.Dialogue);
         box = GameObject.Find("DialogueCanvas(Clone)").transform;
         Engine.Step(3);
     }
 
-    static void Press(KeyCode key)
-    {
-        InputFeed.Press(key);
-        Engine.Step(2);
-    }
-
     // Waits for the line to be typed out.
-    static void LineTyped() { Assert.True(Engine.RunUntil(() => !Dm.typing, 300)); }
+    static void LineTyped() { StepUntil(() => !Dm.typing, 300); }
 
     // Stepping onto the node starts the conversation: the lines come in Spanish, typed over frames; Escape does not skip a
     // conversation that can't be skipped; the second answer takes its branch, whose action makes Lorunc known; the end gives
@@ -172,8 +106,7 @@ public class DialogueTests : GameTest
     [Fact]
     public void ConversationRunsThroughTheChosenBranchBackToTheNodeWorld()
     {
-        NewGame(skippable: false);
-        WalkIntoTheConversation();
+        WalkIntoTheConversation(skippable: false);
         Assert.Same(dialogueEvent.dialogueFile, Dm.conversation.file);
         Assert.Same(talkNode, GameInfo.current.node);
         Assert.True(Dm.typing);
@@ -190,8 +123,8 @@ public class DialogueTests : GameTest
         Press(KeyCode.Return);
         Assert.True(Dm.chooseOption);
         var options = box.Find("Options");
-        Assert.Equal("Un amigo.", options.GetChild(0).GetComponent<Text>().text);
-        Assert.Equal("Soy yo, Galina.", options.GetChild(1).GetComponent<Text>().text);
+        Assert.Equal("Un amigo.", TextAt(options.GetChild(0)));
+        Assert.Equal("Soy yo, Galina.", TextAt(options.GetChild(1)));
         Assert.False(options.GetChild(2).gameObject.activeSelf);
         Assert.True(options.GetChild(0).Find("Cursor").gameObject.activeSelf);
 
@@ -206,7 +139,7 @@ public class DialogueTests : GameTest
         Assert.Equal("Lorunc", Speaker);
 
         Press(KeyCode.Return);
-        Assert.Equal(FSM.State.NodeWorld, FSM.currentState.current);
+        Assert.Equal(FSM.State.NodeWorld, State);
         Assert.False(Dm.dialogueOnCourse);
         Assert.False(box.gameObject.activeSelf);
         Assert.False(NodeEventController.eventController.executingEvent);
@@ -217,12 +150,11 @@ public class DialogueTests : GameTest
     [Fact]
     public void SkippableConversationIsSkipped()
     {
-        NewGame(skippable: true);
-        WalkIntoTheConversation();
-        Assert.Equal(LocalizedText.LocalizeCode("MN_SKIP"), FSM.currentState.screen[0].transform.Find("Helpers/Image (0)/Text").GetComponent<Text>().text);
+        WalkIntoTheConversation(skippable: true);
+        Assert.Equal(LocalizedText.LocalizeCode("MN_SKIP"), TextAt(FSM.currentState.screen[0].transform, "Helpers/Image (0)/Text"));
 
         Press(KeyCode.Escape);
-        Assert.Equal(FSM.State.NodeWorld, FSM.currentState.current);
+        Assert.Equal(FSM.State.NodeWorld, State);
         Assert.False(Dm.dialogueOnCourse);
         Assert.False(Dm.chooseOption);
         Assert.False(box.gameObject.activeSelf);

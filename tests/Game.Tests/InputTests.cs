@@ -1,14 +1,13 @@
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
-public class InputTests : GameTest
+public class InputTests : TestWorld
 {
     // The InputController object as the start creates it from its Resources prefab (Awake loads the PlayerPrefs).
     static InputController StartInput()
     {
-        Object.Instantiate(Resources.Load("InputController")).name = "InputController";
+        Prefab("InputController");
         return InputController.current;
     }
 
@@ -58,7 +57,7 @@ public class InputTests : GameTest
 
         var prompt = new GameObject("Prompt");
         input.SetButtonImage("Prompt", prompt, InputController.InputButtonType.WorldAction);
-        Assert.Equal("F", prompt.transform.GetChild(0).Find("Name").GetComponent<Text>().text);
+        Assert.Equal("F", TextAt(prompt.transform.GetChild(0), "Name"));
     }
 
     // A pad calibrated in the options is saved in PlayerPrefs "SavedControllers"; on the next run a pad with that name is

@@ -1,52 +1,32 @@
-using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 // Localization (InterfaceInfo reading the CSV table that ships with the Interface object) and the diary and bestiary
 // (BestdiaryController on GeneralVariables) that the dialogue's actions advance and the save keeps.
-public class LocalizationTests : GameTest
+public class LocalizationTests : TestWorld
 {
     InterfaceInfo info;
     BestdiaryController diary;
     NarrativeAction action;
 
-    static T Inactive<T>(string name, Action<T> set) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        set(c);
-        go.SetActive(true);
-        return c;
-    }
-
     // The persistent objects of the first scene that the localization, the diary and GameInfo's save go through; the
     // title scene has loaded, so a language chosen in its menu is taken up by InterfaceInfo.Update.
     void PersistentRoot()
     {
-        info = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Interface"))).GetComponent<InterfaceInfo>();
+        info = Prefab("Interface").GetComponent<InterfaceInfo>();
         info.initialized = true;  // the boot has picked the language once
         // GeneralVariables with the diary and bestiary entries that ship (its merchant inventory would join the load)
         var shipped = Resources.Load<GameObject>("GeneralVariables").GetComponent<BestdiaryController>();
-        diary = new GameObject("GeneralVariables", typeof(ArtisticVariablesController)).AddComponent<BestdiaryController>();
+        diary = Child(null, "GeneralVariables", typeof(ArtisticVariablesController), typeof(BestdiaryController)).GetComponent<BestdiaryController>();
         diary.diary_items = shipped.diary_items;
         diary.bestiary_items = shipped.bestiary_items;
-
-        var node = new GameObject("Node_2_3");
-        node.transform.SetParent(new GameObject("GridLayer0").transform);
-        var gameInfo = Inactive<GameInfo>("GameInfo", g => { g.currentParty = new PartyController("Galina", "Stalos", "Berani"); g.dungeonSceneName = "EntradaRuinosa"; });
-        gameInfo.node = node.AddComponent<WorldNode>();
-        gameInfo.dm = new GameObject("GameMaster").AddComponent<DialogueManager>();
-        Inactive<SceneController>("SceneController", s => { s.sceneLoaded = true; s.initialized = true; });
+        var gameInfo = SaveRoot();
 
         // the zone: its Grid object runs the dialogue's actions
-        var container = new GameObject("SceneContainer");
-        new GameObject("GameAudio").transform.SetParent(new GameObject("PlayingCharacterISO").transform);
-        GameObject.Find("PlayingCharacterISO").transform.SetParent(container.transform);
-        action = new GameObject("Grid").AddComponent<NarrativeAction>();
+        Child(Child(Child(null, "SceneContainer").transform, "PlayingCharacterISO").transform, "GameAudio");
+        action = Child(null, "Grid", typeof(NarrativeAction)).GetComponent<NarrativeAction>();
         gameInfo.dm.action = action;
     }
 
@@ -77,8 +57,7 @@ public class LocalizationTests : GameTest
         info.languaje = InterfaceInfo.Lang.ENG;
         Engine.Step();
         // the camera that takes the save's screenshot (made after the frames: it has no camera system to update)
-        var camera = new GameObject("cam_World", typeof(Camera));
-        Inactive<MainCameraController>("CameraSystem", m => m.cam_World = camera.transform);
+        Spawn<MainCameraController>("CameraSystem", m => m.cam_World = Child(null, "cam_World", typeof(Camera)).transform);
         Assert.Empty(diary.GetOwnersWithDataToShow(BestdiaryController.BestDiaryMode.Diary));
 
         action.Execute("AdvanceDiary");
@@ -105,21 +84,20 @@ public class LocalizationTests : GameTest
     {
         PersistentRoot();
         info.languaje = InterfaceInfo.Lang.ENG;
-        UnityEngine.Object.Instantiate(Resources.Load("InputController"));
-        var pj = new GameObject("PJStats");  // the inventory that the screens' slots show
-        pj.transform.SetParent(new GameObject("GameStats").transform);
-        new GameObject("PlayerInventory", typeof(Inventory)).transform.SetParent(pj.transform);
+        Prefab("InputController");
+        // the inventory that the screens' slots show
+        Child(Child(Child(null, "GameStats").transform, "PJStats").transform, "PlayerInventory", typeof(Inventory));
         var fsm = GameInfo.current.dm.gameObject.AddComponent<FSM>();
         fsm.activeState = fsm.gameObject.AddComponent<MenuStateBestiaryMenu>();  // as Event_Bestiary opens it
         Engine.Step(3);
         var page = fsm.screen[6].transform;
         Assert.True(page.gameObject.activeSelf);
-        Assert.Equal("", page.Find("NameInfo").GetComponent<Text>().text);
+        Assert.Equal("", TextAt(page, "NameInfo"));
 
         action.Execute("KnownDivider");
         Engine.Step();
-        Assert.Equal("Lorunc", page.Find("NameInfo").GetComponent<Text>().text);
-        Assert.Equal("Lorunc, the Divider. Nobody knows where he comes from.", page.Find("Info").GetComponent<Text>().text);
+        Assert.Equal("Lorunc", TextAt(page, "NameInfo"));
+        Assert.Equal("Lorunc, the Divider. Nobody knows where he comes from.", TextAt(page, "Info"));
         Assert.Equal(new[] { "Lorunc" }, diary.GetOwnersWithDataToShow(BestdiaryController.BestDiaryMode.Bestiary));
     }
 }

@@ -1,92 +1,36 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The pause wheel and its menus, driven through the FSM with keys (default bindings: arrows, Return = worldAction,
 // Backspace = worldSkill, Escape = gameMenu, M = worldMap).
-public class MenuTests : GameTest
+public class MenuTests : TestWorld
 {
     FSM fsm;
     CharacterStats galina;
     Inventory bag;
-    readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
-
-    public MenuTests() { Application.logMessageReceived += Logged; }
-
-    void Logged(string text, string trace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error) errors.Add(text + "\n" + trace);
-    }
 
     // Every menu path must run without an exception or an error logged by the engine.
     public override void Dispose()
     {
-        Application.logMessageReceived -= Logged;
         base.Dispose();
-        Assert.Empty(errors);
+        AssertNoErrors();
     }
 
-    static T Item<T>(string path) where T : ItemData { return Resources.Load<T>("Scriptable_Objects/Items/" + path); }
-
-    static GameObject Go(string name, Transform parent, string tag = null)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        if (tag != null) go.tag = tag;
-        return go;
-    }
-
-    // Opens the game as the program does (its persistent objects from Resources), but in the node world of zone "TestZone",
-    // whose scene holds a grid of two nodes joined by a path (0,0 and 0,1 in front of it), the merchant Rory (three vitality
-    // catalysts) and the player object. Galina leads, on node 0,0.
+    // A new game in zone "TestZone": two nodes joined by a path (0,0 and 0,1 in front of it) and the merchant Rory (three
+    // vitality catalysts). Galina leads, on node 0,0.
     void StartInWorld()
     {
-        Engine.RegisterScene("TestZone", () =>
+        NewGame(new Zone("TestZone", 1, 2, z =>
         {
-            var container = new GameObject("SceneContainer").transform;
-            var grid = Go("Grid", container, "Grid");
-            grid.AddComponent<GridMap>();
-            grid.AddComponent<GridInfo>().gridDimensions = new IntVector3(1, 1, 2);
-            var layer = Go("GridLayer0", grid.transform).transform;
-            for (int z = 0; z < 2; z++)
-            {
-                var node = Go("Node_0_" + z, layer);
-                node.transform.position = new Vector3(0, 0, 4 * z);
-                node.AddComponent<WorldNode>().nodeEdges[(int)(z == 0 ? NodeDirection.Forward : NodeDirection.Back)].edgeType = NodeEdge.EdgeType.path;
-                var points = Go("Points", node.transform);
-                for (int p = 0; p < 3; p++) Go("P" + p, points.transform);
-            }
-            var rory = Go("Rory", Go("Merchants", container).transform).AddComponent<MerchantInfo>();
-            rory.merchantInventory = rory.gameObject.AddComponent<Inventory>();
+            z.Path(0, 0, NodeDirection.Forward);
+            var rory = Child(Child(z.container, "Merchants").transform, "Rory", typeof(MerchantInfo), typeof(Inventory)).GetComponent<MerchantInfo>();
+            rory.merchantInventory = rory.GetComponent<Inventory>();
             rory.merchantInventory.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 3));
-            var player = Go("PlayingCharacterISO", container, "Player");
-            player.AddComponent<PCController>().galinaPrefab = (GameObject)Resources.Load("Characters/GalinaWorld");
-            player.AddComponent<Movement>();
-        });
-        Engine.BuildScene(() =>
-        {
-            foreach (var name in Program.PersistentRoot) Object.Instantiate(Resources.Load(name)).name = name;
-            fsm = GameObject.Find("GameMaster").GetComponent<FSM>();
-            fsm.activeState = fsm.GetComponent<NodeWorldState>();
-            fsm.current = FSM.State.NodeWorld;
-            var info = GameObject.Find("GameInfo").GetComponent<GameInfo>();
-            info.dungeonSceneName = "TestZone";
-            info.zoneLinkNodePosition = new IntVector3(0, 0, 0);
-            info.gameState = GameInfo.GameState.World;
-        });
-        SceneManager.LoadScene("TestZone");
-        Assert.True(Engine.RunUntil(() => SceneController.scene.sceneLoaded && GameInfo.current.node != null && !GameInfo.current.camIsMoving, 300));
+        }));
+        fsm = FSM.currentState;
         galina = StatsGameObject.current.galinaStats;
         bag = StatsGameObject.current.playerInventory;
-    }
-
-    static void Press(KeyCode key, int frames = 3)
-    {
-        InputFeed.Press(key);
-        Engine.Step(frames);
     }
 
     GameObject Screen(int i) { return fsm.screen[i]; }
@@ -98,13 +42,6 @@ public class MenuTests : GameTest
         KeyCode turn = index <= 4 ? KeyCode.DownArrow : KeyCode.UpArrow;
         for (int i = 0; i < (index <= 4 ? index : 8 - index); i++) Press(turn, 30);
         Press(KeyCode.Return);
-    }
-
-    static int Count(Inventory inventory, ItemData item)
-    {
-        int n = 0;
-        foreach (var slot in inventory.slots) if (slot.data == item) n += slot.currentAmount;
-        return n;
     }
 
     // Escape in the node world opens the pause wheel; Up turns it to the equipment and Return opens it.
@@ -180,9 +117,7 @@ public class MenuTests : GameTest
         bag.slots.Add(new InventorySlot(ore, 15, 2));
         var merchant = GameObject.Find("Rory").GetComponent<MerchantInfo>().merchantInventory;
 
-        var shop = ScriptableObject.CreateInstance<event_Commerce>();
-        shop.merchant = "Rory";
-        shop.Execute();
+        Asset<event_Commerce>(shop => shop.merchant = "Rory").Execute();
         Engine.Step(2);
         Assert.Equal(FSM.State.Commerce, fsm.current);
 
@@ -219,22 +154,21 @@ public class MenuTests : GameTest
         Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/Saves/savedGame0.dat"));
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
 
-        Press(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => !GameInfo.current.isCharacterMoving && !GameInfo.current.camIsMoving, 600));
-        Assert.Equal(new IntVector3(0, 0, 1), GameInfo.current.node.positionIndex);
+        Walk(KeyCode.Return);
+        Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
         galina.hp = 3;
         bag.slots.Clear();
 
         OpenMenu(2);
         Assert.Equal(FSM.State.SaveLoad, fsm.current);
-        Assert.NotEqual("", Screen(5).transform.Find("Wraper/SaveFile0/Background/TimeDisplay").GetComponent<Text>().text);
-        Assert.Equal("", Screen(5).transform.Find("Wraper/SaveFile1/Background/TimeDisplay").GetComponent<Text>().text);
+        Assert.NotEqual("", TextAt(Screen(5).transform, "Wraper/SaveFile0/Background/TimeDisplay"));
+        Assert.Equal("", TextAt(Screen(5).transform, "Wraper/SaveFile1/Background/TimeDisplay"));
         int loads = GameInfo.current.index;
         Press(KeyCode.Return);
-        Assert.True(Engine.RunUntil(() => GameInfo.current.index > loads && SceneController.scene.sceneLoaded, 600));
+        StepUntil(() => GameInfo.current.index > loads && SceneController.scene.sceneLoaded);
 
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
-        Assert.Equal(new IntVector3(0, 0, 0), GameInfo.current.node.positionIndex);
+        Assert.Equal(new IntVector3(0, 0, 0), Here.positionIndex);
         Assert.Equal(31, galina.hp);
         Assert.Equal(2, Count(bag, vitality));
     }

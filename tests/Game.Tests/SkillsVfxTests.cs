@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-public class SkillsVfxTests : GameTest
+public class SkillsVfxTests : TestWorld
 {
     // Ardalia's Aria del Dolor through her SkillsVFX: the effect stands on the target, turned as Ardalia is, for 5 seconds.
     [Fact]
@@ -12,12 +12,10 @@ public class SkillsVfxTests : GameTest
         Transform enemy = null;
         Engine.BuildScene(() =>
         {
-            var board = new GameObject("Board");
-            ardalia = new GameObject("Ardalia").AddComponent<ArdaliaSkillsVFX>();
-            ardalia.transform.SetParent(board.transform);
+            var board = Child(null, "Board").transform;
+            ardalia = Child(board, "Ardalia", typeof(ArdaliaSkillsVFX)).GetComponent<ArdaliaSkillsVFX>();
             ardalia.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-            enemy = new GameObject("Enemy").transform;
-            enemy.SetParent(board.transform);
+            enemy = Child(board, "Enemy").transform;
             enemy.position = new Vector3(5.12f, 0f, 2.56f);
             ardalia.ariasVFX = new GameObject[2];
             ardalia.ariasVFX[1] = new GameObject("AriaDolor");

@@ -186,10 +186,10 @@ public class EnemyInfo : MonoBehaviour{
     public void SetInfo(EnemyNode info, WorldNode currentNode, List<WorldNode> path, int index){
         myNode = new EnemyNode(gameObject, currentNode, path);
 		myNode.owner = gameObject;
-        myNode.SetNode(currentNode);
-        myNode.cnMov = GetComponent<CharNodeMovement>();
         myNode.battleInfo = info.battleInfo;
 		myNode.controllerIndex = index;
+        myNode.SetNode(currentNode);
+        myNode.cnMov = GetComponent<CharNodeMovement>();
     }
 }
 

@@ -105,6 +105,7 @@ public class NodeWorldState : GameState {
         Debug.Log("NodeWorldState.StartHud()");
         hud = FSM.currentState.transform.GetChild(0).GetComponent<Canvas>();
         helpers = hud.transform.Find("Helpers");
+        skillCounter = hud.transform.Find("SkillCounter");
 
         helperText0 = helpers.Find("Image (0)").Find("Text").GetComponent<Text>();
         helperText1 = helpers.Find("Image (1)").Find("Text").GetComponent<Text>();

@@ -127,9 +127,9 @@ public class NodeWorldCam : CamSystem {
             thisCam.clearFlags = CameraClearFlags.Color;
         }
         
-        if(SceneController.scene.activeScene.sceneName =="UltimaDefensa")
+        if(GameInfo.current.dungeonSceneName =="UltimaDefensa") // the active scene is set only at the end of the load
             thisCam.nearClipPlane = 14.4f;
-        else if(SceneController.scene.activeScene.sceneName == "GaleriasDelReto_PT2")
+        else if(GameInfo.current.dungeonSceneName == "GaleriasDelReto_PT2")
             thisCam.nearClipPlane = 35f;
         else
         {

@@ -86,7 +86,7 @@ namespace UnityEngine
             var co = new Coroutine(this, routine);
             Engine.coroutines.Add(co);
             co.MoveNext();
-            return co;
+            return co.done ? null : co; // as Unity: a routine that ends in its first step gives no Coroutine
         }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

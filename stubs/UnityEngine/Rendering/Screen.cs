@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Screen, QualitySettings and Cursor (Unity engine): a 1920x1080 full-screen display with a few
-// common modes, Unity's six default quality levels, and the settings the game writes, answered back.
+// common modes, Unity's six default quality levels plus the game's seventh ("Custom", set through the options' own
+// antialiasing and shadow values; Ultra stays the default), and the settings the game writes, answered back.
 namespace UnityEngine
 {
     public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
@@ -35,12 +36,12 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static readonly string[] levelNames = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        static readonly string[] levelNames = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra", "Custom" };
         // Per level, as in a new Unity project: MSAA samples, shadows, shadow resolution.
-        static readonly int[] levelAA = { 0, 0, 0, 2, 4, 4 };
-        static readonly ShadowQuality[] levelShadows = { ShadowQuality.Disable, ShadowQuality.Disable, ShadowQuality.HardOnly, ShadowQuality.All, ShadowQuality.All, ShadowQuality.All };
-        static readonly ShadowResolution[] levelShadowRes = { ShadowResolution.Low, ShadowResolution.Low, ShadowResolution.Low, ShadowResolution.Medium, ShadowResolution.High, ShadowResolution.High };
-        static int level = levelNames.Length - 1;
+        static readonly int[] levelAA = { 0, 0, 0, 2, 4, 4, 4 };
+        static readonly ShadowQuality[] levelShadows = { ShadowQuality.Disable, ShadowQuality.Disable, ShadowQuality.HardOnly, ShadowQuality.All, ShadowQuality.All, ShadowQuality.All, ShadowQuality.All };
+        static readonly ShadowResolution[] levelShadowRes = { ShadowResolution.Low, ShadowResolution.Low, ShadowResolution.Low, ShadowResolution.Medium, ShadowResolution.High, ShadowResolution.High, ShadowResolution.High };
+        static int level = 5;
 
         public static int antiAliasing { get; set; } = levelAA[levelNames.Length - 1];
         public static ShadowQuality shadows { get; set; } = levelShadows[levelNames.Length - 1];

@@ -3851,7 +3851,6 @@ public class NarrativeAction : MonoBehaviour {
 	public void PlayCinematic(int video)
 	{
 		FSM.currentState.GetComponent<GameStateCinematic>().PlayCinematic(video);
-		FSM.currentState.ChangeState(FSM.State.Cinematic);
 		StopAction();
 
 	}

@@ -337,7 +337,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == default(CatalystData.CatalystType))
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -353,7 +353,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Radiance)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -369,7 +369,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if(newData.type == CatalystData.CatalystType.Knight)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -385,7 +385,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Scholar)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -401,7 +401,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Warrior)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -418,7 +418,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Archer)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -435,7 +435,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Thief)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -454,7 +454,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Barbarian)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -471,7 +471,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Clarity)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -487,7 +487,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Isolation)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -503,7 +503,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Restitution)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -520,7 +520,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Help)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -536,7 +536,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Definitive)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -553,7 +553,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                     if (newData.type == CatalystData.CatalystType.Lazarus)
                     {
                         tempInv.Add(slots[i]);
-                        slots.Remove(slots[i]);
+                        slots.Remove(slots[i--]);
                     }
                 }
             }
@@ -566,7 +566,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                 if (slots[i].data.GetType() == typeof(WeaponItemData))
                 {
                     tempInv.Add(slots[i]);
-                    slots.Remove(slots[i]);
+                    slots.Remove(slots[i--]);
                    
                 }
             }
@@ -579,7 +579,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                 if (slots[i].data.GetType() == typeof(AccesoryData))
                 {
                     tempInv.Add(slots[i]);
-                    slots.Remove(slots[i]);
+                    slots.Remove(slots[i--]);
                 }
             }
         }
@@ -592,7 +592,7 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
                 if (slots[i].data.GetType() == typeof(SkillTokenData))
                 {
                     tempInv.Add(slots[i]);
-                    slots.Remove(slots[i]);
+                    slots.Remove(slots[i--]);
                 }
             }
         }

@@ -358,6 +358,7 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
 
             file.Close();
             List<string> inputText = new List<string>();
+            if (File.Exists(Application.persistentDataPath + "/Saves/savedGameStr" + fileNumber + ".txt")) // Save deletes this old text file
             using (StreamReader reader = File.OpenText(Application.persistentDataPath + "/Saves/savedGameStr" + fileNumber + ".txt")) {
                 while (!reader.EndOfStream) {
                     inputText.Add(reader.ReadLine());

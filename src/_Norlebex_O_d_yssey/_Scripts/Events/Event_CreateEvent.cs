@@ -13,6 +13,7 @@ public class Event_CreateEvent : EventSO
 		for (int i = 0; i < eventList.Count; i++) 
 		{
 			nodeEvent.myEvents.Add (eventList[i]);
+			nodeEvent.myExecutedEvents.Add (false);
 		}
 
 		NodeEventController.eventController.EndOfEventExecution(true);

@@ -261,7 +261,6 @@ public class NodeEventController : MonoBehaviour
 	//Tiempo de espera a la ejecución de otro Node Event.
 	private IEnumerator EventTimer()
 	{
-		yield return null; // el nextEventTimer = null del final no debe ocurrir antes de que StartCoroutine devuelva la corrutina
 		int outIndex = -1;
 		while (counter < events.Count && outIndex < 0)
 		{

@@ -6,5 +6,6 @@ public class Event_ChangeTeletransportDevice : EventSO {
 	
 	public override void Execute() {
 		teleportDevice.SetNewTeletransportTarget(teleportTarget.GetComponent<WorldNode>());
+		NodeEventController.eventController.EndOfEventExecution(true);
 	}
 }

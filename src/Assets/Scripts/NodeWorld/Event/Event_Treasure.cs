@@ -63,8 +63,10 @@ public class Event_Treasure : EventSO
             OpenChest();
         else
         {
+            bool regenerate = regenerateImmediately;
             Regenerate();
             NodeEventController.eventController.EndOfEventExecution(true);
+            regenerateImmediately = regenerate;
         }
     }
     void OpenChest()
@@ -143,6 +145,7 @@ public class Event_Treasure : EventSO
                 AudioController.current.audioPS(AudioController.current.dungeonAudio[12], true);
             }
         }
+        NodeEventController.eventController.EndOfEventExecution(true);
     }
 
     void Regenerate()

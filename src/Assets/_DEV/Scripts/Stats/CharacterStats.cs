@@ -181,6 +181,29 @@ public class CharacterStats : MonoBehaviour, GameInfo.Isaveable<SaveData>
 
         AddGear(equipedGear1);
         AddGear(equipedGear2);
+
+        if (characterSkillData != null && (CompareTag("Galina") || CompareTag("Stalos") || CompareTag("Berani")))
+            SetSkillsPower();
+    }
+
+    // The power range of each of the party member's three skills, from its skill data and the token equipped on it
+    // (enemies get theirs from their skill set: Skill.SetEnemySkillPower)
+    void SetSkillsPower()
+    {
+        Skill.SkillInfo[] skills = characterSkillData.characterLevels[0].skills;
+        currentSkillsPower = new Pair<int, int>[skills.Length];
+        for (int i = 0; i < skills.Length; i++)
+        {
+            Skill.SkillRangePower power = skills[i].peon;
+            switch (i < equipedTokens.Length ? equipedTokens[i] : Skill.SkillToken.Peon)
+            {
+                case Skill.SkillToken.Alfil: power = skills[i].alfil; break;
+                case Skill.SkillToken.Caballo: power = skills[i].caballo; break;
+                case Skill.SkillToken.Torre: power = skills[i].torre; break;
+                case Skill.SkillToken.Reina: power = skills[i].reina; break;
+            }
+            currentSkillsPower[i] = new Pair<int, int>(power.minPower, power.maxPower);
+        }
     }
 
     void AddGear(AccesoryData gear)

@@ -88,6 +88,7 @@ public class GardenHeartController : CharacterController
 
     public void aiHandle()
     {
+        currentAllies = board.numEnemy - 1;
         if(currentAllies < myMaxAllies)
         {
             if (canRespawnAllies)

@@ -1,0 +1,510 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Battle mechanics on the board a world node's Event_Combat opens: the player's keys on the active character, switching
+// allies, the party's skills, the AI, traps and summons, synchro, ultimates, battle items, pause/retry/exit, the end of a
+// battle with its drops and levels, speech, special win conditions and the developer cheats.
+public class BattleMechanicsTests : TestWorld
+{
+    // A fight with the enemies' battle prefabs (Resources Battle/Characters/<name>Battle) on the board of 8x5 or, for a
+    // party of three, 8x6 tiles.
+    static Event_Combat Fight(params string[] enemies)
+    {
+        var combat = ScriptableObject.CreateInstance<Event_Combat>();
+        combat.enemyTypes = new List<GameObject>();
+        foreach (var e in enemies) combat.enemyTypes.Add((GameObject)Resources.Load("Battle/Characters/" + e + "Battle"));
+        combat.numberOfEnemies = enemies.Length;
+        combat.initialPosition = Event_Combat.battlePosition.Left;
+        return combat;
+    }
+
+    // The game in the node world of a zone of two nodes whose second one holds the fight; the party steps onto it. Returns
+    // the board once its characters stand on it and its start countdown is over.
+    static BoardController StartBattle(Event_Combat combat, params string[] party) { return StartBattle(combat, null, party); }
+
+    // `ready` runs in the node world before the party steps onto the fight.
+    static BoardController StartBattle(Event_Combat combat, Action ready, params string[] party)
+    {
+        UnityEngine.Random.InitState(3);
+        if (party.Length > 2) combat.useCustomGridDimension = true;
+        combat.gridXDimension = 8;
+        combat.gridYDimension = 6;
+        NewGame(party[0], new Zone("Zone", 1, 2, z =>
+        {
+            z.Path(0, 0, NodeDirection.Forward);
+            z[0, 1].myEvents.Add(combat);
+            z.container.Find("PlayingCharacterISO").GetComponent<PCController>().stalosPrefab = (GameObject)Resources.Load("Characters/StalosWorld");
+        }));
+        GameInfo.current.currentParty = new PartyController(party[0], party.Length > 1 ? party[1] : "", party.Length > 2 ? party[2] : "");
+        ready?.Invoke();
+        Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Battle);
+        Engine.Step();
+        var board = BoardController.currentBoard;
+        StepUntil(() => board.startCombatCDT <= 0, 300);
+        Engine.Step();
+        return board;
+    }
+
+    static CharacterController Ally(BoardController board, string tag) => board.activeAllies.Find(a => a.tag == tag);
+
+    // The skill keys: the skill mode key held with J, K or L.
+    static void UseSkill(KeyCode key, int frames = 2)
+    {
+        InputFeed.Hold(KeyCode.LeftShift);
+        Engine.Step();
+        Press(key, frames);
+        InputFeed.Release(KeyCode.LeftShift);
+        Engine.Step();
+    }
+
+    // The arrow keys take the active character to the row of the nearest enemy and up to it; E turns it to face it.
+    static CharacterController WalkToEnemy(BoardController board, CharacterController ally)
+    {
+        CharacterController target = null;
+        StepUntil(() =>
+        {
+            target = board.activeEnemies.Find(e => Beside(ally, e));
+            bool busy = ally.moving.isPerformingAction || ally.moving.isMoving;
+            if (target != null || Time.frameCount % 10 != 0 || busy) return target != null && !busy;
+            var e = board.activeEnemies[0];
+            foreach (var o in board.activeEnemies)
+                if (Math.Abs(o.moving.posX - ally.moving.posX) + Math.Abs(o.moving.posY - ally.moving.posY) < Math.Abs(e.moving.posX - ally.moving.posX) + Math.Abs(e.moving.posY - ally.moving.posY)) e = o;
+            int dx = e.moving.posX - ally.moving.posX, dy = e.moving.posY - ally.moving.posY;
+            InputFeed.Press(dy > 0 ? KeyCode.UpArrow : dy < 0 ? KeyCode.DownArrow : Math.Abs(dx) == 1 ? KeyCode.E : dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow);
+            return false;
+        }, 1200);
+        return target;
+    }
+
+    // Tab until the keys drive `ally`.
+    static void SwitchTo(CharacterController ally)
+    {
+        StepUntil(() => { if (Time.frameCount % 10 == 0) InputFeed.Press(KeyCode.Tab); return ally.moving.active; });
+    }
+
+    static bool Beside(CharacterController a, CharacterController b) =>
+        b.moving.posY == a.moving.posY && b.moving.posX == a.moving.posX + (a.moving.facingRight ? 1 : -1);
+
+    // B5: the keys drive the active character: E turns it round, Q steps it back, I holds its guard while pressed, J/K/L
+    // (Berani) switch its auras with their stat changes, the arrows walk it up to the Melkonet and the attack key hits it
+    // (in the balanced aura a hit gives 2 energy).
+    [Fact]
+    public void PlayerKeysDriveTheActiveCharacter()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Berani");
+        var berani = (BeraniController)board.activeAllies[0];
+        var stats = berani.stats;
+        Assert.True(berani.moving.active && !berani.controlledByAI);
+        Assert.Equal((1, 3, true), (berani.moving.posX, berani.moving.posY, berani.moving.facingRight));
+
+        Press(KeyCode.E);
+        Assert.False(berani.moving.facingRight);
+        Press(KeyCode.Q, 30);
+        Assert.Equal((2, 3, false), (berani.moving.posX, berani.moving.posY, berani.moving.facingRight));
+
+        InputFeed.Hold(KeyCode.I);
+        Engine.Step(3);
+        Assert.True(berani.moving.covering);
+        Assert.True(berani.animador.GetCurrentAnimatorStateInfo(0).IsName("GuardState"));
+        InputFeed.Release(KeyCode.I);
+        Engine.Step(10);
+        Assert.False(berani.moving.covering);
+
+        Press(KeyCode.J);
+        Assert.Equal((BeraniSkills.BeraniAura.Offensive, 8, 63), (berani.currentAura, stats.tempStats.defense, stats.tempStats.aim));
+        Press(KeyCode.K);
+        Assert.Equal((BeraniSkills.BeraniAura.Defensive, 8, 4), (berani.currentAura, stats.tempStats.attack, stats.tempStats.technique));
+        Press(KeyCode.L);
+        Assert.Equal((BeraniSkills.BeraniAura.Balanced, 8, 8, 70), (berani.currentAura, stats.tempStats.attack, stats.tempStats.defense, stats.tempStats.aim));
+
+        var melkonet = WalkToEnemy(board, berani);
+        var key = berani.moving.facingRight ? KeyCode.D : KeyCode.A;
+        StepUntil(() =>
+        {
+            if (Time.frameCount % 40 == 0) InputFeed.Press(key);
+            return melkonet.stats.hp < melkonet.stats.hpMax;
+        });
+        Assert.Equal(2, stats.energy);
+        AssertNoErrors();
+    }
+
+    // B6: Tab hands the keys to the next ally, the one left behind is run by its AI; Galina's attack key, pressed again
+    // during her swing, carries on her combo.
+    [Fact]
+    public void ChangeCharacterKeyHandsControlToTheNextAlly()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Berani", "Galina");
+        var berani = Ally(board, "Berani");
+        var galina = (GalinaController)Ally(board, "Galina");
+        Assert.Equal((true, false), (berani.moving.active, galina.moving.active));
+
+        Press(KeyCode.Tab, 20);
+        Assert.Equal((false, true), (berani.moving.active, galina.moving.active));
+        Assert.Equal("Galina", GameInfo.current.currentParty.partyMembers[0]);
+        Assert.True(berani.controlledByAI);
+        Assert.False(galina.controlledByAI);
+
+        Press(KeyCode.D, 10);
+        Assert.True(galina.animador.GetCurrentAnimatorStateInfo(0).IsName("GalinaBattle_Attack"));
+        Press(KeyCode.D, 20);
+        Assert.Equal(1, galina.currentCombo);
+        Assert.True(galina.animador.GetBool("ContinueCombo"));
+        AssertNoErrors();
+    }
+
+    // B7: each party member's first skill (Peon token, branch unlocked by a level) on the skill keys: Berani's rush spends
+    // 2 energy and strikes the two tiles ahead, Stalos's lightning spends 20 echo and falls on the three tiles ahead, and
+    // Galina, in synchro with herself, heals herself with her recreation.
+    [Fact]
+    public void PartySkillsSpendTheirEnergyAndStrikeTheirTiles()
+    {
+        var board = StartBattle(Fight("Melkonet", "Melkonet"), "Galina", "Stalos", "Berani");
+        var galina = (GalinaController)Ally(board, "Galina");
+        var stalos = Ally(board, "Stalos");
+        var berani = Ally(board, "Berani");
+        foreach (var ally in board.activeAllies) ally.stats.tree.AddLevel(3);
+
+        galina.stats.hp = 50;
+        InputFeed.Hold(KeyCode.J);
+        StepUntil(() => galina.allySyncLevel[0] == 1, 300);
+        InputFeed.Release(KeyCode.J);
+        StepUntil(() => !galina.moving.isPerformingAction);
+        UseSkill(KeyCode.J, 40);
+        Assert.True(galina.stats.hp > 50);
+        Assert.Equal(0, galina.allySyncLevel[0]);
+
+        SwitchTo(stalos);
+        StepUntil(() => !stalos.moving.isPerformingAction);
+        int x = stalos.moving.posX, y = stalos.moving.posY, dir = stalos.moving.facingRight ? 1 : -1;
+        UseSkill(KeyCode.J);
+        Assert.Equal(80, stalos.stats.echo);
+        Engine.Step(50);
+        var rays = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "LanzaRelampagoGeneratedGO");
+        Assert.Equal(new[] { x + dir, x + 2 * dir, x + 3 * dir }, Array.ConvertAll(rays, r => Mathf.RoundToInt(r.position.x)).OrderBy(v => v * dir));
+        Assert.All(rays, r => Assert.Equal(y, Mathf.RoundToInt(r.position.z)));
+
+        SwitchTo(berani);
+        berani.stats.energy = 3;
+        berani.stats.tempStats.aim = 100;
+        WalkToEnemy(board, berani);
+        UseSkill(KeyCode.J);
+        Assert.Equal(1, berani.stats.energy);
+        StepUntil(() => berani.myLastDamageDone.Count > 0, 20);
+        AssertNoErrors();
+    }
+
+    // B9: an ally left to its AI takes the enemy it holds most aggro against, finds its way over the free tiles to a tile
+    // beside it and strikes it; an enemy given aggro against the player's character turns on it and comes beside it.
+    [Fact]
+    public void AITakesItsAggroTargetAndWalksBesideIt()
+    {
+        var board = StartBattle(Fight("Melkonet", "Melkonet"), "Berani", "Galina");
+        var berani = Ally(board, "Berani");
+        var galina = Ally(board, "Galina");
+        StepUntil(() => galina.controlledByAI && galina.moving.target != null);
+        Assert.Equal("E", galina.moving.target.typeCharacter);
+        StepUntil(() => galina.CalculateDistance(galina.moving.target) == 0 && galina.myLastDamageDone.Count > 0, 1200);
+
+        var melkonet = board.activeEnemies.Find(e => e.moving.target != berani);
+        Assert.NotNull(melkonet);
+        melkonet.AddAggro(100, berani);
+        Assert.Same(berani, melkonet.moving.target);
+        StepUntil(() => Math.Abs(melkonet.moving.posX - berani.moving.posX) + Math.Abs(melkonet.moving.posY - berani.moving.posY) == 1, 1200);
+        AssertNoErrors();
+    }
+
+    // B11: beside the Melkonet, Stalos's J picks his lightning trap (2 on his weapon) and the attack key throws it on the
+    // Melkonet's tile, where it goes off: damage and discharge. Galina's recreation with the Reina token raises a throne on
+    // the synchronised ally (herself) that heals the party around her every second.
+    [Fact]
+    public void StalosTrapsAndGalinaThronesActOnTheBoard()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Stalos", "Galina");
+        var stalos = (StalosController)Ally(board, "Stalos");
+        var galina = (GalinaController)Ally(board, "Galina");
+        foreach (var ally in board.activeAllies) ally.stats.tree.AddLevel(3);
+
+        Assert.Equal(new[] { 2, 1, 1 }, stalos.trapsCounter);
+        var melkonet = WalkToEnemy(board, stalos);
+        Press(KeyCode.J);
+        Assert.Equal(0, stalos.trapSelection);
+        float hp = melkonet.stats.hp;
+        Press(stalos.moving.facingRight ? KeyCode.D : KeyCode.A, 30);
+        Assert.NotNull(board.tiles[melkonet.moving.posX, melkonet.moving.posY].stalosTrap);
+        Assert.Equal(1, stalos.trapsCounter[0]);
+        Assert.True(melkonet.stats.hp < hp);
+        Assert.NotNull(melkonet.conds.discharge);
+
+        StatsGameObject.current.galinaStats.equipedTokens[0] = Skill.SkillToken.Reina;
+        SwitchTo(galina);
+        galina.stats.hp = 40;
+        InputFeed.Hold(KeyCode.J);
+        StepUntil(() => galina.allySyncLevel[0] == 1, 300);
+        InputFeed.Release(KeyCode.J);
+        StepUntil(() => !galina.moving.isPerformingAction);
+        UseSkill(KeyCode.J, 40);
+        var throne = galina.positiveThrones[0].GetComponent<GalinaSkill_ThroneController>();
+        Assert.Equal((GalinaSkill_ThroneController.GalinaThroneSize.Big, galina.transform), (throne.size, throne.transform.parent));
+        float before = galina.stats.hp;
+        Engine.Step(130);
+        Assert.True(galina.stats.hp > before);
+        AssertNoErrors();
+    }
+
+    // B12: Galina holding L synchronises with Berani: the amount grows until he reaches level 1 (the tree's maximum, one
+    // sync ball shown) and stays there; let go, after the decay cooldown the amount runs down and the level is lost.
+    [Fact]
+    public void SynchroLevelIsGainedWhileHeldAndLostByDecay()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Galina", "Berani");
+        var galina = (GalinaController)Ally(board, "Galina");
+        var berani = Ally(board, "Berani");
+        InputFeed.Hold(KeyCode.L);
+        StepUntil(() => galina.allySyncLevel[2] == 1, 300);
+        Assert.Same(berani, galina.allySyncTargets[2]);
+        Assert.True(berani.syncBalls.transform.GetChild(0).gameObject.activeSelf);
+        Engine.Step(120);
+        Assert.Equal(1, galina.allySyncLevel[2]);
+        InputFeed.Release(KeyCode.L);
+        Engine.Step(150);
+        Assert.Equal(1, galina.allySyncLevel[2]);
+        StepUntil(() => galina.allySyncLevel[2] == 0, 300);
+        Assert.False(berani.syncBalls.transform.GetChild(0).gameObject.activeSelf);
+        StepUntil(() => galina.allySyncTargets[2] == null, 600);
+        AssertNoErrors();
+    }
+
+    // B13: with the ultimate unlocked (level 2), every hit fills the bar (5 a hit given); once it is full, Stalos's ultimate
+    // key empties it and his cannon sweeps the board row by row, destroying the enemies.
+    [Fact]
+    public void UltimateFilledByHitsSweepsTheBoard()
+    {
+        var board = StartBattle(Fight("Melkonet", "Melkonet"), () => StatsGameObject.current.stalosStats.tree.AddLevel(2), "Stalos");
+        var stalos = (StalosController)board.activeAllies[0];
+        var bar = ArtisticVariablesController.current.GetComponent<Ultimates_Variables>();
+        Assert.True(board.canUseUltimate);
+        bar.UltimateBarFillAmmount = 95;
+        stalos.stats.tempStats.aim = 100;
+        WalkToEnemy(board, stalos);
+        var key = stalos.moving.facingRight ? KeyCode.D : KeyCode.A;
+        StepUntil(() => { if (Time.frameCount % 30 == 0) InputFeed.Press(key); return stalos.myLastDamageDone.Count > 0; }, 300);
+        Assert.Equal(100f, bar.UltimateBarFillAmmount);
+
+        StepUntil(() => !stalos.moving.isPerformingAction);
+        UseSkill(KeyCode.I);
+        Assert.Equal(0f, bar.UltimateBarFillAmmount);
+        Assert.NotNull(GameObject.Find("JaqueMateStalos(Clone)"));
+        StepUntil(() => board.numEnemy == 0, 400);
+        Assert.All(board.aggroReferences.FindAll(c => c.typeCharacter == "E"), e => Assert.True(e.moving.death));
+        AssertNoErrors();
+    }
+
+    // B14: the item keys use the battle bar's slots on the active character: 1, a vitality catalyst, heals over time and
+    // cannot be taken again while it works; 2, a clarity catalyst, is kept while there is nothing to cure and, once Berani
+    // is poisoned, is spent and cures him.
+    [Fact]
+    public void BattleItemsAreSpentOnTheActiveCharacterWhenTheyCanAct()
+    {
+        var board = StartBattle(Fight("Melkonet"), () =>
+        {
+            var bar = StatsGameObject.current.battleItems;
+            bar.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 2));
+            bar.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/ClarityCatalyst"), 15, 1));
+            for (int i = 0; i < 2; i++) bar.slots.Add(new InventorySlot());
+        }, "Berani");
+        var berani = board.activeAllies[0];
+        var slots = board.battleInventory.slots;
+        berani.stats.hp = 50;
+        Press(KeyCode.Alpha1);
+        Assert.Equal(1, slots[0].currentAmount);
+        Assert.True(berani.stats.hp < 55);
+        Engine.Step(65);
+        Assert.True(berani.stats.hp > 55);
+        Press(KeyCode.Alpha1, 65);
+        Press(KeyCode.Alpha2, 65);
+        Assert.Equal((1, 1), (slots[0].currentAmount, slots[1].currentAmount));
+
+        board.tileEffect(berani.moving.posX, berani.moving.posY, board.activeEnemies[0], CharacterConds.enumsStatus.poisoned, 5, 1, 10);
+        Assert.NotNull(berani.conds.poison);
+        Press(KeyCode.Alpha2);
+        Assert.Equal(0, slots[1].currentAmount);
+        Assert.Null(berani.conds.poison);
+        AssertNoErrors();
+    }
+
+    // B15: Escape pauses the battle (pause screen, characters frozen) and resumes it. Beaten, the player is offered a retry:
+    // Return starts the battle again as it began (HP, battle items and ultimate bar of its start). Paused, Backspace leaves
+    // the battle for the game over.
+    [Fact]
+    public void PauseRetryAndExitOfABattle()
+    {
+        var board = StartBattle(Fight("Melkonet"), () =>
+        {
+            StatsGameObject.current.beraniStats.tree.AddLevel(2);
+            var bar = StatsGameObject.current.battleItems;
+            bar.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 2));
+            for (int i = 0; i < 3; i++) bar.slots.Add(new InventorySlot());
+            ArtisticVariablesController.current.GetComponent<Ultimates_Variables>().UltimateBarFillAmmount = 40;
+        }, "Berani");
+        var berani = board.activeAllies[0];
+        float startHp = berani.stats.hp;
+        Press(KeyCode.Escape);
+        Assert.True(board.GCP.gamePaused);
+        Assert.NotNull(GameObject.Find("PauseScreen(Clone)"));
+        Assert.Equal(0f, berani.animador.speed);
+        Engine.Step(30);
+        Press(KeyCode.Escape);
+        Assert.False(board.GCP.gamePaused);
+        Assert.Equal(1f, berani.animador.speed);
+
+        berani.stats.hp = 50;
+        Press(KeyCode.Alpha1);
+        Assert.Equal(1, board.battleInventory.slots[0].currentAmount);
+        ArtisticVariablesController.current.GetComponent<Ultimates_Variables>().UltimateBarFillAmmount = 70;
+        berani.stats.hp = 0;
+        StepUntil(() => board.GCP.defeat);
+        StepUntil(() => board.battleInterfaceInstance.transform.Find("Helpers/BackgroundHelpers").gameObject.activeSelf, 600);
+        Press(KeyCode.Return);
+        StepUntil(() => BoardController.currentBoard != board && BoardController.currentBoard != null, 300);
+        Assert.Contains(log, l => l.Contains("Retry combat"));
+        board = BoardController.currentBoard;
+        StepUntil(() => board.startCombatCDT <= 0, 300);
+        Assert.Equal(startHp, board.activeAllies[0].stats.hp);
+        Assert.Equal(2, board.battleInventory.slots[0].currentAmount);
+        Assert.Equal(40f, ArtisticVariablesController.current.GetComponent<Ultimates_Variables>().UltimateBarFillAmmount);
+
+        Press(KeyCode.Escape);
+        Press(KeyCode.Backspace, 1);
+        Assert.Equal(FSM.State.GameOver, State);
+        AssertNoErrors();
+    }
+
+    // B16: a mid-boss battle won: after the victory the fallen boss's drop is announced (x 5 for a mid-boss) and Return puts
+    // the 5 in the bag; the battle then ends in the node world with its event done, and the mid-boss is counted.
+    [Fact]
+    public void VictoryGivesTheDropAndCountsTheBoss()
+    {
+        var ore = Item<MineralData>("Materials/CopperOre");
+        var boss = (GameObject)Resources.Load("Battle/Characters/MelkonetBattle");
+        boss.GetComponent<CharacterController>().boss = true;
+        boss.GetComponent<CharacterController>().lifeUIPrefab = (GameObject)Resources.Load("Battle/UI/BossLifeBar");
+        boss.GetComponent<CharacterStats>().dropList = new ItemData[] { ore };
+        var combat = Fight();
+        combat.bossBattle = combat.isMidBoss = combat.useFixedEnemyParty = true;
+        combat.enemyList = new List<GameObject> { boss };
+        var board = StartBattle(combat, "Berani");
+        Assert.True(board.boss && board.midBoss && board.notShadowBoss);
+
+        board.activeEnemies[0].stats.hp = 0;
+        StepUntil(() => board.GCP.victoryMode);
+        var message = board.battleInterfaceInstance.transform.Find("TreasureMessage");
+        StepUntil(() => message.gameObject.activeSelf, 600);
+        Assert.Equal(LocalizedText.LocalizeCode("IT_COPPER") + " x 5", TextAt(message, "Text"));
+        Press(KeyCode.Return);
+        Assert.Equal(5, Count(GameInfo.current.playerInventory, ore));
+        StepUntil(() => State == FSM.State.NodeWorld, 900);
+        Assert.Equal((0, 1), (GameInfo.current.bossesCounter.bosses, GameInfo.current.bossesCounter.midBosses));
+        Assert.True(Here.myExecutedEvents[0]);
+        AssertNoErrors();
+    }
+
+    // B17: a battle that levels the party up (level node 3): after the victory the level-up screen shows Berani's new
+    // values and what the level unlocks; Return hurries it, Return again closes it, and back in the node world the level is
+    // in his tree: stats raised, his first skill branch available.
+    [Fact]
+    public void BattleLevelUpAddsTheLevelToTheTree()
+    {
+        var combat = Fight("Melkonet");
+        combat.activateLevelUp = true;
+        combat.levelToAdd = 3;
+        var board = StartBattle(combat, "Berani");
+        var stats = StatsGameObject.current.beraniStats;
+        Assert.Equal((9, 110f, false), (stats.attack, stats.hpMax, stats.tree.SkillAvailable(0, Skill.SkillToken.Peon)));
+
+        board.activeEnemies[0].stats.hp = 0;
+        StepUntil(() => GameObject.Find("LevelUpPortrait(Clone)") != null, 900);
+        var portrait = GameObject.Find("LevelUpPortrait(Clone)").GetComponent<LevelUpPortrait>();
+        Assert.Equal(LocalizedText.LocalizeCode("UNLOCK_SKBR"), portrait.isUnlocked[0].text);
+        Press(KeyCode.Return);
+        StepUntil(() => portrait.everythingShown, 120);
+        Assert.Equal("10", TextAt(portrait.transform, "Stat (0)/Value (0)"));
+        Engine.Step(5);
+        Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.NodeWorld, 900);
+        Assert.Equal((10, 120f, true), (stats.attack, stats.hpMax, stats.tree.SkillAvailable(0, Skill.SkillToken.Peon)));
+        AssertNoErrors();
+    }
+
+    // B20: in a battle with the mirror machine, the fallen enemies are not a victory while the mirrors' light misses the
+    // pillar; Berani strikes the mirror round (45 degrees a blow) until its beam runs up to the pillar, and the battle is won.
+    [Fact]
+    public void MirrorPuzzleMustBeSolvedToWin()
+    {
+        var machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster");
+        machine.GetComponent<BattleMirrorMasterController>().mirrorInitialAngle[0] = BattleMirrorMasterController.MirrorAngle.a45;
+        var combat = Fight("Melkonet");
+        combat.instantiateMachine = true;
+        combat.machine = machine;
+        var board = StartBattle(combat, "Berani");
+        var berani = board.activeAllies[0];
+        var master = board.machineInstance.GetComponent<BattleMirrorMasterController>();
+        board.activeEnemies[0].stats.hp = 0;
+        StepUntil(() => board.numEnemy == 0);
+        Engine.Step(120);
+        Assert.False(master.puzzleCompleted);
+        Assert.False(board.GCP.victoryMode);
+
+        StepUntil(() =>
+        {
+            bool busy = berani.moving.isMoving || berani.moving.isPerformingAction;
+            if (!busy && Time.frameCount % 10 == 0) InputFeed.Press(KeyCode.DownArrow);
+            return berani.moving.posY == 0 && !busy;
+        });
+        Press(KeyCode.D, 30);
+        Assert.True(master.puzzleCompleted);
+        StepUntil(() => board.GCP.victoryMode);
+        StepUntil(() => State == FSM.State.NodeWorld, 900);
+        AssertNoErrors();
+    }
+
+    // B20: a must-win battle against the garden heart (whose blows do no harm) is won once the heart has taken ten.
+    [Fact]
+    public void MustWinGardenHeartFightEndsAfterTenBlows()
+    {
+        var combat = Fight("GardenHeart");
+        combat.loruncMUSTWin = true;
+        var board = StartBattle(combat, "Berani");
+        var berani = board.activeAllies[0];
+        var heart = (GardenHeartController)WalkToEnemy(board, berani);
+        var key = berani.moving.facingRight ? KeyCode.D : KeyCode.A;
+        StepUntil(() =>
+        {
+            if (Time.frameCount % 40 == 0) InputFeed.Press(key);
+            Assert.True(heart.readyToWin || !board.GCP.victoryMode);
+            return board.GCP.victoryMode;
+        }, 1200);
+        StepUntil(() => State == FSM.State.NodeWorld, 900);
+        AssertNoErrors();
+    }
+
+    // B21: typed in battle, the code "imooetsnres" turns the developer mode on, whose F8 fells every enemy on the board.
+    [Fact]
+    public void CheatCodeModeFellsTheEnemiesWithF8()
+    {
+        var board = StartBattle(Fight("Melkonet", "Melkonet"), "Berani");
+        InputFeed.Press(KeyCode.F8);
+        Engine.Step(2);
+        Assert.All(board.activeEnemies, e => Assert.True(e.stats.hp > 0));
+        foreach (char c in "imooetsnres") Press((KeyCode)c, 2);
+        InputFeed.Press(KeyCode.F8);
+        Engine.Step(2);
+        Assert.All(board.activeEnemies, e => Assert.Equal(0f, e.stats.hp));
+        StepUntil(() => State == FSM.State.NodeWorld, 900);
+        AssertNoErrors();
+    }
+}

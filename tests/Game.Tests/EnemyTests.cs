@@ -1,0 +1,410 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Enemy AI on the battle board (one test per enemy family): a world node's Event_Combat opens the board with Berani
+// against the enemy; left alone, the enemy's AI chooses and uses a skill, seen in its effect on the board.
+public class EnemyTests : TestWorld
+{
+    // A new game with Berani alone on the first of two nodes whose second holds the fight against the Resources prefab
+    // Battle/Characters/<enemy> (`set` gives the event's other settings: boss fight, board size...); Berani steps onto it
+    // and the event opens the battle board. Returns the board once the characters are on it.
+    static BoardController BattleVs(string enemy, Action<Event_Combat> set = null)
+    {
+        UnityEngine.Random.InitState(3);
+        NewGame("Berani", new Zone("Zone", 1, 2, z =>
+        {
+            z.Path(0, 0, NodeDirection.Forward);
+            z[0, 1].myEvents.Add(Asset<Event_Combat>(c =>
+            {
+                c.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/" + enemy) };
+                c.numberOfEnemies = 1;
+                set?.Invoke(c);
+            }));
+        }));
+        InputFeed.Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Battle);
+        Engine.Step();
+        return BoardController.currentBoard;
+    }
+
+    // A boss fight on a board of the bosses' size.
+    static void Boss(Event_Combat c) { c.bossBattle = true; c.useCustomGridDimension = true; c.gridXDimension = 12; c.gridYDimension = 7; }
+
+    // Presses the arrow key that moves the party member one tile towards x, y: along x unless someone stands in the way,
+    // then along y (off its row if it is already on the target's).
+    static void StepTowards(CharacterController ally, int x, int y)
+    {
+        int dx = Math.Sign(x - ally.moving.posX), dy = Math.Sign(y - ally.moving.posY);
+        var board = ally.board;
+        if (dx != 0 && board.freeTile(ally.moving.posX + dx, ally.moving.posY)) InputFeed.Press(dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow);
+        else if (dy != 0) InputFeed.Press(dy > 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+        else if (dx != 0) InputFeed.Press(board.freeTile(ally.moving.posX, ally.moving.posY + 1) ? KeyCode.UpArrow : KeyCode.DownArrow);
+    }
+
+    // Presses the key that brings the party member beside x, y in its row, then the attack key towards it.
+    static void Strike(CharacterController ally, int x, int y)
+    {
+        int side = ally.moving.posX <= x ? -1 : 1;
+        if (!ally.board.ValidTile(x + side, y)) side = -side;
+        if (ally.moving.posX == x + side && ally.moving.posY == y) InputFeed.Press(side < 0 ? KeyCode.D : KeyCode.A);
+        else StepTowards(ally, x + side, y);
+    }
+
+    // Steps the battle until the condition holds (at most a minute of play).
+    static void PlayUntil(Func<bool> condition) { StepUntil(condition, 3600); }
+
+    // Far from Berani, the Germaspora burrows and comes up beside it, then blows its poisonous spores at it.
+    [Fact]
+    public void GermasporaBurrowsToItsTargetAndPoisonsIt()
+    {
+        var board = BattleVs("GermasporaBattle");
+        var berani = board.activeAllies[0];
+        var germaspora = (GermasporaController)board.activeEnemies[0];
+        Assert.True(germaspora.CalculateDistance(berani) > 2);
+        PlayUntil(() => StatsGameObject.current.beraniConds.poison != null);
+        Assert.Equal(0, germaspora.CalculateDistance(berani));
+        Assert.True(germaspora.EsporigeneSpawn.GetComponentInChildren<ParticleSystem>().isPlaying);
+        AssertNoErrors();
+    }
+
+    // Alone on the board, the Gorien calls its pack (the call's effect shows where it stands) and a second Gorien, one that cannot
+    // call again, joins the fight.
+    [Fact]
+    public void GorienCallsThePack()
+    {
+        var board = BattleVs("GorienBattle");
+        PlayUntil(() => board.activeEnemies.Count == 2);
+        Assert.True(GameObject.Find("CallOfThePack(Clone)") != null);
+        Assert.False(((GorienController)board.activeEnemies[1]).canCallOtherGoriens);
+        AssertNoErrors();
+    }
+
+    // The Laushani faces Berani and, once it is in the cone before it, breathes fire at it (the flames show at its hammer's
+    // tip): Berani is hurt.
+    [Fact]
+    public void LaushaniBreathesFireAtBerani()
+    {
+        var board = BattleVs("LaushaniBattle");
+        var berani = board.activeAllies[0];
+        var laushani = board.activeEnemies[0];
+        PlayUntil(() => laushani.animador.GetCurrentAnimatorStateInfo(0).IsName("LaushaniDrivalBreath"));
+        float hp = berani.stats.hp;
+        PlayUntil(() => laushani.animador.GetCurrentAnimatorStateInfo(0).IsName("IdleState"));
+        Assert.True(berani.stats.hp < hp);
+        Assert.True(laushani.transform.Find("HammerTip/Flamethrower(Clone)") != null);
+        AssertNoErrors();
+    }
+
+    // Beside Berani, the Lorunc springs back from it, then opens a portal and splits into four glitches that land as fire
+    // shadows: itself on one of four tiles, three shadows on the others, all taken on the board.
+    [Fact]
+    public void LoruncSplitsIntoFireShadows()
+    {
+        var board = BattleVs("LoruncBattle");
+        var lorunc = (LoruncController)board.activeEnemies[0];
+        PlayUntil(() => UnityEngine.Object.FindObjectsOfType<LoruncShadowController>().Length == 3);
+        Engine.Step();
+        var shadows = UnityEngine.Object.FindObjectsOfType<LoruncShadowController>();
+        Assert.True(lorunc.animador.GetCurrentAnimatorStateInfo(0).IsName("Lorunc_FireShadow_A"));
+        Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<MultiplicacionProjectilePS>().Length);   // the glitches that carried them
+        Assert.All(shadows, s => Assert.Same(s.gameObject, board.tiles[s.positionX, s.positionY].refGaOb));
+        Assert.Same(lorunc.gameObject, board.tiles[lorunc.moving.posX, lorunc.moving.posY].refGaOb);
+        AssertNoErrors();
+    }
+
+    // The Odritum boss stands beyond the board's right edge, holding its last column; once no one has come near it for a
+    // while it brings rocks down on the board: they fall on their tiles, each breaking up where it lands.
+    [Fact]
+    public void OdritumBossBringsRocksDownOnTheBoard()
+    {
+        var board = BattleVs("OdritumBossBattle", Boss);
+        var berani = board.activeAllies[0];
+        var odritum = board.activeEnemies[0];
+        Assert.Equal((11, 3), (odritum.moving.posX, odritum.moving.posY));
+        for (int y = 0; y < 7; y++) Assert.Same(odritum.gameObject, board.tiles[11, y].refGaOb);
+        float hp = berani.stats.hp;
+        PlayUntil(() => UnityEngine.Object.FindObjectsOfType<OdritumBossFallingRockController>().Length > 0);
+        PlayUntil(() => UnityEngine.Object.FindObjectsOfType<OdritumBossFallingRockController>().Length == 0);
+        Assert.True(GameObject.Find("RockImpact(Clone)") != null);
+        Assert.True(berani.stats.hp < hp);
+        AssertNoErrors();
+    }
+
+    // The Obbemex sucks in air and blows a frozen bubble onto the tile before it; Berani, walked onto that tile, is frozen.
+    [Fact]
+    public void ObbemexFrozenBubbleFreezesWhoStepsIn()
+    {
+        var board = BattleVs("ObbemexBattle");
+        var berani = board.activeAllies[0];
+        var obbemex = (ObbemexController)board.activeEnemies[0];
+        PlayUntil(() => obbemex.obbemexTrapInstance != null);
+        Assert.True(GameObject.Find("SuckingAir(Clone)") != null);
+        var bubble = obbemex.obbemexTrapInstance.GetComponent<BurbujaHeladaPS>();
+        Assert.Equal((obbemex.moving.posX + (obbemex.moving.facingRight ? 1 : -1), obbemex.moving.posY), (bubble.myPosX, bubble.myPosY));
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) StepTowards(berani, bubble.myPosX, bubble.myPosY);
+            return StatsGameObject.current.beraniConds.freeze != null;
+        });
+        Assert.Equal((bubble.myPosX, bubble.myPosY), (berani.moving.posX, berani.moving.posY));
+        AssertNoErrors();
+    }
+
+    // In its arena (17 columns, two of them walls on each side) Ivanquil's heart holds the middle and its hands come down on
+    // Berani: the two-handed sweep hurts it, then a hand pools dark blood under it (its effect left on the board) that ails
+    // it. Berani, walked into a portal of its side, comes out of the twin portal beyond the walls.
+    [Fact]
+    public void IvanquilHandsStrikeAndItsPortalsCarryAcross()
+    {
+        var board = BattleVs("IvanquilBattle", c => { Boss(c); c.gridXDimension = 17; });
+        var berani = board.activeAllies[0];
+        var ivanquil = (IvanquilController)board.activeEnemies[0];
+        Assert.Same(ivanquil.gameObject, board.tiles[8, 3].refGaOb);
+        Assert.Equal("O", board.tiles[3, 0].typeContent);
+        float hp = berani.stats.hp;
+        PlayUntil(() => GameObject.Find("SangreOscura(Clone)") != null && berani.HasAnyAlteredState());
+        Assert.True(berani.stats.hp < hp);
+
+        Vector2 from = ivanquil.portalsCurrentPosition[0], to = ivanquil.portalsCurrentPosition[1];
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0 && berani.moving.posX < 3) StepTowards(berani, (int)from.x, (int)from.y);
+            return berani.moving.posX == (int)to.x && berani.moving.posY == (int)to.y;
+        });
+        Engine.Step(60);
+        Assert.Equal(board.udW * to.x, berani.transform.position.x, 3);
+        AssertNoErrors();
+    }
+
+    // With Berani ahead in its row, the Sphrinx flaps its wings (a random flap sound) and looses a tornado that runs along
+    // the row and hurts Berani as it passes.
+    [Fact]
+    public void SphrinxTornadoRunsDownTheRow()
+    {
+        var board = BattleVs("SphrinxBattle");
+        var berani = board.activeAllies[0];
+        var sphrinx = board.activeEnemies[0];
+        PlayUntil(() => UnityEngine.Object.FindObjectOfType<TornadoSphrinx>() != null);
+        Assert.Equal(berani.moving.posY, sphrinx.moving.posY);
+        Assert.True(sphrinx.GetComponent<AudioSource>().isPlaying);
+        float hp = berani.stats.hp;
+        PlayUntil(() => berani.stats.hp < hp);
+        Assert.Equal(berani.moving.posX, Mathf.RoundToInt(UnityEngine.Object.FindObjectOfType<TornadoSphrinx>().transform.position.x / board.udW));
+        AssertNoErrors();
+    }
+
+    // The fire Black Knight charges its sword with fire: its fire shows and its blows turn piercing; then it comes to
+    // Berani and its fiery combo hurts it.
+    [Fact]
+    public void BlackKnightChargesFireAndStrikes()
+    {
+        var board = BattleVs("BlackKnightBattle");
+        var berani = board.activeAllies[0];
+        var knight = (BlackKnightController)board.activeEnemies[0];
+        PlayUntil(() => knight.currentMode == BlackKnightController.BlackKnightMode.Fire);
+        Assert.True(knight.transform.Find("Elements/Fire").gameObject.activeSelf);
+        Assert.False(knight.transform.Find("Elements/None").gameObject.activeSelf);
+        Assert.Equal(CharacterStats.DamageTypes.piercing, knight.stats.attackType);
+        float hp = berani.stats.hp;
+        PlayUntil(() => berani.stats.hp < hp);
+        Assert.Equal(0, knight.CalculateDistance(berani));
+        AssertNoErrors();
+    }
+
+    // The ice Valvathos throws its elemental ground onto its own tile (the throw shows at its hand), then steps off it;
+    // Berani, walked onto the ground, is hurt and frozen, and the trap is spent.
+    [Fact]
+    public void ValvathosIceGroundFreezesWhoStepsOnIt()
+    {
+        var board = BattleVs("ValvathosBattle");
+        var berani = board.activeAllies[0];
+        var valvathos = (ValvathosController)board.activeEnemies[0];
+        PlayUntil(() => valvathos.elementalGroundInstance != null);
+        Assert.True(valvathos.transform.Find("Hand/IceFloorThrow(Clone)") != null);
+        var trap = valvathos.elementalGroundInstance.GetComponent<ValvathosTrapController>();
+        Assert.Equal(ValvathosTrapController.ValvathosTrapType.Ice, trap.trapType);
+        PlayUntil(() => valvathos.moving.posX != trap.trapPositionX || valvathos.moving.posY != trap.trapPositionY);
+        float hp = berani.stats.hp;
+        var (x, y) = (trap.trapPositionX, trap.trapPositionY);
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) StepTowards(berani, x, y);
+            return trap == null;
+        });
+        Assert.Equal((x, y), (berani.moving.posX, berani.moving.posY));
+        Assert.NotNull(StatsGameObject.current.beraniConds.freeze);
+        Assert.True(berani.stats.hp < hp);
+        AssertNoErrors();
+    }
+
+    // The Quivaluin binds Berani through its seventh gate (the sync balls show on Berani), comes beside it and casts
+    // Destiny on the bound one: Berani is left with 1 hp, the bond spent.
+    [Fact]
+    public void QuivaluinBindsBeraniAndCastsDestiny()
+    {
+        var board = BattleVs("QuivaluinBattle");
+        var berani = board.activeAllies[0];
+        var quivaluin = board.activeEnemies[0];
+        PlayUntil(() => berani.quivaluinSynced);
+        Assert.True(berani.transform.Find("QuivaluinSyncBalls(Clone)") != null);
+        PlayUntil(() => berani.stats.hp == 1);
+        Assert.Equal(0, quivaluin.CalculateDistance(berani));
+        Assert.False(berani.quivaluinSynced);
+        Assert.True(GameObject.Find("QuivaluinDestinyHit(Clone)") != null);
+        AssertNoErrors();
+    }
+
+    // The Proguros sets its two ice machines on the board's top row, comes beside Berani and dashes through it and back
+    // (its dash effect on it): Berani is hurt. Then Berani, walked beside a machine, works it: both raise their ice walls
+    // down their columns.
+    [Fact]
+    public void ProgurosDashesAndItsMachinesRaiseIceWalls()
+    {
+        var board = BattleVs("ProgurosBattle");
+        var berani = board.activeAllies[0];
+        var proguros = board.activeEnemies[0];
+        Assert.Equal(("M", "M"), (board.tiles[3, 4].typeContent, board.tiles[5, 4].typeContent));
+        PlayUntil(() => proguros.animador.GetCurrentAnimatorStateInfo(0).IsName("ProgurosDash"));
+        float hp = berani.stats.hp;
+        int x = proguros.moving.posX;
+        PlayUntil(() => proguros.animador.GetCurrentAnimatorStateInfo(0).IsName("IdleState"));
+        Assert.True(berani.stats.hp < hp);
+        Assert.Equal(board.udW * x, proguros.transform.position.x, 3);
+        Assert.True(proguros.transform.Find("ProgurosDash(Clone)") != null);
+
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) StepTowards(berani, 2, 4);
+            return berani.moving.posX == 2 && berani.moving.posY == 4 && !berani.moving.isMoving;
+        });
+        InputFeed.Press(KeyCode.K);
+        Engine.Step(2);
+        var machines = UnityEngine.Object.FindObjectsOfType<ProgurosMachineController>();
+        Assert.All(machines, m => Assert.True(m.activated));
+        for (int y = 0; y < 4; y++) Assert.Equal(("O", "O"), (board.tiles[3, y].typeContent, board.tiles[5, y].typeContent));
+        AssertNoErrors();
+    }
+
+    // The Ardalia boss sets her two gongs on the board's sides and sings the aria of synchrony at Berani (its note flies to
+    // Berani), then rains arrows over half the board: they fall on their tiles and one hurts Berani. Berani, walked
+    // beside a gong, strikes it: Ardalia's song is broken (she flinches) and both gongs go to their cooldown.
+    [Fact]
+    public void ArdaliaSingsRainsArrowsAndHerGongBreaksTheSong()
+    {
+        var board = BattleVs("ArdaliaBattle", Boss);
+        var berani = board.activeAllies[0];
+        var ardalia = board.activeEnemies[0];
+        Assert.Equal(("M", "M"), (board.tiles[0, 4].typeContent, board.tiles[11, 4].typeContent));
+        PlayUntil(() => UnityEngine.Object.FindObjectOfType<Ardalia_SyncroniaProjectile_Effect>() != null);
+        PlayUntil(() => UnityEngine.Object.FindObjectsOfType<ArdaliaArrowRainController>().Length == 42);
+        float hp = berani.stats.hp;
+        PlayUntil(() => UnityEngine.Object.FindObjectsOfType<ArdaliaArrowRainController>().Length == 0);
+        Assert.True(berani.stats.hp < hp);
+
+        PlayUntil(() => UnityEngine.Object.FindObjectOfType<Ardalia_SyncroniaProjectile_Effect>() != null);
+        InputFeed.Press(KeyCode.UpArrow);
+        PlayUntil(() => berani.moving.posY == 4 && !berani.moving.isMoving);
+        InputFeed.Press(KeyCode.A);
+        PlayUntil(() => ardalia.animador.GetCurrentAnimatorStateInfo(0).IsName("DamagedState"));
+        Assert.All(UnityEngine.Object.FindObjectsOfType<ArdaliaGongController>(), g => Assert.True(g.activated));
+        AssertNoErrors();
+    }
+
+    // The garden heart keeps its allies: Berani, led by key presses, fells the Melkonet beside it; 30 s later the heart
+    // brings a new one onto the board. (Blows don't hurt the heart.)
+    [Fact]
+    public void GardenHeartBringsItsFallenAllyBack()
+    {
+        var board = BattleVs("GardenHeartBattle", c =>
+        {
+            c.useFixedEnemyParty = true;
+            c.enemyList = new List<GameObject> { c.enemyTypes[0], (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
+        });
+        var berani = board.activeAllies[0];
+        var heart = board.activeEnemies[0];
+        var melkonet = board.activeEnemies[1];
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, melkonet.moving.posX, melkonet.moving.posY);
+            return melkonet.moving.death;
+        });
+        Assert.Equal(new[] { heart }, board.activeEnemies);
+        Engine.Step(60 * 29);
+        Assert.Single(board.activeEnemies);
+        PlayUntil(() => board.activeEnemies.Count == 2);
+        Assert.Equal("Melkonet", board.activeEnemies[1].tag);
+        Assert.Equal(heart.stats.hpMax, heart.stats.hp);
+        AssertNoErrors();
+    }
+
+    // The battle's mirror machine sets a mirror whose beam runs up its column onto the light pillar: the pillar takes its
+    // tile and lights up, and the puzzle is complete. Berani strikes the mirror, which turns away: the pillar goes dark.
+    [Fact]
+    public void LightPilarLightsWhileAMirrorBeamsOnIt()
+    {
+        var board = BattleVs("MelkonetBattle", c => { c.instantiateMachine = true; c.machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster"); });
+        var berani = board.activeAllies[0];
+        var master = board.machineInstance.GetComponent<BattleMirrorMasterController>();
+        PlayUntil(() => master.puzzleCompleted);
+        var pilar = (LightPilarController)board.tiles[3, 4].refGaOb.GetComponent<CharacterController>();
+        Assert.True(pilar.activated);
+        Assert.True(pilar.animador.GetCurrentAnimatorStateInfo(0).IsName("PilarOn"));
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, 3, 0);
+            return !pilar.activated;
+        });
+        Engine.Step();
+        Assert.True(pilar.animador.GetCurrentAnimatorStateInfo(0).IsName("PilarOff"));
+        Assert.False(master.puzzleCompleted);
+        AssertNoErrors();
+    }
+
+    // The training dummy strikes the tiles around it every 1.5 s: Berani, walked beside it, takes its 30-point blows.
+    [Fact]
+    public void DummieStrikesAroundItself()
+    {
+        var board = BattleVs("DummieBattle");
+        var berani = board.activeAllies[0];
+        var dummie = board.activeEnemies[0];
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) StepTowards(berani, dummie.moving.posX - 1, dummie.moving.posY);
+            return berani.moving.posX == dummie.moving.posX - 1 && berani.moving.posY == dummie.moving.posY && !berani.moving.isMoving;
+        });
+        float hp = berani.stats.hp;
+        PlayUntil(() => berani.stats.hp < hp);
+        Assert.Equal(30f, hp - berani.stats.hp);
+        AssertNoErrors();
+    }
+
+    // A gatherable creature turns up on the board beside the fight (chance 100); it does nothing but take blows: Berani
+    // fells it and it leaves its tile and its drop (copper ore) to the battle's spoils.
+    [Fact]
+    public void RecolectableEnemyFallsAndLeavesItsDrop()
+    {
+        var board = BattleVs("MelkonetBattle", c =>
+        {
+            c.canSpawnRecolectable = true;
+            c.chance = 100;
+            c.recolectableEnemyToSpawn = (GameObject)Resources.Load("Battle/Characters/RecolectableBattle");
+        });
+        var berani = board.activeAllies[0];
+        RecolectableEnemyController bland = null;
+        PlayUntil(() => (bland = UnityEngine.Object.FindObjectOfType<RecolectableEnemyController>()) != null);
+        int x = bland.moving.posX, y = bland.moving.posY;
+        Assert.Same(bland.gameObject, board.tiles[x, y].refGaOb);
+        Assert.DoesNotContain(bland, board.activeEnemies);
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, x, y);
+            return bland.moving.death;
+        });
+        Assert.True(board.freeTile(x, y));
+        Assert.Equal(new[] { Item<ItemData>("Materials/CopperOre") }, board.GCP.itemsDropped);
+        AssertNoErrors();
+    }
+}
