@@ -36,38 +36,8 @@ public class SplinePath
 
     public int NumSegments { get { return points.Count / 3; } }
 
-    // Closing adds the two controls of the segment from the last anchor back to the first; opening removes them.
-    public bool IsClosed
-    {
-        get { return isClosed; }
-        set
-        {
-            if (value == isClosed) return;
-            isClosed = value;
-            int n = points.Count;
-            if (isClosed)
-            {
-                points.Add(points[n - 1] * 2f - points[n - 2]);
-                points.Add(points[0] * 2f - points[1]);
-            }
-            else
-            {
-                points.RemoveRange(n - 2, 2);
-            }
-        }
-    }
-
-    // Appends a segment ending at `anchor`, its first control mirroring the previous one (smooth join).
-    public void AddSegment(Vector3 anchor)
-    {
-        bool closed = isClosed;
-        if (closed) IsClosed = false;
-        int n = points.Count;
-        points.Add(points[n - 1] * 2f - points[n - 2]);
-        points.Add((points[n - 1] + anchor) * 0.5f);
-        points.Add(anchor);
-        if (closed) IsClosed = true;
-    }
+    // A closed path also holds the two controls of the segment from the last anchor back to the first.
+    public bool IsClosed { get { return isClosed; } }
 
     // Point at t (0..1) of the cubic Bezier of segment `segment` (clamped to the existing segments).
     public Vector3 GetPointInPath(int segment, float t)

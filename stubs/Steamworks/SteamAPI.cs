@@ -10,7 +10,8 @@ namespace Steamworks
             return SteamStandIn.initialized;
         }
 
-        public static bool RestartAppIfNecessary(AppId_t unOwnAppID) { return SteamStandIn.restartAppNeeded; }
+        // The game was not started through Steam, and needs no restart.
+        public static bool RestartAppIfNecessary(AppId_t unOwnAppID) { return false; }
 
         public static void RunCallbacks() { if (SteamStandIn.initialized) SteamStandIn.RunPending(); }
 

@@ -1,9 +1,8 @@
-// Stand-in for Steamworks.SteamClient (Steamworks.NET): keeps the warning hook (SteamStandIn.warningHook); no
-// warnings are produced here.
+// Stand-in for Steamworks.SteamClient (Steamworks.NET): no warnings are produced here, so the hook is never called.
 namespace Steamworks
 {
     public static class SteamClient
     {
-        public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction) { SteamStandIn.warningHook = pFunction; }
+        public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction) { }
     }
 }

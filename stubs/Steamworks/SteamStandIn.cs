@@ -1,5 +1,5 @@
 // Stand-in control panel for the Steamworks.NET stand-in (not a Steamworks type): the Steam client is not running
-// here; tests set these fields to play a running client, owned DLCs, the UI language or pending callbacks.
+// here; tests set these fields to play a running client, owned DLCs or pending callbacks.
 using System;
 using System.Collections.Generic;
 
@@ -9,21 +9,13 @@ namespace Steamworks
     {
         // Whether a Steam client is running (SteamAPI.Init answers this).
         public static bool clientRunning = false;
-        // What SteamAPI.RestartAppIfNecessary answers (the game was not started through Steam).
-        public static bool restartAppNeeded = false;
         // App ids of the DLCs the user owns and has installed.
         public static HashSet<uint> installedDlcs = new HashSet<uint>();
-        // What SteamUtils.GetSteamUILanguage answers.
-        public static string uiLanguage = "english";
         // Achievements by API name: true = unlocked. Kept in memory only.
         public static Dictionary<string, bool> achievements = new Dictionary<string, bool>();
-        // Number of SteamUserStats.StoreStats calls that succeeded.
-        public static int statsStored;
-        // The last warning hook the game registered through SteamClient.SetWarningMessageHook.
-        public static SteamAPIWarningMessageHook_t warningHook;
 
         // True between a successful SteamAPI.Init and SteamAPI.Shutdown.
-        public static bool initialized { get; internal set; }
+        internal static bool initialized;
 
         static readonly List<Action> pending = new List<Action>();
 

@@ -26,11 +26,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool StoreStats()
-        {
-            if (!SteamStandIn.initialized) return false;
-            SteamStandIn.statsStored++;
-            return true;
-        }
+        public static bool StoreStats() { return SteamStandIn.initialized; }
     }
 }

@@ -1,8 +1,8 @@
-// Stand-in for Steamworks.SteamUtils (Steamworks.NET): answers the UI language set in SteamStandIn.uiLanguage.
+// Stand-in for Steamworks.SteamUtils (Steamworks.NET): the Steam UI language is English.
 namespace Steamworks
 {
     public static class SteamUtils
     {
-        public static string GetSteamUILanguage() { return SteamStandIn.uiLanguage; }
+        public static string GetSteamUILanguage() { return "english"; }
     }
 }

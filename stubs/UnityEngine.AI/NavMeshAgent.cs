@@ -23,8 +23,6 @@ namespace UnityEngine.AI
             set { SetDestination(value); }
         }
 
-        public float remainingDistance => pathSet ? Vector3.Distance(transform.position, target) : 0f;
-
         public bool Warp(Vector3 newPosition)
         {
             transform.position = newPosition;

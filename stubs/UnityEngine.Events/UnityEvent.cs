@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): a list of UnityAction listeners called by Invoke().
+// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event with no listeners (nothing here adds one, and there
+// are no inspector-made ones), so Invoke() calls nothing.
 using System;
 
 namespace UnityEngine.Events
@@ -8,13 +9,6 @@ namespace UnityEngine.Events
     {
         public UnityEvent() { }
 
-        public void AddListener(UnityAction call) { if (call != null) listeners.Add(call); }
-
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
-        public void Invoke()
-        {
-            foreach (Delegate d in listeners.ToArray()) ((UnityAction)d)();
-        }
+        public void Invoke() { }
     }
 }

@@ -11,9 +11,6 @@ namespace UnityEngine.SceneManagement
     internal class SceneData
     {
         public string name;
-        public int buildIndex;
-        public int handle;
-        public bool loaded = true;
     }
 
     public struct Scene
@@ -21,10 +18,6 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
-        public int buildIndex => data?.buildIndex ?? -1;
-        public int handle => data?.handle ?? 0;
-        public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() { return data != null; }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -42,12 +35,10 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        static int handles;
-        internal static SceneData activeSceneData = new SceneData { name = "", buildIndex = 0, handle = ++handles };
-        internal static readonly SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, handle = -1 };
+        internal static SceneData activeSceneData = new SceneData { name = "" };
+        internal static readonly SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() { return new Scene(activeSceneData); }
         public static bool SetActiveScene(Scene scene) { if (scene.data == null) return false; activeSceneData = scene.data; return true; }
 
@@ -77,14 +68,10 @@ namespace UnityEngine.SceneManagement
         // Unloads the objects of the active scene that are not DontDestroyOnLoad, builds the new one, fires sceneLoaded.
         internal static void DoLoad(string sceneName)
         {
-            var old = activeSceneData;
-            foreach (var go in Engine.objects.ToArray())
-                if (go && go.transform.parent == null && go.sceneData == old) go.DestroyTree();
-            old.loaded = false;
+            foreach (var go in GetActiveScene().GetRootGameObjects()) go.DestroyTree();
             int index = 1;
             foreach (var n in Engine.SceneNames) { if (n == sceneName) break; index++; }
-            activeSceneData = new SceneData { name = sceneName, buildIndex = index, handle = ++handles };
-            Time.levelLoadTime = Time.time;
+            activeSceneData = new SceneData { name = sceneName };
             Engine.BuildScene(() => Engine.RunSceneBuilder(sceneName));
             if (pendingOperation != null) { pendingOperation.finished = true; pendingOperation = null; }
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
@@ -93,7 +80,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void ResetScenes()
         {
-            activeSceneData = new SceneData { name = "", buildIndex = 0, handle = ++handles };
+            activeSceneData = new SceneData { name = "" };
             pendingOperation = null;
             sceneLoaded = null;
         }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Slider (Unity UI): a value kept within minValue..maxValue.
+// Stand-in for UnityEngine.UI.Slider (Unity UI): a value kept within its minimum..maximum (0..1 unless its data sets them).
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
@@ -7,10 +7,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public virtual float value { get { return m_Value; } set { Set(value); } }
-
-        void Set(float v) { m_Value = Mathf.Clamp(v, m_MinValue, m_MaxValue); }
+        public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine.Video
         internal VideoClip() { }
         public ulong frameCount { get; set; } = 300;
         public double frameRate { get; set; } = 30.0;
-        public double length => frameRate > 0 ? frameCount / frameRate : 0.0;
     }
 
     public class VideoPlayer : Behaviour, ITickable
@@ -23,11 +22,10 @@ namespace UnityEngine.Video
         public bool playOnAwake = true;
 
         [NonSerialized] bool playing;
-        [NonSerialized] bool paused;
         [NonSerialized] double clock;
         [NonSerialized] long currentFrame;
 
-        public bool isPlaying => playing && !paused;
+        public bool isPlaying => playing;
         public ulong frameCount => clip != null ? clip.frameCount : 0;
         public long frame => currentFrame;
 
@@ -36,12 +34,10 @@ namespace UnityEngine.Video
             if (clip == null) return;
             if (!playing) { clock = 0; currentFrame = 0; }
             playing = true;
-            paused = false;
             Engine.AddTickable(this);
         }
 
-        public void Pause() { if (playing) paused = true; }
-        public void Stop() { playing = false; paused = false; clock = 0; currentFrame = 0; }
+        public void Stop() { playing = false; clock = 0; currentFrame = 0; }
 
         internal override void OnStandInAttached()
         {
@@ -52,7 +48,6 @@ namespace UnityEngine.Video
         {
             if (!playing) { Engine.RemoveTickable(this); return; }
             if (!isActiveAndEnabled || clip == null) { Stop(); return; }
-            if (paused) return;
             clock += Time.unscaledDeltaTime;
             long frames = (long)clip.frameCount;
             currentFrame = Math.Min((long)(clock * clip.frameRate), frames);

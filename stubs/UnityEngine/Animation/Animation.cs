@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Animation and AnimationClip (Unity engine, legacy animation): the component keeps its default
-// clip and its clips by name; a placeholder clip lasts one second unless told otherwise. Nothing is animated.
+// clip and its clips by name. Nothing is animated.
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
         public AnimationClip() { }
-        public float length { get; set; } = 1f;
     }
 
     public class Animation : Behaviour

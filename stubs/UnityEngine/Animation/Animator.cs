@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.Animator (Unity engine): keeps parameters (bool, int, float, trigger) and a current state.
-// There are no controller assets: the state is `defaultState` at first, then the one last Play()ed, or the one the last
-// trigger leads to through `triggerStates` (a trigger missing from the table makes its own name the state), or, from the
-// default state, the one a row without trigger leads to while its int parameter has its value (a bool counts as 1). As in
-// Unity, the change happens at the animator's update in the frame (after Update), not at the call. A state's animation
-// events call their function on the animator's object when the state's clock passes their time.
+// There are no controller assets: the state is `defaultState` at first, then the one the last trigger leads to through
+// `triggerStates` (a trigger missing from the table makes its own name the state), or, from the default state, the one a
+// row without trigger leads to while its int parameter has its value (a bool counts as 1). As in Unity, the change
+// happens at the animator's update in the frame (after Update), not at the call. A state's animation events call their
+// function on the animator's object when the state's clock passes their time.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -44,7 +44,6 @@ namespace UnityEngine
         [NonSerialized] Dictionary<string, int> ints;
         [NonSerialized] Dictionary<string, bool> bools;
         [NonSerialized] List<string> pendingTriggers;
-        [NonSerialized] string pendingPlay;
         [NonSerialized] string current;
         [NonSerialized] float stateTime;
         [NonSerialized] StateLink currentLink;
@@ -75,53 +74,41 @@ namespace UnityEngine
 
         public void ResetTrigger(string name) { Triggers.Remove(name); }
 
-        public void Play(string stateName)
-        {
-            pendingPlay = stateName ?? "";
-            Engine.AddTickable(this);
-        }
-
         public bool IsInTransition(int layerIndex) { return false; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(Current, stateTime / AnimatorStateInfo.StateLength);
+            return new AnimatorStateInfo(Current);
         }
 
         // There are no transitions, so there is never a next state.
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(null, 0f); }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(null); }
 
-        void Enter(string state, StateLink link, float time)
+        void Enter(string state, StateLink link)
         {
             current = state ?? "";
             currentLink = link;
-            stateTime = time;
+            stateTime = 0f;
         }
 
-        // The animator's update: a Play() wins, else the trigger set last; then the state's clock runs.
+        // The animator's update: the trigger set last wins; then the state's clock runs.
         void ITickable.Tick()
         {
             if (!isActiveAndEnabled) return;
             float before = -1f;
             StateLink byParameter = Current == (defaultState ?? "") ? ParameterLink() : null;
-            if (pendingPlay != null)
-            {
-                Enter(pendingPlay, null, 0f);
-                pendingPlay = null;
-                Triggers.Clear();
-            }
-            else if (Triggers.Count > 0)
+            if (Triggers.Count > 0)
             {
                 string trigger = Triggers[Triggers.Count - 1];
                 Triggers.Clear();
                 StateLink link = null;
                 foreach (var l in triggerStates ?? new StateLink[0])
                     if (l != null && l.trigger == trigger) { link = l; break; }
-                Enter(link != null ? link.state : trigger, link, 0f);
+                Enter(link != null ? link.state : trigger, link);
             }
             else if (byParameter != null)
             {
-                Enter(byParameter.state, byParameter, 0f);
+                Enter(byParameter.state, byParameter);
             }
             else
             {
@@ -130,7 +117,7 @@ namespace UnityEngine
                 if (currentLink != null && currentLink.duration > 0f && !string.IsNullOrEmpty(currentLink.then) && stateTime >= currentLink.duration)
                 {
                     FireEvents(currentLink, before, currentLink.duration);
-                    Enter(currentLink.then, null, 0f);
+                    Enter(currentLink.then, null);
                     return;
                 }
             }

@@ -27,13 +27,7 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => AppContext.BaseDirectory;
         public static string productName => "Game";
-        public static string version => "1.0";
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
         public static SystemLanguage systemLanguage
@@ -51,7 +45,6 @@ namespace UnityEngine
         }
 
         public static void Quit() { StandIn.Engine.quitRequested = true; }
-        public static void OpenURL(string url) { }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {

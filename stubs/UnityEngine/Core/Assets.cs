@@ -29,7 +29,6 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         public string text => System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => data;
         public override string ToString() { return text; }
     }
 }

@@ -23,14 +23,11 @@ namespace UnityEngine
 
         public bool CompareTag(string t) { return owner.CompareTag(t); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
 
         internal void DestroyComponent()
         {
@@ -89,8 +86,6 @@ namespace UnityEngine
             return co.done ? null : co; // as Unity: a routine that ends in its first step gives no Coroutine
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Messages.Find(GetType(), methodName, value == null ? 0 : 1) ?? Messages.Find(GetType(), methodName, 1);
@@ -105,12 +100,6 @@ namespace UnityEngine
         {
             foreach (var co in Engine.coroutines)
                 if (co.owner == this && co.routine == routine) co.Stop();
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in Engine.coroutines)
-                if (co.owner == this && co.routine.GetType().Name.Contains("<" + methodName + ">")) co.Stop();
         }
 
         public void StopAllCoroutines()
@@ -128,9 +117,5 @@ namespace UnityEngine
         {
             Engine.invocations.Add(new Invocation { target = this, method = methodName, at = Time.time + time, repeat = Math.Max(repeatRate, 0.0001f) });
         }
-
-        public void CancelInvoke() { Engine.invocations.RemoveAll(i => ReferenceEquals(i.target, this)); }
-        public void CancelInvoke(string methodName) { Engine.invocations.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invocations.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName); }
     }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
     {
         internal bool finished;
         public bool isDone => finished;
-        public float progress => finished ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction

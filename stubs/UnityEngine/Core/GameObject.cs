@@ -17,13 +17,13 @@ namespace UnityEngine
         [NonSerialized] string m_tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] components) : this(name, false)
         {
             foreach (var t in components) AddComponent(t);
         }
 
-        internal GameObject(string name, bool register, bool asset = false)
+        internal GameObject(string name, bool asset)
         {
             this.name = name;
             isAsset = asset;
@@ -44,10 +44,6 @@ namespace UnityEngine
         public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
         public bool activeSelf => m_active;
         public bool activeInHierarchy => m_active && !destroyed && (m_transform.parent == null ? !isAsset : m_transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public Scene scene => new Scene(transform.root.gameObject.sceneData);
-
-        internal SceneData SceneOf => transform.root.gameObject.sceneData;
 
         public bool CompareTag(string t) { return m_tag == t; }
 
@@ -58,12 +54,15 @@ namespace UnityEngine
             m_active = value;
             bool after = activeInHierarchy;
             if (before == after) return;
-            if (after)
-            {
-                if (Engine.deferAwake > 0) { Engine.deferred.Add(this); return; }
-                Awaken();
-            }
+            if (after) AwakenOrDefer();
             else Disable();
+        }
+
+        // Awakens now, or once the scene being built exists (Engine.BuildScene).
+        internal void AwakenOrDefer()
+        {
+            if (Engine.deferAwake > 0) { if (!Engine.deferred.Contains(this)) Engine.deferred.Add(this); }
+            else Awaken();
         }
 
         // Awake (first time) and OnEnable for every enabled behaviour below this object that is active.
@@ -71,15 +70,7 @@ namespace UnityEngine
         {
             if (!activeInHierarchy) return;
             foreach (var c in components.ToArray())
-            {
-                if (!(c is MonoBehaviour mb) || c.destroyed) continue;
-                if (!c.awoken) { c.awoken = true; Messages.Send(mb, "Awake"); }
-                if (mb.enabled && !mb.destroyed && activeInHierarchy)
-                {
-                    Messages.Send(mb, "OnEnable");
-                    if (!mb.started && !Engine.startQueue.Contains(mb)) Engine.startQueue.Add(mb);
-                }
-            }
+                if (c is MonoBehaviour mb && !c.destroyed) AwakenComponent(mb);
             foreach (var child in m_transform.children.ToArray())
                 if (child.gameObject.m_active) child.gameObject.Awaken();
         }
@@ -118,8 +109,7 @@ namespace UnityEngine
         {
             if (componentType == typeof(Transform) || componentType == typeof(RectTransform)) return m_transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = Cloner.CreateComponent(componentType);
             Attach(c);
             if (c is MonoBehaviour && activeInHierarchy)
@@ -137,14 +127,14 @@ namespace UnityEngine
             c.OnStandInAttached();
         }
 
-        internal void AwakenComponent(MonoBehaviour mb)
+        // Awake (first time) and, when it is enabled and active, OnEnable and a place in the Start queue.
+        void AwakenComponent(MonoBehaviour mb)
         {
-            mb.awoken = true;
-            Messages.Send(mb, "Awake");
+            if (!mb.awoken) { mb.awoken = true; Messages.Send(mb, "Awake"); }
             if (mb.enabled && !mb.destroyed && activeInHierarchy)
             {
                 Messages.Send(mb, "OnEnable");
-                if (!mb.started) Engine.startQueue.Add(mb);
+                if (!mb.started && !Engine.startQueue.Contains(mb)) Engine.startQueue.Add(mb);
             }
         }
 
@@ -188,15 +178,15 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
-            Collect(list, includeInactive, true);
+            Collect(list, includeInactive);
             return list.ToArray();
         }
 
-        void Collect<T>(List<T> list, bool includeInactive, bool first)
+        void Collect<T>(List<T> list, bool includeInactive)
         {
             if (!includeInactive && !m_active) return;
             list.AddRange(GetComponents<T>());
-            foreach (var child in m_transform.children) child.gameObject.Collect(list, includeInactive, false);
+            foreach (var child in m_transform.children) child.gameObject.Collect(list, includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -207,13 +197,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            var list = new List<T>();
-            for (var t = m_transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
         }
 
         // ----- lookup -----

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Input (legacy Input Manager, Unity engine): keys, buttons, axes and joystick names answered from
 // the state that the start (standard input) or a test feeds through UnityEngine.StandIn.InputFeed.
-using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -14,15 +13,12 @@ namespace UnityEngine
         internal static readonly HashSet<string> releaseNext = new HashSet<string>();
         internal static string[] joysticks = new string[0];
 
-        static string K(KeyCode k) { return "key:" + k; }
-        static string B(string b) { return "button:" + b; }
+        internal static string K(KeyCode k) { return "key:" + k; }
+        internal static string B(string b) { return "button:" + b; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(K(key)); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(K(key)); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(K(key)); }
-        public static bool GetKey(string name) { return GetKey(Parse(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
         public static bool GetButton(string buttonName) { return held.Contains(B(buttonName)); }
         public static bool GetButtonDown(string buttonName) { return down.Contains(B(buttonName)); }
         public static bool GetButtonUp(string buttonName) { return up.Contains(B(buttonName)); }
@@ -47,11 +43,6 @@ namespace UnityEngine
 
         static float Dir(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 
-        static KeyCode Parse(string name)
-        {
-            return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None;
-        }
-
         internal static void BeginFrame()
         {
             foreach (var n in releaseNext) if (held.Remove(n)) up.Add(n);
@@ -75,9 +66,6 @@ namespace UnityEngine
             held.Clear(); down.Clear(); up.Clear(); axes.Clear(); queue.Clear(); releaseNext.Clear();
             joysticks = new string[0];
         }
-
-        internal static string KeyName(KeyCode k) { return K(k); }
-        internal static string ButtonName(string b) { return B(b); }
     }
 }
 
@@ -87,15 +75,12 @@ namespace UnityEngine.StandIn
     public static class InputFeed
     {
         // Down on the next frame, up on the one after.
-        public static void Press(KeyCode key) { Input.queue.Add((Input.KeyName(key), true, true)); }
-        public static void Hold(KeyCode key) { Input.queue.Add((Input.KeyName(key), true, false)); }
-        public static void Release(KeyCode key) { Input.queue.Add((Input.KeyName(key), false, false)); }
-        public static void PressButton(string name) { Input.queue.Add((Input.ButtonName(name), true, true)); }
-        public static void HoldButton(string name) { Input.queue.Add((Input.ButtonName(name), true, false)); }
-        public static void ReleaseButton(string name) { Input.queue.Add((Input.ButtonName(name), false, false)); }
+        public static void Press(KeyCode key) { Input.queue.Add((Input.K(key), true, true)); }
+        public static void Hold(KeyCode key) { Input.queue.Add((Input.K(key), true, false)); }
+        public static void Release(KeyCode key) { Input.queue.Add((Input.K(key), false, false)); }
+        public static void HoldButton(string name) { Input.queue.Add((Input.B(name), true, false)); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void SetJoystickNames(params string[] names) { Input.joysticks = names ?? new string[0]; }
-        public static void Clear() { Input.Clear(); }
 
         // A line of the start's standard input: a key name presses it for one frame.
         public static bool PressByName(string keyName)

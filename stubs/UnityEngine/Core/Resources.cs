@@ -25,8 +25,5 @@ namespace UnityEngine
                 if (Load(p, typeof(T)) is T t) list.Add(t);
             return list.ToArray();
         }
-
-        public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { finished = true }; }
     }
 }

@@ -93,13 +93,13 @@ namespace UnityEngine.StandIn
         }
 
         // ----- Instantiate -----
-        internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation, bool worldSpace = false)
+        internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return CloneGameObject(go, parent, placed, position, rotation, worldSpace);
+            if (original is GameObject go) return CloneGameObject(go, parent, placed, position, rotation);
             if (original is Component comp)
             {
-                var copy = CloneGameObject(comp.gameObject, parent, placed, position, rotation, worldSpace);
+                var copy = CloneGameObject(comp.gameObject, parent, placed, position, rotation);
                 int index = comp.gameObject.components.IndexOf(comp);
                 return copy.components[index];
             }
@@ -112,29 +112,25 @@ namespace UnityEngine.StandIn
             return clone;
         }
 
-        static GameObject CloneGameObject(GameObject original, Transform parent, bool placed, Vector3 position, Quaternion rotation, bool worldSpace)
+        static GameObject CloneGameObject(GameObject original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copy = CopyTree(original, map);
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component src && !(src is Transform)) CopyFields(src, pair.Value, map, 0);
             copy.name = original.name + "(Clone)";
-            copy.transform.SetParent(parent, worldSpace);
+            copy.transform.SetParent(parent, false);
             if (placed) { copy.transform.position = position; copy.transform.rotation = rotation; }
             if (parent == null) copy.sceneData = SceneManagement.SceneManager.activeSceneData;
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Value is Component c) c.OnStandInAttached();
-            if (copy.activeInHierarchy)
-            {
-                if (Engine.deferAwake > 0) Engine.deferred.Add(copy);
-                else copy.Awaken();
-            }
+            if (copy.activeInHierarchy) copy.AwakenOrDefer();
             return copy;
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
         {
-            var dst = new GameObject(src.name, true);
+            var dst = new GameObject(src.name);
             dst.m_active = src.m_active;
             dst.tag = src.tag;
             dst.layer = src.layer;

@@ -16,14 +16,14 @@ namespace UnityEngine.StandIn
         // Set by Application.Quit().
         public static bool quitRequested;
         // Folder that holds the Resources assets (src/**/Resources copied beside the program).
-        public static string resourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly string resourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly List<ITickable> tickables = new List<ITickable>();
-        static readonly List<(Object obj, float at, bool realtime)> destroys = new List<(Object, float, bool)>();
+        static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         internal static string pendingScene;
         internal static int deferAwake;
@@ -58,7 +58,7 @@ namespace UnityEngine.StandIn
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             if (ReferenceEquals(obj, null)) return;
-            destroys.Add((obj, Time.time + delay, false));
+            destroys.Add((obj, Time.time + delay));
         }
 
         public static void Step(int frames = 1)

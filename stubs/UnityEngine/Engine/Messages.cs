@@ -25,8 +25,6 @@ namespace UnityEngine.StandIn
             return found;
         }
 
-        internal static bool Has(object target, string name) { return Find(target.GetType(), name, 0) != null; }
-
         internal static object Send(object target, string name, params object[] args)
         {
             var m = Find(target.GetType(), name, args.Length);

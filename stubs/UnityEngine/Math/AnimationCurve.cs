@@ -16,9 +16,6 @@ namespace UnityEngine
             Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time));
         }
 
-        public int length => keys == null ? 0 : keys.Length;
-        public Keyframe this[int index] => keys[index];
-
         public float Evaluate(float time)
         {
             if (keys == null || keys.Length == 0) return 0f;

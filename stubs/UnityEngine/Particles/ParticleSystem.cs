@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem (Unity engine): play state (Play/Pause/Stop/Clear reach child systems too, as in
+// Stand-in for UnityEngine.ParticleSystem (Unity engine): play state (Play/Stop/Clear reach child systems too, as in
 // Unity), a clock that ends a non-looping system after startDelay + duration + startLifetime, and a plain CPU particle list
 // (emitted by rateOverTime and Emit, aged and moved each frame) behind particleCount and Get/SetParticles. Nothing is drawn.
 // Modules are structs that point back at the system, so `var m = ps.main; m.duration = 2;` writes through.
@@ -56,7 +56,7 @@ namespace UnityEngine
         [SerializeField] internal CollisionData collisionModule = new CollisionData();
         [SerializeField] internal TrailData trailModule = new TrailData();
 
-        enum State { Stopped, Playing, Paused }
+        enum State { Stopped, Playing }
         [NonSerialized] State state;
         [NonSerialized] float elapsed;
         [NonSerialized] float emitDebt;
@@ -74,8 +74,8 @@ namespace UnityEngine
         public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule(this);
 
         public bool isPlaying => state == State.Playing;
-        public bool isPaused => state == State.Paused;
-        public bool isStopped => state == State.Stopped && Particles.Count == 0;
+        // Nothing pauses a system here (the game never calls Pause).
+        public bool isPaused => false;
         public int particleCount => Particles.Count;
 
         // This system and the (active) systems below it.
@@ -96,8 +96,6 @@ namespace UnityEngine
             state = State.Playing;
             Engine.AddTickable(this);
         }
-
-        public void Pause() { foreach (var ps in WithChildren()) if (ps.state == State.Playing) ps.state = State.Paused; }
 
         // Stops emitting; the particles already out live on until their lifetime ends.
         public void Stop() { foreach (var ps in WithChildren()) { ps.state = State.Stopped; ps.elapsed = 0f; } }
@@ -146,7 +144,7 @@ namespace UnityEngine
         void ITickable.Tick()
         {
             if (state == State.Stopped && Particles.Count == 0) { Engine.RemoveTickable(this); return; }
-            if (state == State.Paused || gameObject == null || !gameObject.activeInHierarchy) return;
+            if (gameObject == null || !gameObject.activeInHierarchy) return;
             float dt = Time.deltaTime * mainModule.simulationSpeed;
 
             var list = Particles;

@@ -5,10 +5,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
 
-    public class BoxCollider : Collider { }
     public class SphereCollider : Collider { }
 
     public class Collider2D : Behaviour

@@ -2,13 +2,7 @@
 // scene runs, so the stand-in never makes one.
 namespace UnityEngine
 {
-    public class Collision
-    {
-        internal Collision(Collider collider) { this.collider = collider; }
-        public Collider collider { get; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-    }
+    public class Collision { }
 
     public class Collision2D
     {

@@ -20,12 +20,9 @@ namespace UnityEngine
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = Copy(value); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
         public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = Copy(value); } }
-        public int vertexCount => m_Vertices.Length;
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
 
         static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
-
-        public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; m_Colors = new Color[0]; m_Triangles = new int[0]; m_Bounds = default; }
 
         public void RecalculateBounds()
         {

@@ -20,9 +20,9 @@ namespace UnityEngine.StandIn
                 raw[k++] = 0;
                 for (int x = 0; x < width; x++)
                 {
-                    var c = pixels[row * width + x];
-                    raw[k++] = ToByte(c.r); raw[k++] = ToByte(c.g); raw[k++] = ToByte(c.b);
-                    if (alpha) raw[k++] = ToByte(c.a);
+                    Color32 c = pixels[row * width + x];
+                    raw[k++] = c.r; raw[k++] = c.g; raw[k++] = c.b;
+                    if (alpha) raw[k++] = c.a;
                 }
             }
             var compressed = new MemoryStream();
@@ -38,8 +38,6 @@ namespace UnityEngine.StandIn
             Chunk(output, "IEND", new byte[0]);
             return output.ToArray();
         }
-
-        static byte ToByte(float v) { return (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f); }
 
         static void WriteBE(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
         static uint ReadBE(byte[] b, int at) { return (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]); }

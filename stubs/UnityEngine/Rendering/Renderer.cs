@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer and ParticleSystemRenderer (Unity engine): keeps the
+// Stand-in for UnityEngine.Renderer, MeshRenderer and SkinnedMeshRenderer (Unity engine): keeps the
 // materials with Unity's instancing rule (reading material/materials copies a shared material into a per-renderer
 // instance once), enabled, and bounds.
 using System;
@@ -78,5 +78,4 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class ParticleSystemRenderer : Renderer { }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Texture, Texture2D, RenderTexture and TextureFormat (Unity engine): a Texture2D is a real pixel
-// buffer (SetPixel/GetPixel, PNG encode and decode); reading the screen gives black because nothing is rendered.
+// buffer (SetPixel, PNG encode and decode); reading the screen gives black because nothing is rendered.
 using System;
 
 namespace UnityEngine
@@ -37,21 +37,11 @@ namespace UnityEngine
             && m_Format != TextureFormat.R16 && m_Format != TextureFormat.RHalf && m_Format != TextureFormat.RFloat
             && m_Format != TextureFormat.RGHalf && m_Format != TextureFormat.RGFloat;
 
-        static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
-
         // Stored as the format keeps it: 0..1 channels, alpha 1 when the format has none.
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-            m_Pixels[y * m_Width + x] = new Color(Clamp01(color.r), Clamp01(color.g), Clamp01(color.b), HasAlpha ? Clamp01(color.a) : 1f);
-        }
-
-        // Outside the texture the coordinates wrap (Unity's default Repeat mode).
-        public Color GetPixel(int x, int y)
-        {
-            x = ((x % m_Width) + m_Width) % m_Width;
-            y = ((y % m_Height) + m_Height) % m_Height;
-            return m_Pixels[y * m_Width + x];
+            m_Pixels[y * m_Width + x] = new Color(Mathf.Clamp01(color.r), Mathf.Clamp01(color.g), Mathf.Clamp01(color.b), HasAlpha ? Mathf.Clamp01(color.a) : 1f);
         }
 
         // Copies from the active render target; nothing is rendered, so the area becomes opaque black.
@@ -81,9 +71,8 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        [SerializeField] int m_Depth;
 
         internal RenderTexture() : this(256, 256, 0) { }
-        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; m_Depth = depth; }
+        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
     }
 }
