@@ -153,7 +153,7 @@ public class JaqueMateStalos : MonoBehaviour
                 for (int i = 0; i < coordinates.Count; i++)
                 {
                     board.tileStalosUltimateDamage(coordinates[i].First, coordinates[i].Second, stalos.stats, 200, 350, CharacterStats.DamageTypes.none, true, true);
-                    board.signArea(coordinates[i].First, coordinates[i].Second, 0.5f, 0);
+                    board.signArea(coordinates[i].First, coordinates[i].Second, 0.5f);
                 }
 
                 oldY = y;

@@ -2080,7 +2080,7 @@ public class BoardController : MonoBehaviour
 
     // ALTERACIONES DE ESTADO
 
-    public void signArea(int indexX, int indexY, float time, int tileIndex)
+    public void signArea(int indexX, int indexY, float time = 1.5f, int tileIndex = 0)
     {
         int X = indexX;
         int Y = indexY;

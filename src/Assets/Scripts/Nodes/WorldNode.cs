@@ -129,24 +129,20 @@ public class WorldNode : MonoBehaviour
         return GetComponentInChildren<EventIcon3D>();
     }
 
-    // Copia del estado del nodo para SceneInfo; con deep las aristas son copias propias
+    // Copia del estado del nodo para SceneInfo, con aristas propias (su único llamador pide la copia deep)
     public SavedNode Copy(bool deep)
     {
-        NodeEdge[] edges = nodeEdges;
-        if (deep)
+        NodeEdge[] edges = new NodeEdge[nodeEdges.Length];
+        for (int i = 0; i < nodeEdges.Length; i++)
         {
-            edges = new NodeEdge[nodeEdges.Length];
-            for (int i = 0; i < nodeEdges.Length; i++)
-            {
-                edges[i] = new NodeEdge();
-                edges[i].edgeType = nodeEdges[i].edgeType;
-                edges[i].edgeEvents = nodeEdges[i].edgeEvents;
-                edges[i].executedEvents = new List<bool>(nodeEdges[i].executedEvents);
-                edges[i].visual = nodeEdges[i].visual;
-                edges[i].listIndex = nodeEdges[i].listIndex;
-                edges[i].closed = nodeEdges[i].closed;
-                edges[i].beraniEdge = nodeEdges[i].beraniEdge;
-            }
+            edges[i] = new NodeEdge();
+            edges[i].edgeType = nodeEdges[i].edgeType;
+            edges[i].edgeEvents = nodeEdges[i].edgeEvents;
+            edges[i].executedEvents = new List<bool>(nodeEdges[i].executedEvents);
+            edges[i].visual = nodeEdges[i].visual;
+            edges[i].listIndex = nodeEdges[i].listIndex;
+            edges[i].closed = nodeEdges[i].closed;
+            edges[i].beraniEdge = nodeEdges[i].beraniEdge;
         }
         return new SavedNode(GameInfo.current.dungeonSceneName, positionIndex, myExecutedEvents, edges);
     }

@@ -280,16 +280,16 @@ public class BeraniSkills : Skill
                     if (actor.moving.facingRight)
                     {
                         board.tileDamage(actor.moving.posX + 1, actor.moving.posY, actor, true);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY);
                         board.tileDamage(actor.moving.posX + 2, actor.moving.posY, actor, true);
-                        board.signArea(actor.moving.posX + 2, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX + 2, actor.moving.posY);
                     }
                     else
                     {
                         board.tileDamage(actor.moving.posX - 1, actor.moving.posY, actor, true);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY);
                         board.tileDamage(actor.moving.posX - 2, actor.moving.posY, actor, true);
-                        board.signArea(actor.moving.posX - 2, actor.moving.posY, 1.5f, 0);
+                        board.signArea(actor.moving.posX - 2, actor.moving.posY);
                     }
                     break;
                 case SkillToken.Alfil:
@@ -302,11 +302,11 @@ public class BeraniSkills : Skill
                             board.tileDamage(actor.moving.posX + 2, actor.moving.posY + 1, actor, true);
                             board.tileDamage(actor.moving.posX + 2, actor.moving.posY + 2, actor, true);
                             board.tileDamage(actor.moving.posX + 3, actor.moving.posY + 2, actor, true);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY + 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 2, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 3, actor.moving.posY + 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY + 1);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 1);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY + 2);
+                            board.signArea(actor.moving.posX + 3, actor.moving.posY + 2);
                         }
                         else
                         {
@@ -315,11 +315,11 @@ public class BeraniSkills : Skill
                             board.tileDamage(actor.moving.posX - 2, actor.moving.posY + 1, actor, true);
                             board.tileDamage(actor.moving.posX - 2, actor.moving.posY + 2, actor, true);
                             board.tileDamage(actor.moving.posX - 3, actor.moving.posY + 2, actor, true);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY + 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 2, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 3, actor.moving.posY + 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY + 1);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 1);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY + 2);
+                            board.signArea(actor.moving.posX - 3, actor.moving.posY + 2);
                         }
                     }
                     else if (skillModifier == 1)
@@ -331,11 +331,11 @@ public class BeraniSkills : Skill
                             board.tileDamage(actor.moving.posX + 2, actor.moving.posY - 1, actor, true);
                             board.tileDamage(actor.moving.posX + 2, actor.moving.posY - 2, actor, true);
                             board.tileDamage(actor.moving.posX + 3, actor.moving.posY - 2, actor, true);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 1, actor.moving.posY - 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 2, 1.5f, 0);
-                            board.signArea(actor.moving.posX + 3, actor.moving.posY - 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY);
+                            board.signArea(actor.moving.posX + 1, actor.moving.posY - 1);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 1);
+                            board.signArea(actor.moving.posX + 2, actor.moving.posY - 2);
+                            board.signArea(actor.moving.posX + 3, actor.moving.posY - 2);
                         }
                         else
                         {
@@ -344,11 +344,11 @@ public class BeraniSkills : Skill
                             board.tileDamage(actor.moving.posX - 2, actor.moving.posY - 1, actor, true);
                             board.tileDamage(actor.moving.posX - 2, actor.moving.posY - 2, actor, true);
                             board.tileDamage(actor.moving.posX - 3, actor.moving.posY - 2, actor, true);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 1, actor.moving.posY - 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 1, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 2, 1.5f, 0);
-                            board.signArea(actor.moving.posX - 3, actor.moving.posY - 2, 1.5f, 0);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY);
+                            board.signArea(actor.moving.posX - 1, actor.moving.posY - 1);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 1);
+                            board.signArea(actor.moving.posX - 2, actor.moving.posY - 2);
+                            board.signArea(actor.moving.posX - 3, actor.moving.posY - 2);
                         }
                     }
                     break;
@@ -397,7 +397,7 @@ public class BeraniSkills : Skill
                 if(counter <= 0 && currentBoardTile <= actor.moving.posX + 5)
                 {
                     board.tileDamage(currentBoardTile, actor.moving.posY, actor, true);
-                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 0);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f);
                     currentBoardTile++;
                     counter = tick;
                 }
@@ -415,7 +415,7 @@ public class BeraniSkills : Skill
                 if (counter <= 0 && currentBoardTile >= actor.moving.posX - 5)
                 {
                     board.tileDamage(currentBoardTile, actor.moving.posY, actor, true);
-                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f, 0);
+                    board.signArea(currentBoardTile, actor.moving.posY, 1.5f);
                     currentBoardTile--;
                     counter = tick;
                 }
@@ -545,11 +545,11 @@ public class BeraniSkills : Skill
                         board.tileDamage(actor.moving.posX, actor.moving.posY, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX + 1, actor.moving.posY + 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX + 1, actor.moving.posY - 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY, 1.5f, 0);
-                        board.signArea(actor.moving.posX + 2, actor.moving.posY, 1.5f, 0);
-                        board.signArea(actor.moving.posX, actor.moving.posY, 1.5f, 0);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY + 1, 1.5f, 0);
-                        board.signArea(actor.moving.posX + 1, actor.moving.posY - 1, 1.5f, 0);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY);
+                        board.signArea(actor.moving.posX + 2, actor.moving.posY);
+                        board.signArea(actor.moving.posX, actor.moving.posY);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY + 1);
+                        board.signArea(actor.moving.posX + 1, actor.moving.posY - 1);
                     }
                     else
                     {
@@ -558,11 +558,11 @@ public class BeraniSkills : Skill
                         board.tileDamage(actor.moving.posX - 2, actor.moving.posY, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX - 1, actor.moving.posY + 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
                         board.tileDamage(actor.moving.posX - 1, actor.moving.posY - 1, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY, 1.5f, 0);
-                        board.signArea(actor.moving.posX - 2, actor.moving.posY, 1.5f, 0);
-                        board.signArea(actor.moving.posX, actor.moving.posY, 1.5f, 0);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY + 1, 1.5f, 0);
-                        board.signArea(actor.moving.posX - 1, actor.moving.posY - 1, 1.5f, 0);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY);
+                        board.signArea(actor.moving.posX - 2, actor.moving.posY);
+                        board.signArea(actor.moving.posX, actor.moving.posY);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY + 1);
+                        board.signArea(actor.moving.posX - 1, actor.moving.posY - 1);
                     }
                     actor.stats.tempStats.technique -= charge;
                     ChargedJumpStep = 0;
@@ -574,7 +574,7 @@ public class BeraniSkills : Skill
                     for (int i = 0; i < sq1Tiles.Count; i++)
                     {
                         board.tileDamage(sq1Tiles[i].First, sq1Tiles[i].Second, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                        board.signArea(sq1Tiles[i].First, sq1Tiles[i].Second, 1.5f, 0);
+                        board.signArea(sq1Tiles[i].First, sq1Tiles[i].Second);
                     }
                     actor.inmune = false;
                     break;
@@ -678,7 +678,7 @@ public class BeraniSkills : Skill
                 for (int i = 0; i < tilesEffect.Count; i++)
                 {
                     board.tileDamage(tilesEffect[i].First, tilesEffect[i].Second, actor, 1, true, CharacterStats.DamageTypes.blunt);
-                    board.signArea(tilesEffect[i].First, tilesEffect[i].Second, totalTime / 3, 0);
+                    board.signArea(tilesEffect[i].First, tilesEffect[i].Second, totalTime / 3);
                 }
                 hits++;
                 if (hits >= 3)

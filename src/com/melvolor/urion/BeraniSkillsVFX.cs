@@ -33,12 +33,7 @@ public class BeraniSkillsVFX : SkillsVFX
 		switch(skill)
 		{
 			case BeraniSkills.EmbestidaVeloz:
-				if(skillsVFX == null || skillsVFX.Length <= 0) return;
-
-				GameObject embestida = InstantiateEffect(target, skillsVFX[0], false, Vector3.zero);
-				embestida.transform.rotation = transform.rotation;
-				embestida.transform.SetParent(boardTransform);
-				Destroy(embestida, 2f);
+				BoardEffect(0, target, 2f);
 				break;
 			case BeraniSkills.DobleAguijón:
 				DobleAguijon();
@@ -64,33 +59,30 @@ public class BeraniSkillsVFX : SkillsVFX
 
 	public void DobleAguijon()
 	{
-		if(skillsVFX == null || skillsVFX.Length <= 1) return;
-
 		//DobleAguijonController destroys it when its rift fades out
-		GameObject aguijon = InstantiateEffect(transform, skillsVFX[1], false, Vector3.zero);
-		aguijon.transform.rotation = transform.rotation;
-		aguijon.transform.SetParent(boardTransform);
+		BoardEffect(1, transform, 0f);
 	}
 
 	public void RechazoEffect(Transform target)
 	{
-		if(skillsVFX == null || skillsVFX.Length <= 2) return;
-
 		//Without an enemy in front the push hits the air before Berani
-		GameObject rechazo = InstantiateEffect(target != null ? target : transform, skillsVFX[2], false, Vector3.zero);
-		rechazo.transform.rotation = transform.rotation;
-		rechazo.transform.SetParent(boardTransform);
-		Destroy(rechazo, 2f);
+		BoardEffect(2, target != null ? target : transform, 2f);
 	}
 
 	public void HendiduraEffect()
 	{
-		if(skillsVFX == null || skillsVFX.Length <= 3) return;
+		BoardEffect(3, transform, 2f);
+	}
 
-		GameObject hendidura = InstantiateEffect(transform, skillsVFX[3], false, Vector3.zero);
-		hendidura.transform.rotation = transform.rotation;
-		hendidura.transform.SetParent(boardTransform);
-		Destroy(hendidura, 2f);
+	//Skill effect `index` at the target, turned as Berani and left on the board; destroyed after `lifeTime` seconds (0: it destroys itself)
+	void BoardEffect(int index, Transform target, float lifeTime)
+	{
+		if(skillsVFX == null || skillsVFX.Length <= index) return;
+
+		GameObject effect = InstantiateEffect(target, skillsVFX[index], false, Vector3.zero);
+		effect.transform.rotation = transform.rotation;
+		effect.transform.SetParent(boardTransform);
+		if(lifeTime > 0f) Destroy(effect, lifeTime);
 	}
 
 	public void SharpEyeCounterAttack(Transform target)

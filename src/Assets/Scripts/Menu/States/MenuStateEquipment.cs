@@ -450,7 +450,7 @@ public class MenuStateEquipment : GameState {
 						equipedWeapon.transform.parent.Find("Glow").GetComponent<UnityEngine.UI.Image>().enabled = true;
 						equipedWeapon.transform.parent.Find("Gear").GetComponent<RotateWheel>().speed = 0;
 					GameInfo.current.playerInventory.AddItem(new Item(stats.equipedWeapon));
-					stats.ChangeWeapon((WeaponItemData) availableWeapons[selectedEquipment + displayIndex]);
+					stats.EquipWeapon((WeaponItemData) availableWeapons[selectedEquipment + displayIndex]);
 					GameInfo.current.playerInventory.RemoveItem(new Item(availableWeapons[selectedEquipment + displayIndex]));
 
 					for(int i = 0; i < selectableWeapon.Length; i++) 

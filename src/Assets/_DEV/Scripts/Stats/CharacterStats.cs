@@ -241,11 +241,6 @@ public class CharacterStats : MonoBehaviour, GameInfo.Isaveable<SaveData>
         RefreshTempData();
     }
 
-    public void ChangeWeapon(WeaponItemData weapon)
-    {
-        EquipWeapon(weapon);
-    }
-
     public void EquipGear(AccesoryData gear, int slot)
     {
         if (slot == 1)

@@ -9,14 +9,10 @@ public class BlackKnightSkillsVFX : SkillsVFX
         Water = 2
     }
 
-    public ActiveElement activeElement;
-
     //One effect object per element, in ActiveElement order
     public GameObject[] elementsVFX;
 
     public void ChangeElement(ActiveElement newElement) {
-        activeElement = newElement;
-
         for (int i = 0; i < elementsVFX.Length; i++)
         {
             elementsVFX[i].SetActive(i == (int)newElement);
