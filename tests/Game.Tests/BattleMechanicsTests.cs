@@ -10,20 +10,9 @@ using Xunit;
 // battle with its drops and levels, speech, special win conditions and the developer cheats.
 public class BattleMechanicsTests : TestWorld
 {
-    // A fight with the enemies' battle prefabs (Resources Battle/Characters/<name>Battle) on the board of 8x5 or, for a
-    // party of three, 8x6 tiles.
-    static Event_Combat Fight(params string[] enemies)
-    {
-        var combat = ScriptableObject.CreateInstance<Event_Combat>();
-        combat.enemyTypes = new List<GameObject>();
-        foreach (var e in enemies) combat.enemyTypes.Add((GameObject)Resources.Load("Battle/Characters/" + e + "Battle"));
-        combat.numberOfEnemies = enemies.Length;
-        combat.initialPosition = Event_Combat.battlePosition.Left;
-        return combat;
-    }
-
-    // The game in the node world of a zone of two nodes whose second one holds the fight; the party steps onto it. Returns
-    // the board once its characters stand on it and its start countdown is over.
+    // The game in the node world of a zone of two nodes whose second one holds the fight (on the board of 8x5 or, for a
+    // party of three, 8x6 tiles); the party steps onto it. Returns the board once its characters stand on it and its start
+    // countdown is over.
     static BoardController StartBattle(Event_Combat combat, params string[] party) { return StartBattle(combat, null, party); }
 
     // `ready` runs in the node world before the party steps onto the fight.
@@ -497,12 +486,10 @@ public class BattleMechanicsTests : TestWorld
     public void CheatCodeModeFellsTheEnemiesWithF8()
     {
         var board = StartBattle(Fight("Melkonet", "Melkonet"), "Berani");
-        InputFeed.Press(KeyCode.F8);
-        Engine.Step(2);
+        Press(KeyCode.F8, 2);
         Assert.All(board.activeEnemies, e => Assert.True(e.stats.hp > 0));
         foreach (char c in "imooetsnres") Press((KeyCode)c, 2);
-        InputFeed.Press(KeyCode.F8);
-        Engine.Step(2);
+        Press(KeyCode.F8, 2);
         Assert.All(board.activeEnemies, e => Assert.Equal(0f, e.stats.hp));
         StepUntil(() => State == FSM.State.NodeWorld, 900);
         AssertNoErrors();

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -11,37 +9,12 @@ public class BattleTests : TestWorld
     BoardController board;
     CharacterController berani, melkonet;
 
-    // A new game with Berani alone, on the first of two nodes whose second holds the fight against a Melkonet; the party
-    // steps onto it, whose event opens the battle board, which spawns the characters.
+    // Berani alone steps onto the node of the fight against a Melkonet, whose event opens the battle board.
     void StartBattle()
     {
-        UnityEngine.Random.InitState(3);
-        var zone = new Zone("Zone", 1, 2, z =>
-        {
-            z.Path(0, 0, NodeDirection.Forward);
-            z[0, 1].myEvents.Add(Asset<Event_Combat>(c =>
-            {
-                c.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
-                c.numberOfEnemies = 1;
-                c.initialPosition = Event_Combat.battlePosition.Left;
-            }));
-        });
-        NewGame("Berani", zone);
-        InputFeed.Press(KeyCode.Return);
-        StepUntil(() => State == FSM.State.Battle);
-        Assert.Same(zone[0, 1], Here);
-        Engine.Step();
-        board = BoardController.currentBoard;
+        board = EnterBattle(Fight("Melkonet"));
+        Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
         (berani, melkonet) = (board.activeAllies[0], board.activeEnemies[0]);
-    }
-
-    // Presses the key that brings the party member to the enemy, or the attack key towards it when it is in reach.
-    static void PlayTurn(CharacterController ally, CharacterController enemy)
-    {
-        int dx = enemy.moving.posX - ally.moving.posX, dy = enemy.moving.posY - ally.moving.posY;
-        if (dy == 0 && Math.Abs(dx) <= 2) InputFeed.Press(dx > 0 ? KeyCode.D : KeyCode.A);
-        else if (dy != 0) InputFeed.Press(dy > 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
-        else InputFeed.Press(dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow);
     }
 
     // Berani, led by key presses, walks to the Melkonet and hits it until it falls while it fights back; the victory
@@ -70,8 +43,7 @@ public class BattleTests : TestWorld
         Assert.Null(GameObject.Find("NewBattle3D(Clone)"));
         Assert.True(Here.myExecutedEvents[0]);
         Assert.False(NodeEventController.eventController.executingEvent);
-        var leader = GameObject.Find("BeraniWorld(Clone)").transform;
-        Assert.True(Vector3.Distance(leader.position, Here.transform.Find("Points/P0").position) < 0.05f);
+        Assert.True(From(GameObject.Find("BeraniWorld(Clone)"), Here) < 0.05f);
         AssertNoErrors();
     }
 

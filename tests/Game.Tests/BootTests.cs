@@ -47,8 +47,7 @@ public class BootTests : TestWorld
         Assert.False(title.startMenu);
         Assert.False(title.buttons[0].activeSelf);
 
-        InputFeed.Press(KeyCode.Space);
-        Engine.Step();
+        Press(KeyCode.Space, 1);
         Assert.True(title.startMenu);
         Assert.False(title.any.activeSelf);
         Assert.True(title.buttons[4].activeSelf);
@@ -56,17 +55,14 @@ public class BootTests : TestWorld
 
         Engine.Step(10);
         Assert.Equal(LocalizedText.LocalizeCode("MN_OK"), TextAt(title.buttons[0].transform.parent.parent, "Helpers/Image (0)/Text"));
-        InputFeed.Press(KeyCode.DownArrow);
-        Engine.Step(2);
+        Press(KeyCode.DownArrow, 2);
         Assert.Equal(1, title.index);
         Assert.True(title.cursors[1].activeSelf);
         Assert.False(title.cursors[0].activeSelf);
 
         Engine.Step(10);
-        InputFeed.Press(KeyCode.UpArrow);
-        Engine.Step(10);
-        InputFeed.Press(KeyCode.Return);
-        Engine.Step(10);
+        Press(KeyCode.UpArrow, 10);
+        Press(KeyCode.Return, 10);
         Assert.Equal((0, FSM.State.Start), (title.index, State));
         Assert.True(title.fades.GetCurrentAnimatorStateInfo(0).IsName("cameraBlack"));
         Engine.Step(60);

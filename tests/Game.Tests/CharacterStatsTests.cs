@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// CharacterStats: a party member's stats from its level tree and equipment, the damage-strength rule, and the save/load chain.
+// CharacterStats: a party member's stats from its level tree and equipment with the damage-strength rule, and the save/load chain.
 public class CharacterStatsTests : TestWorld
 {
     static LevelNode Levels() => Asset<LevelNode>(l => l.myNodes = new List<LevelNode.Node>
@@ -47,6 +47,7 @@ public class CharacterStatsTests : TestWorld
 
     // A party member starts with the first level's stats; weapon, armour and accessory add to the current values, the armour
     // changes the resistance it names and gives the own one back when it is replaced; a new level adds under the equipment.
+    // An attack meets the resistance to its damage type; an attack of no type is neutral.
     [Fact]
     public void PartyMemberStatsComeFromLevelAndEquipment()
     {
@@ -59,6 +60,11 @@ public class CharacterStatsTests : TestWorld
         Assert.Equal((4f, 9f, 85, CharacterStats.DamageTypes.piercing), (galina.weaponMin, galina.weaponMax, galina.tempStats.aim, galina.attackType));
         Assert.Equal((13, 13), (galina.tempStats.attack, galina.tempStats.defense));
         Assert.Equal(CharacterStats.DamageStrengths.Strong, galina.defendType.GetDefendStrength(CharacterStats.DamageTypes.blunt));
+        galina.defendType.cutting = CharacterStats.DamageStrengths.Weak;
+        galina.defendType.piercing = CharacterStats.DamageStrengths.Strong;
+        Assert.Equal(CharacterStats.DamageStrengths.Weak, galina.defendType.GetDefendStrength(CharacterStats.DamageTypes.cutting));
+        Assert.Equal(CharacterStats.DamageStrengths.Strong, galina.defendType.GetDefendStrength(CharacterStats.DamageTypes.piercing));
+        Assert.Equal(CharacterStats.DamageStrengths.Neutral, galina.defendType.GetDefendStrength(CharacterStats.DamageTypes.none));
 
         galina.EquipGear(Gear("Chaleco", 0, 2, false), 1);
         Assert.Equal(10, galina.tempStats.defense);
@@ -67,20 +73,6 @@ public class CharacterStatsTests : TestWorld
         galina.tree.AddLevel(1);
         Assert.Equal((120f, 15, 11), (galina.hp, galina.tempStats.attack, galina.tempStats.defense));
         Assert.True(galina.tree.UltimateUnlocked());
-    }
-
-    // An attack meets the defender's resistance to its damage type; an attack of no type is neutral.
-    [Fact]
-    public void DefenderAnswersTheStrengthForEachDamageType()
-    {
-        var enemy = new GameObject("Germaspora").AddComponent<CharacterStats>();
-        enemy.defendType.blunt = CharacterStats.DamageStrengths.Strong;
-        enemy.defendType.cutting = CharacterStats.DamageStrengths.Weak;
-        enemy.defendType.piercing = CharacterStats.DamageStrengths.Strong;
-        Assert.Equal(CharacterStats.DamageStrengths.Strong, enemy.defendType.GetDefendStrength(CharacterStats.DamageTypes.blunt));
-        Assert.Equal(CharacterStats.DamageStrengths.Weak, enemy.defendType.GetDefendStrength(CharacterStats.DamageTypes.cutting));
-        Assert.Equal(CharacterStats.DamageStrengths.Strong, enemy.defendType.GetDefendStrength(CharacterStats.DamageTypes.piercing));
-        Assert.Equal(CharacterStats.DamageStrengths.Neutral, enemy.defendType.GetDefendStrength(CharacterStats.DamageTypes.none));
     }
 
     // The persistent objects the save and load chains go through, with what they read.

@@ -13,9 +13,6 @@ public class DungeonTests : TestWorld
     static PCController Party => GameObject.FindWithTag("Player").GetComponent<PCController>();
     static string[] Members => GameInfo.current.currentParty.partyMembers;
 
-    // Where a character stands, as the distance to a standing point of a node.
-    static float From(GameObject character, WorldNode node, int point) { return Vector3.Distance(character.transform.position, node.transform.Find("Points/P" + point).position); }
-
     // W3: changeCharacter (Tab) makes the next member the leader; the characters swap their standing points. Held down, the
     // next change waits out the 1.5 s cooldown.
     [Fact]
@@ -125,22 +122,6 @@ public class DungeonTests : TestWorld
         AssertNoErrors();
     }
 
-    // Another floor of the zone's grid, as the scene holds it: GridLayer{y} with its nodes (standing points included), 3 up.
-    static void Floor(Zone z, int y, int sizeX, int sizeZ)
-    {
-        var layer = Child(z.grid, "GridLayer" + y).transform;
-        for (int x = 0; x < sizeX; x++)
-            for (int n = 0; n < sizeZ; n++)
-            {
-                var node = Child(layer, "Node_" + x + "_" + n, typeof(WorldNode));
-                node.transform.position = new Vector3(4 * x, 3 * y, 4 * n);
-                var points = Child(node.transform, "Points").transform;
-                for (int p = 0; p < 3; p++) Child(points, "P" + p).transform.localPosition = new Vector3(p, 0, 0);
-            }
-        var info = z.grid.GetComponent<GridInfo>();
-        info.gridDimensions = new IntVector3(info.gridDimensions.x, y + 1, info.gridDimensions.z);
-    }
-
     static WorldNode Node(Zone z, int x, int y, int n) { return z.grid.Find("GridLayer" + y + "/Node_" + x + "_" + n).GetComponent<WorldNode>(); }
 
     // W5: worldAction facing a stairUp edge takes the party up a floor to the node the stairs lead to (two ahead); a
@@ -150,7 +131,7 @@ public class DungeonTests : TestWorld
     {
         var zone = new Zone("Zone", 1, 1, z =>
         {
-            Floor(z, 1, 1, 3);
+            z.Floor(1, 1, 3);
             z[0, 0].nodeEdges[(int)NodeDirection.Forward].edgeType = NodeEdge.EdgeType.stairUp;
             Node(z, 0, 1, 2).nodeEdges[(int)NodeDirection.Back].edgeType = NodeEdge.EdgeType.stairDown;
         });
@@ -172,7 +153,7 @@ public class DungeonTests : TestWorld
     [Fact]
     public void WorldEnemiesPatrolEachTurnAndFightThePartyThatMeetsThem()
     {
-        var fight = Asset<Event_Combat>(c => { c.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") }; c.numberOfEnemies = 1; });
+        var fight = Fight("Melkonet");
         var zone = new Zone("Zone", 2, 3, z =>
         {
             z.Path(0, 0, NodeDirection.Right);
@@ -356,14 +337,6 @@ public class DungeonTests : TestWorld
         AssertNoErrors();
     }
 
-    // A door as a zone holds one under a node's first child: its Animator opens it ("Open" leads to "Opened").
-    static Door Door(WorldNode node)
-    {
-        var door = Child(node.transform.GetChild(0), "Door", typeof(Animator), typeof(Door));
-        door.GetComponent<Animator>().triggerStates = new[] { new Animator.StateLink { trigger = "Open", state = "Opened" } };
-        return door.GetComponent<Door>();
-    }
-
     // X2: a MechanismController opens its door once all its lightning orbs are lit: one on a node, one in a triple orb
     // (which lights the orb it has turned to Stalos); the first alone leaves the door shut.
     [Fact]
@@ -462,7 +435,7 @@ public class DungeonTests : TestWorld
         var zone = new Zone("Zone", 1, 3, z =>
         {
             StalosCanJoin(z);
-            Floor(z, 1, 1, 3);
+            z.Floor(1, 1, 3);
             z.Path(0, 0, NodeDirection.Forward);
             var elevator = Child(z.container, "Elevator", typeof(Elevator)).GetComponent<Elevator>();
             Child(elevator.transform, "Platform");

@@ -8,26 +8,13 @@ using Xunit;
 // against the enemy; left alone, the enemy's AI chooses and uses a skill, seen in its effect on the board.
 public class EnemyTests : TestWorld
 {
-    // A new game with Berani alone on the first of two nodes whose second holds the fight against the Resources prefab
-    // Battle/Characters/<enemy> (`set` gives the event's other settings: boss fight, board size...); Berani steps onto it
-    // and the event opens the battle board. Returns the board once the characters are on it.
+    // Berani alone steps onto the fight against the enemy (`set` gives the event's other settings: boss fight, board
+    // size...). Returns the board once the characters are on it.
     static BoardController BattleVs(string enemy, Action<Event_Combat> set = null)
     {
-        UnityEngine.Random.InitState(3);
-        NewGame("Berani", new Zone("Zone", 1, 2, z =>
-        {
-            z.Path(0, 0, NodeDirection.Forward);
-            z[0, 1].myEvents.Add(Asset<Event_Combat>(c =>
-            {
-                c.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/" + enemy) };
-                c.numberOfEnemies = 1;
-                set?.Invoke(c);
-            }));
-        }));
-        InputFeed.Press(KeyCode.Return);
-        StepUntil(() => State == FSM.State.Battle);
-        Engine.Step();
-        return BoardController.currentBoard;
+        var fight = Fight(enemy);
+        set?.Invoke(fight);
+        return EnterBattle(fight);
     }
 
     // A boss fight on a board of the bosses' size.
@@ -60,7 +47,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void GermasporaBurrowsToItsTargetAndPoisonsIt()
     {
-        var board = BattleVs("GermasporaBattle");
+        var board = BattleVs("Germaspora");
         var berani = board.activeAllies[0];
         var germaspora = (GermasporaController)board.activeEnemies[0];
         Assert.True(germaspora.CalculateDistance(berani) > 2);
@@ -75,7 +62,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void GorienCallsThePack()
     {
-        var board = BattleVs("GorienBattle");
+        var board = BattleVs("Gorien");
         PlayUntil(() => board.activeEnemies.Count == 2);
         Assert.True(GameObject.Find("CallOfThePack(Clone)") != null);
         Assert.False(((GorienController)board.activeEnemies[1]).canCallOtherGoriens);
@@ -87,7 +74,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void LaushaniBreathesFireAtBerani()
     {
-        var board = BattleVs("LaushaniBattle");
+        var board = BattleVs("Laushani");
         var berani = board.activeAllies[0];
         var laushani = board.activeEnemies[0];
         PlayUntil(() => laushani.animador.GetCurrentAnimatorStateInfo(0).IsName("LaushaniDrivalBreath"));
@@ -103,7 +90,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void LoruncSplitsIntoFireShadows()
     {
-        var board = BattleVs("LoruncBattle");
+        var board = BattleVs("Lorunc");
         var lorunc = (LoruncController)board.activeEnemies[0];
         PlayUntil(() => UnityEngine.Object.FindObjectsOfType<LoruncShadowController>().Length == 3);
         Engine.Step();
@@ -120,7 +107,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void OdritumBossBringsRocksDownOnTheBoard()
     {
-        var board = BattleVs("OdritumBossBattle", Boss);
+        var board = BattleVs("OdritumBoss", Boss);
         var berani = board.activeAllies[0];
         var odritum = board.activeEnemies[0];
         Assert.Equal((11, 3), (odritum.moving.posX, odritum.moving.posY));
@@ -137,7 +124,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void ObbemexFrozenBubbleFreezesWhoStepsIn()
     {
-        var board = BattleVs("ObbemexBattle");
+        var board = BattleVs("Obbemex");
         var berani = board.activeAllies[0];
         var obbemex = (ObbemexController)board.activeEnemies[0];
         PlayUntil(() => obbemex.obbemexTrapInstance != null);
@@ -159,7 +146,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void IvanquilHandsStrikeAndItsPortalsCarryAcross()
     {
-        var board = BattleVs("IvanquilBattle", c => { Boss(c); c.gridXDimension = 17; });
+        var board = BattleVs("Ivanquil", c => { Boss(c); c.gridXDimension = 17; });
         var berani = board.activeAllies[0];
         var ivanquil = (IvanquilController)board.activeEnemies[0];
         Assert.Same(ivanquil.gameObject, board.tiles[8, 3].refGaOb);
@@ -184,7 +171,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void SphrinxTornadoRunsDownTheRow()
     {
-        var board = BattleVs("SphrinxBattle");
+        var board = BattleVs("Sphrinx");
         var berani = board.activeAllies[0];
         var sphrinx = board.activeEnemies[0];
         PlayUntil(() => UnityEngine.Object.FindObjectOfType<TornadoSphrinx>() != null);
@@ -201,7 +188,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void BlackKnightChargesFireAndStrikes()
     {
-        var board = BattleVs("BlackKnightBattle");
+        var board = BattleVs("BlackKnight");
         var berani = board.activeAllies[0];
         var knight = (BlackKnightController)board.activeEnemies[0];
         PlayUntil(() => knight.currentMode == BlackKnightController.BlackKnightMode.Fire);
@@ -219,7 +206,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void ValvathosIceGroundFreezesWhoStepsOnIt()
     {
-        var board = BattleVs("ValvathosBattle");
+        var board = BattleVs("Valvathos");
         var berani = board.activeAllies[0];
         var valvathos = (ValvathosController)board.activeEnemies[0];
         PlayUntil(() => valvathos.elementalGroundInstance != null);
@@ -245,7 +232,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void QuivaluinBindsBeraniAndCastsDestiny()
     {
-        var board = BattleVs("QuivaluinBattle");
+        var board = BattleVs("Quivaluin");
         var berani = board.activeAllies[0];
         var quivaluin = board.activeEnemies[0];
         PlayUntil(() => berani.quivaluinSynced);
@@ -263,7 +250,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void ProgurosDashesAndItsMachinesRaiseIceWalls()
     {
-        var board = BattleVs("ProgurosBattle");
+        var board = BattleVs("Proguros");
         var berani = board.activeAllies[0];
         var proguros = board.activeEnemies[0];
         Assert.Equal(("M", "M"), (board.tiles[3, 4].typeContent, board.tiles[5, 4].typeContent));
@@ -280,8 +267,7 @@ public class EnemyTests : TestWorld
             if (Time.frameCount % 10 == 0) StepTowards(berani, 2, 4);
             return berani.moving.posX == 2 && berani.moving.posY == 4 && !berani.moving.isMoving;
         });
-        InputFeed.Press(KeyCode.K);
-        Engine.Step(2);
+        Press(KeyCode.K, 2);
         var machines = UnityEngine.Object.FindObjectsOfType<ProgurosMachineController>();
         Assert.All(machines, m => Assert.True(m.activated));
         for (int y = 0; y < 4; y++) Assert.Equal(("O", "O"), (board.tiles[3, y].typeContent, board.tiles[5, y].typeContent));
@@ -294,7 +280,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void ArdaliaSingsRainsArrowsAndHerGongBreaksTheSong()
     {
-        var board = BattleVs("ArdaliaBattle", Boss);
+        var board = BattleVs("Ardalia", Boss);
         var berani = board.activeAllies[0];
         var ardalia = board.activeEnemies[0];
         Assert.Equal(("M", "M"), (board.tiles[0, 4].typeContent, board.tiles[11, 4].typeContent));
@@ -318,7 +304,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void GardenHeartBringsItsFallenAllyBack()
     {
-        var board = BattleVs("GardenHeartBattle", c =>
+        var board = BattleVs("GardenHeart", c =>
         {
             c.useFixedEnemyParty = true;
             c.enemyList = new List<GameObject> { c.enemyTypes[0], (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
@@ -345,7 +331,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void LightPilarLightsWhileAMirrorBeamsOnIt()
     {
-        var board = BattleVs("MelkonetBattle", c => { c.instantiateMachine = true; c.machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster"); });
+        var board = BattleVs("Melkonet", c => { c.instantiateMachine = true; c.machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster"); });
         var berani = board.activeAllies[0];
         var master = board.machineInstance.GetComponent<BattleMirrorMasterController>();
         PlayUntil(() => master.puzzleCompleted);
@@ -367,7 +353,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void DummieStrikesAroundItself()
     {
-        var board = BattleVs("DummieBattle");
+        var board = BattleVs("Dummie");
         var berani = board.activeAllies[0];
         var dummie = board.activeEnemies[0];
         PlayUntil(() =>
@@ -386,7 +372,7 @@ public class EnemyTests : TestWorld
     [Fact]
     public void RecolectableEnemyFallsAndLeavesItsDrop()
     {
-        var board = BattleVs("MelkonetBattle", c =>
+        var board = BattleVs("Melkonet", c =>
         {
             c.canSpawnRecolectable = true;
             c.chance = 100;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -12,8 +11,6 @@ using Xunit;
 // new events...). Keys: Return = worldAction, Backspace = worldSkill, arrows turn the party.
 public class EventTests : TestWorld
 {
-    // Steam's answers and SteamManager's session flags belong to one run of the program: the next test starts without them.
-
     static T Event<T>(Action<T> set = null, params EventSO_Condition[] conditions) where T : EventSO
     {
         var e = Asset(set);
@@ -31,7 +28,6 @@ public class EventTests : TestWorld
 
     static bool Executing => NodeEventController.eventController.executingEvent;
     static Inventory Bag => GameInfo.current.playerInventory;
-    static float GalinaHp { get { return StatsGameObject.current.galinaStats.hp; } set { StatsGameObject.current.galinaStats.hp = value; } }
 
     // A zone of 1 x 2 nodes, the path between them open, the second node's events `events`; `build` adds more.
     static Zone Corridor(EventSO[] events, Action<Zone> build = null) => new Zone("Zone", 1, 2, z =>
@@ -88,7 +84,7 @@ public class EventTests : TestWorld
     [Fact]
     public void EnemyOnTheNodeIsFoughtBeforeTheNodesEvents()
     {
-        var fight = Asset<Event_Combat>(c => { c.enemyTypes = new List<GameObject> { (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") }; c.numberOfEnemies = 1; });
+        var fight = Fight("Melkonet");
         var zone = Corridor(new EventSO[] { Event<Event_RecoverFullHP>() }, z =>
         {
             var preset = new PresetContainer(true);
@@ -110,9 +106,7 @@ public class EventTests : TestWorld
         melkonet.stats.hp = 1;  // one hit
         StepUntil(() =>
         {
-            int dx = melkonet.moving.posX - berani.moving.posX, dy = melkonet.moving.posY - berani.moving.posY;
-            if (Time.frameCount % 10 == 0)
-                InputFeed.Press(dy == 0 && Math.Abs(dx) <= 2 ? (dx > 0 ? KeyCode.D : KeyCode.A) : dy != 0 ? (dy > 0 ? KeyCode.UpArrow : KeyCode.DownArrow) : (dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow));
+            if (Time.frameCount % 10 == 0) PlayTurn(berani, melkonet);
             return melkonet.moving.death;
         }, 6000);
         StepUntil(() => State == FSM.State.NodeWorld, 1200);
@@ -348,8 +342,7 @@ public class EventTests : TestWorld
 
         Walk(KeyCode.Return);
         Assert.Same(zone[1, 1], Here);
-        var leader = GameObject.Find("GalinaWorld(Clone)").transform;
-        Assert.True(Vector3.Distance(leader.position, zone[1, 1].transform.Find("Points/P0").position) < 0.05f);
+        Assert.True(From(GameObject.Find("GalinaWorld(Clone)"), zone[1, 1]) < 0.05f);
         Assert.Equal(100, GalinaHp);
         AssertNoErrors();
     }
@@ -487,7 +480,7 @@ public class EventTests : TestWorld
     [Fact]
     public void DoorEdgeAndBeraniWallConditionsFollowTheZone()
     {
-        Condition_Door Door(bool open) => Asset<Condition_Door>(c => { c.nodeID = new IntVector3(0, 0, 1); c.state = open ? Condition_Door.DoorState.Open : Condition_Door.DoorState.Closed; });
+        Condition_Door DoorIs(bool open) => Asset<Condition_Door>(c => { c.nodeID = new IntVector3(0, 0, 1); c.state = open ? Condition_Door.DoorState.Open : Condition_Door.DoorState.Closed; });
         Condition_EdgeClosed Edge(bool open) => Asset<Condition_EdgeClosed>(c =>
             { c.nodeID = new IntVector3(0, 0, 1); c.edge = NodeDirection.Right; c.state = open ? Condition_EdgeClosed.OpenessState.Open : Condition_EdgeClosed.OpenessState.Closed; });
         Condition_BeraniEdge Wall(int x, bool active) => Asset<Condition_BeraniEdge>(c =>
@@ -496,16 +489,15 @@ public class EventTests : TestWorld
         {
             z.Path(0, 0, NodeDirection.Forward);
             z.Path(0, 1, NodeDirection.Right, closed: true).edgeEvents.Add(Event<Event_OpenDoor>(e => { e.nodePosition = new IntVector3(0, 0, 1); e.edge = NodeDirection.Right; }));
-            var door = Child(z[0, 1].transform.GetChild(0), "Door", typeof(Animator), typeof(global::Door));
-            door.GetComponent<Animator>().triggerStates = new[] { new Animator.StateLink { trigger = "Open", state = "Opened" } };
+            Door(z[0, 1]);
             z.Path(1, 0, NodeDirection.Forward, closed: true).beraniEdge = true;
         }));
-        Assert.Equal((false, true, false, true), (Door(true).Check(), Door(false).Check(), Edge(true).Check(), Edge(false).Check()));
+        Assert.Equal((false, true, false, true), (DoorIs(true).Check(), DoorIs(false).Check(), Edge(true).Check(), Edge(false).Check()));
         Assert.Equal((true, false, false, true), (Wall(1, true).Check(), Wall(1, false).Check(), Wall(0, true).Check(), Wall(0, false).Check()));
 
         Walk(KeyCode.Return);
         Walk(KeyCode.RightArrow, KeyCode.Return);
-        Assert.Equal((true, false, true, false), (Door(true).Check(), Door(false).Check(), Edge(true).Check(), Edge(false).Check()));
+        Assert.Equal((true, false, true, false), (DoorIs(true).Check(), DoorIs(false).Check(), Edge(true).Check(), Edge(false).Check()));
         AssertNoErrors();
     }
 }

@@ -35,15 +35,6 @@ public class MenuTests : TestWorld
 
     GameObject Screen(int i) { return fsm.screen[i]; }
 
-    // Opens the wheel from the node world and turns it to the menu at `index` (0 status ... 7 equipment), the shorter way.
-    void OpenMenu(int index)
-    {
-        Press(KeyCode.Escape, 20);
-        KeyCode turn = index <= 4 ? KeyCode.DownArrow : KeyCode.UpArrow;
-        for (int i = 0; i < (index <= 4 ? index : 8 - index); i++) Press(turn, 30);
-        Press(KeyCode.Return);
-    }
-
     // Escape in the node world opens the pause wheel; Up turns it to the equipment and Return opens it.
     [Fact]
     public void WheelOpensAndTurnsToAMenu()

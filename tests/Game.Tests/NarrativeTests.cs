@@ -30,8 +30,6 @@ public class NarrativeTests : TestWorld
         });
     }
 
-    // Steam's answers and SteamManager's session flags belong to one run of the program: the next test starts without them.
-
     static DialogueManager Dm => GameInfo.current.dm;
     static NarrativeAction Narrative => Dm.action;
 
@@ -356,8 +354,8 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
-    // The end of the game, from the last conversation: any key does nothing for 30 seconds, then takes the game back to
-    // its start.
+    // The end of the game (the GameEnd state), from the last conversation: any key does nothing for 30 seconds, then takes
+    // the game back to its start.
     [Fact]
     public void GameEndGoesBackToTheStartAfterThirtySeconds()
     {

@@ -5,8 +5,8 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-// The FSM states around the node world: loading, game over and the full reset, the end, the pause-wheel character, skills
-// and quit menus, the map, and the states node events open (trap, rest, fast travel, clock). Default keys: arrows,
+// The FSM states around the node world: loading, game over and the full reset, the pause-wheel character, skills and quit
+// menus, the map, and the states node events open (trap, rest, fast travel, clock). Default keys: arrows,
 // Return = worldAction, Backspace = worldSkill, Escape = gameMenu, M = worldMap.
 public class StateTests : TestWorld
 {
@@ -147,9 +147,7 @@ public class StateTests : TestWorld
         StatsGameObject.current.playerInventory.slots.Add(bishop);
         var skills = Fsm.GetComponent<MenuStateSkills>();
 
-        Press(KeyCode.Escape, 20);
-        Press(KeyCode.DownArrow, 30);
-        Press(KeyCode.Return, 30);
+        OpenMenu(1);
         Assert.Equal(FSM.State.Skills, State);
         Press(KeyCode.Return, 10);
         Assert.False(skills.tokenMode);
@@ -245,6 +243,14 @@ public class StateTests : TestWorld
         });
     }
 
+    // Steps onto the rest node: the rest menu opens.
+    static void EnterRest()
+    {
+        Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Rest);
+        Engine.Step(5);
+    }
+
     // Resting (Event_Rest) heals the party fully and sets Galina's concentration bars by her level, then opens the rest
     // menu: the menu key saves (SaveLoad in saving mode), whose back key returns to the node world.
     [Fact]
@@ -254,8 +260,7 @@ public class StateTests : TestWorld
         var galina = StatsGameObject.current.galinaStats;
         galina.hp = 10;
         galina.concentrationBars = 0;
-        Press(KeyCode.Return);
-        StepUntil(() => State == FSM.State.Rest);
+        EnterRest();
 
         Assert.Equal(galina.hpMax, galina.hp);
         Assert.Equal(1, galina.concentrationBars);
@@ -277,9 +282,7 @@ public class StateTests : TestWorld
         NewGame(RestZone());
         GameInfo.current.promaquinaAvailiable = true;
         GameInfo.current.currentNarrativeTurn = 2;
-        Press(KeyCode.Return);
-        StepUntil(() => State == FSM.State.Rest);
-        Engine.Step(5);
+        EnterRest();
 
         Press(KeyCode.Return);
         Assert.Equal(FSM.State.Rest, State);
@@ -299,9 +302,7 @@ public class StateTests : TestWorld
         var shinn = new Zone("Shinn_566", 3, 16);
         NewGame(RestZone(travelToShinn: true), shinn);
         GameInfo.current.currentParty = new PartyController("Galina", "Berani", "");
-        Press(KeyCode.Return);
-        StepUntil(() => State == FSM.State.Rest);
-        Engine.Step(5);
+        EnterRest();
 
         Press(KeyCode.M);
         StepUntil(() => SceneManager.GetActiveScene().name == "Shinn_566");
@@ -428,25 +429,6 @@ public class StateTests : TestWorld
         Press(KeyCode.Backspace);
         Assert.Equal(FSM.State.NodeWorld, State);
         Assert.False(Fsm.screen[4].activeSelf);
-        AssertNoErrors();
-    }
-
-    // The end of the game ignores keys for its first 30 seconds; a key after them resets the game to the title.
-    [Fact]
-    public void GameEndWaitsThirtySecondsForAKeyThenResets()
-    {
-        Engine.RegisterScene("PressStart", TitleScene);
-        NewGame(TestZone());
-        Fsm.ChangeState(FSM.State.GameEnd);
-        Assert.Equal(GameInfo.GameState.GameEnd, GameInfo.current.gameState);
-
-        Engine.Step(60 * 29);
-        Press(KeyCode.Space);
-        Assert.Equal(FSM.State.GameEnd, State);
-
-        Engine.Step(60);
-        Press(KeyCode.Space);
-        Assert.Equal(FSM.State.Start, State);
         AssertNoErrors();
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -8,20 +7,8 @@ using Xunit;
 // title screen's language menu.
 public class SystemsTests : TestWorld
 {
-    // Steam's answers, SteamManager's session flags and the display settings belong to one run of the program: the next
-    // test starts without them.
-
     // The SteamManager object of a Steam build (enableSteam on), with its SteamAchievements.
-    static SteamManager SteamBuild()
-    {
-        var go = new GameObject("SteamManager");
-        go.SetActive(false);
-        var steam = go.AddComponent<SteamManager>();
-        steam.enableSteam = true;
-        go.AddComponent<SteamAchievements>();
-        go.SetActive(true);
-        return steam;
-    }
+    static void SteamBuild() { Spawn<SteamManager>("SteamManager", s => { s.enableSteam = true; s.gameObject.AddComponent<SteamAchievements>(); }); }
 
     // ---------- Steam (A1, A2) ----------
 
@@ -122,16 +109,6 @@ public class SystemsTests : TestWorld
         return StatsGameObject.current.playerInventory;
     }
 
-    // From the node world: the pause wheel, turned to the inventory (two Up), opened.
-    static void OpenInventory()
-    {
-        Press(KeyCode.Escape, 20);
-        Press(KeyCode.UpArrow, 30);
-        Press(KeyCode.UpArrow, 30);
-        Press(KeyCode.Return);
-        Assert.Equal(FSM.State.Inventory, State);
-    }
-
     // The bag stacks up to 15 of an item per slot and opens a new slot when a stack is full; weapons take a slot each.
     // Removing an item takes it from its last stack, and the emptied slot goes; the battle bar keeps its (emptied) slots.
     // An item given for battle (the tutorial's) lands in the bag and in the bar's first free slot, the bag slot pointing at it.
@@ -175,7 +152,8 @@ public class SystemsTests : TestWorld
         var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
         foreach (var item in new ItemData[] { sickle, moon, clarity, ore, vitality }) bag.slots.Add(new InventorySlot(item));
 
-        OpenInventory();
+        OpenMenu(6);
+        Assert.Equal(FSM.State.Inventory, State);
         Press(KeyCode.Escape);
         Assert.Equal(new ItemData[] { ore, vitality, clarity, sickle, moon }, bag.slots.ConvertAll(s => s.data));
         AssertNoErrors();
@@ -197,7 +175,8 @@ public class SystemsTests : TestWorld
         Engine.Step();
         Assert.True(conds.HasAlteredState(CharacterConds.enumsStatus.poisoned));
 
-        OpenInventory();
+        OpenMenu(6);
+        Assert.Equal(FSM.State.Inventory, State);
         Press(KeyCode.M);
         Assert.False(conds.HasAlteredState(CharacterConds.enumsStatus.poisoned));
         Assert.Equal(1, Count(bag, clarity));
@@ -346,9 +325,7 @@ public class SystemsTests : TestWorld
         PlayerPrefs.SetFloat("SFXMixerVolume", -20f);
         InWorld();
         var audio = AudioController.current;
-        Press(KeyCode.Escape, 20);
-        for (int i = 0; i < 4; i++) Press(KeyCode.DownArrow, 30);
-        Press(KeyCode.Return);
+        OpenMenu(4);
         Assert.Equal(FSM.State.Options, State);
         Press(KeyCode.DownArrow, 12);
         Press(KeyCode.Return, 12);
@@ -452,8 +429,7 @@ public class SystemsTests : TestWorld
         var leader = GameObject.Find("GalinaWorld(Clone)").transform;
         Assert.Same(leader, worldCam.target.parent);
 
-        InputFeed.Press(KeyCode.Return);
-        Engine.Step(10);
+        Press(KeyCode.Return, 10);
         Assert.True(GameInfo.current.camIsMoving);
         Settle();
         Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
@@ -489,17 +465,9 @@ public class SystemsTests : TestWorld
     [Fact]
     public void FightSwitchesToTheLeadersBattleCameraAndMixers()
     {
-        var fight = Asset<Event_Combat>(c =>
-        {
-            c.enemyTypes = new System.Collections.Generic.List<GameObject> { Resources.Load<GameObject>("Battle/Characters/MelkonetBattle") };
-            c.numberOfEnemies = 1;
-            c.initialPosition = Event_Combat.battlePosition.Left;
-        });
-        NewGame("Berani", new Zone("Zone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); z[0, 1].myEvents.Add(fight); }));
+        EnterBattle(Fight("Melkonet"));
+        Engine.Step();
         var cams = MainCameraController.mainCam;
-        InputFeed.Press(KeyCode.Return);
-        StepUntil(() => State == FSM.State.Battle);
-        Engine.Step(2);
 
         var beraniCam = cams.battleCamGroup.Find("BeraniCam");
         Assert.Same(cams.GetComponent<BattleCam>(), cams.currentCamera);

@@ -8,7 +8,8 @@
 //   AssertNoErrors();                                nothing logged as an error or exception (`log` holds every line)
 // Build only what a scene would hold: Child for objects, Spawn<T> for a component whose Awake reads its fields, Asset<T> for
 // ScriptableObjects (events, items, level data), Item<T> and Prefab for what ships in src/Resources; TitleScene is the
-// title screen's scene, SaveRoot what a save and a load go through without a scene.
+// title screen's scene, SaveRoot what a save and a load go through without a scene. Shared by several files: Door, OpenMenu
+// (the pause wheel), Fight, EnterBattle and PlayTurn (a battle from a node), GalinaHp and From (where a character stands).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -119,6 +120,22 @@ public abstract class TestWorld : GameTest
             return edge;
         }
 
+        // Floor y of the grid as the scene holds it: GridLayer{y} (3 up a floor) with its nodes and their standing points.
+        public void Floor(int y, int sizeX, int sizeZ)
+        {
+            var layer = Child(grid, "GridLayer" + y).transform;
+            for (int x = 0; x < sizeX; x++)
+                for (int z = 0; z < sizeZ; z++)
+                {
+                    var node = Child(layer, "Node_" + x + "_" + z, typeof(WorldNode));
+                    node.transform.position = new Vector3(4 * x, 3 * y, 4 * z);
+                    var points = Child(node.transform, "Points").transform;
+                    for (int p = 0; p < 3; p++) Child(points, "P" + p).transform.localPosition = new Vector3(p, 0, 0);
+                }
+            var info = grid.GetComponent<GridInfo>();
+            info.gridDimensions = new IntVector3(info.gridDimensions.x, y + 1, info.gridDimensions.z);
+        }
+
         internal void Build()
         {
             container = Child(null, "SceneContainer").transform;
@@ -127,15 +144,7 @@ public abstract class TestWorld : GameTest
             g.GetComponent<GridInfo>().gridDimensions = new IntVector3(sizeX, 1, sizeZ);
             g.GetComponent<GridMap>().info = g.GetComponent<GridInfo>();
             grid = g.transform;
-            var layer = Child(grid, "GridLayer0").transform;
-            for (int x = 0; x < sizeX; x++)
-                for (int z = 0; z < sizeZ; z++)
-                {
-                    var node = Child(layer, "Node_" + x + "_" + z, typeof(WorldNode));
-                    node.transform.position = new Vector3(4 * x, 0, 4 * z);
-                    var points = Child(node.transform, "Points").transform;
-                    for (int p = 0; p < 3; p++) Child(points, "P" + p).transform.localPosition = new Vector3(p, 0, 0);
-                }
+            Floor(0, sizeX, sizeZ);
             var player = Child(container, "PlayingCharacterISO", typeof(PCController), typeof(Movement));
             player.tag = "Player";
             player.GetComponent<PCController>().galinaPrefab = (GameObject)Resources.Load("Characters/GalinaWorld");
@@ -143,6 +152,64 @@ public abstract class TestWorld : GameTest
             Child(player.transform, "GameAudio");
             build?.Invoke(this);
         }
+    }
+
+    // Galina's health.
+    protected static float GalinaHp { get { return StatsGameObject.current.galinaStats.hp; } set { StatsGameObject.current.galinaStats.hp = value; } }
+
+    // How far a character stands from a standing point (Points/P0..P2) of a node.
+    protected static float From(GameObject character, WorldNode node, int point = 0)
+    {
+        return Vector3.Distance(character.transform.position, node.transform.Find("Points/P" + point).position);
+    }
+
+    // A door as a zone holds one under a node's first child: its Animator opens it ("Open" leads to "Opened").
+    protected static Door Door(WorldNode node)
+    {
+        var door = Child(node.transform.GetChild(0), "Door", typeof(Animator), typeof(Door));
+        door.GetComponent<Animator>().triggerStates = new[] { new Animator.StateLink { trigger = "Open", state = "Opened" } };
+        return door.GetComponent<Door>();
+    }
+
+    // Opens the pause wheel from the node world and turns it to the menu at `index` (0 status ... 7 equipment), the shorter way.
+    protected static void OpenMenu(int index)
+    {
+        Press(KeyCode.Escape, 20);
+        KeyCode turn = index <= 4 ? KeyCode.DownArrow : KeyCode.UpArrow;
+        for (int i = 0; i < (index <= 4 ? index : 8 - index); i++) Press(turn, 30);
+        Press(KeyCode.Return);
+    }
+
+    // A fight against the enemies' battle prefabs (Resources Battle/Characters/<name>Battle), as a node's Event_Combat holds it.
+    protected static Event_Combat Fight(params string[] enemies)
+    {
+        return Asset<Event_Combat>(c =>
+        {
+            c.enemyTypes = new List<GameObject>();
+            foreach (var e in enemies) c.enemyTypes.Add((GameObject)Resources.Load("Battle/Characters/" + e + "Battle"));
+            c.numberOfEnemies = enemies.Length;
+        });
+    }
+
+    // A new game with `leader` alone on the first of two nodes whose second holds `fight`; the party steps onto it, whose
+    // event opens the battle board. Returns the board once it has spawned the characters.
+    protected static BoardController EnterBattle(Event_Combat fight, string leader = "Berani")
+    {
+        UnityEngine.Random.InitState(3);
+        NewGame(leader, new Zone("Zone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); z[0, 1].myEvents.Add(fight); }));
+        InputFeed.Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Battle);
+        Engine.Step();
+        return BoardController.currentBoard;
+    }
+
+    // Presses the key that brings the party member to the enemy, or the attack key towards it when it is in reach.
+    protected static void PlayTurn(CharacterController ally, CharacterController enemy)
+    {
+        int dx = enemy.moving.posX - ally.moving.posX, dy = enemy.moving.posY - ally.moving.posY;
+        if (dy == 0 && Math.Abs(dx) <= 2) InputFeed.Press(dx > 0 ? KeyCode.D : KeyCode.A);
+        else if (dy != 0) InputFeed.Press(dy > 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
+        else InputFeed.Press(dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow);
     }
 
     // The title scene as it holds what GameStateStartGame.GetButtons looks up: Engine.RegisterScene("PressStart", TitleScene).

@@ -6,8 +6,6 @@ using Xunit;
 // and SceneController keeps each zone's nodes for when the party comes back.
 public class WorldTests : TestWorld
 {
-    static float GalinaHp { get { return StatsGameObject.current.galinaStats.hp; } set { StatsGameObject.current.galinaStats.hp = value; } }
-
     // worldAction steps to the neighbour the party faces when the edge between them is open; a closed edge keeps it there.
     [Fact]
     public void PartyCrossesAnOpenEdgeAndIsStoppedByAClosedOne()
@@ -18,34 +16,13 @@ public class WorldTests : TestWorld
 
         Walk(KeyCode.Return);
         Assert.Same(zone[0, 1], Here);
-        var leader = GameObject.Find("GalinaWorld(Clone)").transform;
-        Assert.True(Vector3.Distance(leader.position, zone[0, 1].transform.Find("Points/P0").position) < 0.05f);
+        Assert.True(From(GameObject.Find("GalinaWorld(Clone)"), zone[0, 1]) < 0.05f);
         Assert.Equal(1, GameInfo.current.currentTurn);
 
         Walk(KeyCode.RightArrow, KeyCode.Return);
         Assert.Same(zone[0, 1], Here);
         Assert.Equal(NodeDirection.Right, GameInfo.current.facing);
         Assert.Equal(1, GameInfo.current.currentTurn);
-    }
-
-    // Arriving on a node runs its events once: when the party comes back, the executed event does not run again.
-    [Fact]
-    public void NodeEventRunsOnArrivalAndNotAgainOnceDone()
-    {
-        var zone = new Zone("Zone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); z[0, 1].myEvents.Add(Asset<Event_RecoverFullHP>()); });
-        NewGame(zone);
-        GalinaHp = 10;
-
-        Walk(KeyCode.Return);
-        Assert.Same(zone[0, 1], Here);
-        Assert.Equal(100, GalinaHp);
-        Assert.True(zone[0, 1].myExecutedEvents[0]);
-
-        Walk(KeyCode.DownArrow, KeyCode.Return);
-        GalinaHp = 10;
-        Walk(KeyCode.UpArrow, KeyCode.Return);
-        Assert.Same(zone[0, 1], Here);
-        Assert.Equal(10, GalinaHp);
     }
 
     // Facing a closed edge whose event is an Event_OpenDoor, worldAction opens the node's door: the edge opens both ways, the
@@ -57,8 +34,7 @@ public class WorldTests : TestWorld
         {
             z.Path(0, 0, NodeDirection.Forward);
             z.Path(0, 1, NodeDirection.Right, closed: true).edgeEvents.Add(Asset<Event_OpenDoor>(e => { e.nodePosition = new IntVector3(0, 0, 1); e.edge = NodeDirection.Right; }));
-            var door = Child(z[0, 1].transform.GetChild(0), "Door", typeof(Animator), typeof(Door));
-            door.GetComponent<Animator>().triggerStates = new[] { new Animator.StateLink { trigger = "Open", state = "Opened" } };
+            Door(z[0, 1]);
         });
         NewGame(zone);
         Walk(KeyCode.Return);
@@ -72,10 +48,10 @@ public class WorldTests : TestWorld
         Assert.Same(zone[1, 1], Here);
     }
 
-    // Leaving a zone through a zone link and coming back: SceneController gives the rebuilt zone the node state it kept, so
-    // the event already run on a visited node does not run again.
+    // Arriving on a node runs its events once: coming back, the executed event does not run again, nor once the party has
+    // left the zone through a zone link and come back: SceneController gives the rebuilt zone the node state it kept.
     [Fact]
-    public void ZoneNodeStateIsKeptAndGivenBack()
+    public void NodeEventRunsOnceAndTheZoneKeepsItDoneWhenLeft()
     {
         var zone = new Zone("Zone", 2, 2, z =>
         {
@@ -91,8 +67,16 @@ public class WorldTests : TestWorld
         }));
         GalinaHp = 10;
         Walk(KeyCode.Return);
+        Assert.Same(zone[0, 1], Here);
         Assert.Equal(100, GalinaHp);
+        Assert.True(zone[0, 1].myExecutedEvents[0]);
         var first = zone.grid;
+
+        Walk(KeyCode.DownArrow, KeyCode.Return);
+        GalinaHp = 10;
+        Walk(KeyCode.UpArrow, KeyCode.Return);
+        Assert.Same(zone[0, 1], Here);
+        Assert.Equal(10, GalinaHp);
 
         Walk(KeyCode.DownArrow, KeyCode.Return);
         Walk(KeyCode.RightArrow, KeyCode.Return);
