@@ -30,22 +30,52 @@ public class LocalizationTests : TestWorld
         gameInfo.dm.action = action;
     }
 
-    // The same code read in each language the player picks; its text holds a quoted comma and doubled quotes.
+    // The same code read in each language the player picks (its text holds a quoted comma and doubled quotes), and the
+    // screens in that language: the name of a chest's treasure in its message, then, in the options, the audio tab's title
+    // and the confirm of resetting its values.
     [Fact]
     public void CodeIsReadInTheLanguageChosen()
     {
-        PersistentRoot();
-        foreach (var (lang, text) in new[]
+        var ore = Item<ItemData>("Materials/CopperOre");
+        NewGame(new Zone("Zone", 1, 4, z =>
         {
-            (InterfaceInfo.Lang.ENG, "Stalos joined us on the coast, \"for now\", he said."),
-            (InterfaceInfo.Lang.JAP, "スタロスは海岸で仲間になった。「今のところは」と彼は言った。"),
-            (InterfaceInfo.Lang.SPA, "Stalos se unió a nosotros en la costa, \"por ahora\", dijo."),
-        })
+            for (int n = 1; n < 4; n++)
+            {
+                z.Path(0, n - 1, NodeDirection.Forward);
+                z[0, n].myEvents.Add(Asset<Event_Treasure>(e => { e.treasure = new Item(ore); e.itemAmount = 1; }));
+            }
+        }));
+        var languages = new[]
         {
-            info.languaje = lang;  // as the title screen's language option does
+            (InterfaceInfo.Lang.ENG, "Stalos joined us on the coast, \"for now\", he said.", "Copper ore", "Audio", "Reset the audio options?"),
+            (InterfaceInfo.Lang.JAP, "スタロスは海岸で仲間になった。「今のところは」と彼は言った。", "銅鉱石", "サウンド", "サウンド設定を初期化しますか？"),
+            (InterfaceInfo.Lang.SPA, "Stalos se unió a nosotros en la costa, \"por ahora\", dijo.", "Mineral de cobre", "Sonido", "¿Restablecer las opciones de sonido?"),
+        };
+        foreach (var (lang, diary, item, _, _) in languages)
+        {
+            InterfaceInfo.current.languaje = lang;  // as the title screen's language option does
             Engine.Step();
-            Assert.Equal(text, LocalizedText.LocalizeCode("DIA_T1_1"));
+            Assert.Equal(diary, LocalizedText.LocalizeCode("DIA_T1_1"));
+            Press(KeyCode.Return);  // a step onto the next node: its chest
+            StepUntil(() => GameObject.Find("TreasureMessage(Clone)") != null);
+            Assert.Equal(item + "  x1", TextAt(GameObject.Find("TreasureMessage(Clone)").transform, "Text"));
+            StepUntil(() => GameObject.Find("TreasureMessage(Clone)") == null);
+            Settle();
         }
+
+        OpenMenu(4);
+        Press(KeyCode.DownArrow, 12);  // the audio tab
+        foreach (var (lang, _, _, title, confirm) in languages)
+        {
+            InterfaceInfo.current.languaje = lang;
+            Press(KeyCode.Return, 12);
+            Press(KeyCode.M, 12);  // reset its values?
+            Assert.Equal(confirm, TextAt(GameObject.Find("OptionsConfirmCanvas(Clone)").transform, "ConfirmText"));
+            Press(KeyCode.Backspace, 12);  // no
+            Press(KeyCode.Backspace, 12);  // out of the tab, whose title shows again
+            Assert.Equal(title, TextAt(GameObject.Find("InfoTitleMenu").transform));
+        }
+        AssertNoErrors();
     }
 
     // A dialogue's AdvanceDiary action unlocks the first paragraph of the current turn's page; the counter goes into
