@@ -1,8 +1,9 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Battle: a world node's Event_Combat opens the battle board (NewBattle3D) with Berani against a Melkonet; turns run until
+// Battle: a world node's fight opens the battle board (NewBattle3D) with Berani against a Melkonet; turns run until
 // the enemy falls and the game is back in the node world. Also the damage rule, an enemy's AI skill and an altered state.
 public class BattleTests : TestWorld
 {
@@ -17,12 +18,33 @@ public class BattleTests : TestWorld
         (berani, melkonet) = (board.activeAllies[0], board.activeEnemies[0]);
     }
 
-    // Berani, led by key presses, walks to the Melkonet and hits it until it falls while it fights back; the victory
-    // sequence ends the event and brings the game back to the node world.
+    // A world enemy stands on the next node, whose fight (enemyEvent) comes before the node's own events: Berani, alone,
+    // steps onto it and the battle opens with those events not yet run. Led by key presses, he walks to the Melkonet and
+    // hits it until it falls while it fights back; the victory sequence ends the fight and brings the game back to the
+    // node world, where the node's events run and the enemy is remembered dead.
     [Fact]
     public void BattleRunsUntilTheEnemyFallsAndReturnsToTheNodeWorld()
     {
-        StartBattle();
+        var zone = new Zone("Zone", 1, 2, z =>
+        {
+            z.Path(0, 0, NodeDirection.Forward);
+            z[0, 1].myEvents.Add(Asset<Event_RecoverFullHP>());
+            var preset = new PresetContainer(true);
+            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[0, 1] }) { battleInfo = Fight("Melkonet") });
+            z.grid.GetComponent<GridInfo>().presets = new List<PresetContainer> { preset };
+            Child(z.container, "Enemies", typeof(EnemyController)).GetComponent<EnemyController>().activePreset = new PresetContainer(true);
+        });
+        UnityEngine.Random.InitState(3);
+        NewGame("Berani", zone);
+        Engine.Step();
+        Assert.NotNull(zone[0, 1].enemyEvent);
+
+        Press(KeyCode.Return, 1);
+        StepUntil(() => State == FSM.State.Battle);
+        Assert.False(zone[0, 1].myExecutedEvents[0]);
+        Engine.Step();
+        board = BoardController.currentBoard;
+        (berani, melkonet) = (board.activeAllies[0], board.activeEnemies[0]);
         Assert.Equal(("Berani", "Melkonet", 1, 3), (berani.tag, melkonet.tag, berani.moving.posX, berani.moving.posY));
 
         StepUntil(() =>
@@ -38,10 +60,13 @@ public class BattleTests : TestWorld
         Assert.True(board.GCP.victoryMode);
 
         StepUntil(() => State == FSM.State.NodeWorld, 1200);
-        Engine.Step();
+        Settle();
         Assert.Equal(GameInfo.GameState.World, GameInfo.current.gameState);
         Assert.Null(GameObject.Find("NewBattle3D(Clone)"));
-        Assert.True(Here.myExecutedEvents[0]);
+        Assert.Same(zone[0, 1], Here);
+        Assert.True(zone[0, 1].myExecutedEvents[0]);
+        Assert.Null(zone[0, 1].enemyEvent);
+        Assert.True(zone.grid.GetComponent<GridInfo>().presets[0].preset[0].dead);
         Assert.False(NodeEventController.eventController.executingEvent);
         Assert.True(From(GameObject.Find("BeraniWorld(Clone)"), Here) < 0.05f);
         AssertNoErrors();

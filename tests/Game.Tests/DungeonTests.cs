@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
-// The node world's dungeon: changing the party leader, the characters' world skills, stairs, world enemies, followers,
-// zone links, turn and time counters, altered states from nodes, and the puzzles (mechanisms, pressure plates, elevators,
+// The node world's dungeon: changing the party leader, the characters' world skills, stairs, world enemies, zone links,
+// turn, story and time counters, altered states from nodes, and the puzzles (mechanisms, pressure plates, elevators,
 // one-way and lighting puzzles, teleporters, hidden nodes and changed objects, garden hearts).
 public class DungeonTests : TestWorld
 {
@@ -198,30 +198,6 @@ public class DungeonTests : TestWorld
         return Asset<Event_Dialogue>(e => e.dialogueFile = new TextAsset(xml) { name = file });
     }
 
-    // W7: a conversation's AddFollower makes Ardalia follow the party: in the next zone she stands behind it and walks a
-    // node with it each turn.
-    [Fact]
-    public void FollowerAddedInAConversationFollowsThePartyInTheNextZone()
-    {
-        var other = new Zone("Other", 1, 2, z => z.Path(0, 0, NodeDirection.Forward));
-        NewGame(new Zone("Zone", 1, 2, z =>
-        {
-            z.Path(0, 0, NodeDirection.Forward);
-            z[0, 1].myEvents.Add(Talk("Follow", "AddFollower%ArdaliaWorld"));
-            z[0, 1].myEvents.Add(Asset<Event_ZoneLink>(e => e.zoneLinkZone = "Other"));
-        }), other);
-        Walk(KeyCode.Return);
-        Assert.Equal("Other", SceneManager.GetActiveScene().name);
-        Assert.Equal(new List<string> { "ArdaliaWorld" }, GameInfo.current.followingStrings);
-        var ardalia = other.container.Find("ArdaliaWorld(Clone)").gameObject;
-        Assert.True(From(ardalia, other[0, 0], 1) < 0.05f);
-
-        Walk(KeyCode.Return);
-        StepUntil(() => From(ardalia, other[0, 1], 1) < 0.05f);
-        Assert.True(ardalia.GetComponent<FollowPlayer>().follow);
-        AssertNoErrors();
-    }
-
     // An event on the edge of node x,z in `direction` (an edgeEvent edge: worldAction facing it runs the event).
     static void EdgeEvent(Zone z, int x, int n, NodeDirection direction, EventSO e)
     {
@@ -268,23 +244,30 @@ public class DungeonTests : TestWorld
     }
 
     // W11: every step is a turn of the game and of the zone (a new zone starts its own count again); a conversation
-    // advances the story's turn, which events can require, and Shinn's time; playtime counts seconds, minutes and hours.
+    // advances the story's counters: Shinn's time, the diary (an entry of the turn per call; a new turn completes the ones
+    // before), the story's turn (with its Steam achievement), which events can require, and the Promaquina shop; playtime
+    // counts seconds, minutes and hours.
     [Fact]
     public void TurnsStoryTurnsAndPlaytimeAreCounted()
     {
+        Steamworks.SteamStandIn.clientRunning = true;
         NewGame(new Zone("Zone", 1, 3, z =>
         {
             z.Path(0, 0, NodeDirection.Forward);
             z.Path(0, 1, NodeDirection.Forward);
-            z[0, 1].myEvents.Add(Talk("Turns", "AdvanceNarrativeTurn", "AdvanceShinnTime"));
+            z[0, 1].myEvents.Add(Talk("Turns", "AdvanceShinnTime", "AdvanceDiary", "AdvanceDiary", "AdvanceNarrativeTurn", "AdvanceDiary", "ActivatePromaquina"));
             z[0, 2].myEvents.Add(Asset<Event_RecoverFullHP>(e => e.conditions.Add(Asset<Condition_NarrativeTurn>(c => c.turnNumber = 1))));
             z[0, 2].myEvents.Add(Asset<Event_ZoneLink>(e => e.zoneLinkZone = "Other"));
         }), new Zone("Other", 1, 1));
+        SteamBuild();
         Walk(KeyCode.Return);
         Assert.Equal(1, GameInfo.current.currentTurn);
         Assert.Equal(1, GameInfo.current.currentZoneTurn);
         Assert.Equal(1, GameInfo.current.currentNarrativeTurn);
         Assert.Equal(1, GameInfo.current.currentShinnIndex);
+        Assert.Equal(new[] { 2, 1 }, ArtisticVariablesController.current.GetComponent<BestdiaryController>().diary_thresholdCounters[..2]);
+        Assert.True(Steamworks.SteamStandIn.achievements["EndTurn_0"]);
+        Assert.True(GameInfo.current.promaquinaAvailiable);
 
         StatsGameObject.current.galinaStats.hp = 10;
         Walk(KeyCode.Return);

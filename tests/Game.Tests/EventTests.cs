@@ -79,45 +79,6 @@ public class EventTests : TestWorld
         AssertNoErrors();
     }
 
-    // E0: on a node where a world enemy stands, its fight (enemyEvent) comes first: the battle opens with the node's own
-    // events not yet run, and they run once the party is back from the won battle; the enemy is remembered dead.
-    [Fact]
-    public void EnemyOnTheNodeIsFoughtBeforeTheNodesEvents()
-    {
-        var fight = Fight("Melkonet");
-        var zone = Corridor(new EventSO[] { Event<Event_RecoverFullHP>() }, z =>
-        {
-            var preset = new PresetContainer(true);
-            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[0, 1] }) { battleInfo = fight });
-            z.grid.GetComponent<GridInfo>().presets = new List<PresetContainer> { preset };
-            Child(z.container, "Enemies", typeof(EnemyController)).GetComponent<EnemyController>().activePreset = new PresetContainer(true);
-        });
-        UnityEngine.Random.InitState(3);
-        NewGame("Berani", zone);
-        Engine.Step();
-        Assert.NotNull(zone[0, 1].enemyEvent);
-
-        Press(KeyCode.Return, 1);
-        StepUntil(() => State == FSM.State.Battle);
-        Assert.False(zone[0, 1].myExecutedEvents[0]);
-        Engine.Step();
-        var board = BoardController.currentBoard;
-        var (berani, melkonet) = (board.activeAllies[0], board.activeEnemies[0]);
-        melkonet.stats.hp = 1;  // one hit
-        StepUntil(() =>
-        {
-            if (Time.frameCount % 10 == 0) PlayTurn(berani, melkonet);
-            return melkonet.moving.death;
-        }, 6000);
-        StepUntil(() => State == FSM.State.NodeWorld, 1200);
-        Settle();
-        Assert.Same(zone[0, 1], Here);
-        Assert.True(zone[0, 1].myExecutedEvents[0]);
-        Assert.Null(zone[0, 1].enemyEvent);
-        Assert.True(zone.grid.GetComponent<GridInfo>().presets[0].preset[0].dead);
-        AssertNoErrors();
-    }
-
     // An edgeEvent edge runs its events when the party faces it and presses worldAction, once (its executedEvents); there
     // E24 Event_CreateEvent adds an event to another node, which runs when the party arrives on that node.
     [Fact]
@@ -192,8 +153,9 @@ public class EventTests : TestWorld
     }
 
     // E9 / A3: the backers' weapons come only with the Kickstarter DLC. Without a Steam client nothing is installed: the
-    // condition fails, the KickstarterChest hides itself and the event gives nothing. With Steam running and the DLC
-    // owned, the event gives the three weapons, shows them one after another and opens the chest.
+    // condition fails, the KickstarterChest hides itself and the event gives nothing. With Steam running, the DLC owned
+    // and a Steam build's SteamManager (made as the zone loads, after the shipped one, which is off), the event gives the
+    // three weapons, shows them one after another and opens the chest.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -203,13 +165,16 @@ public class EventTests : TestWorld
         {
             Steamworks.SteamStandIn.clientRunning = true;
             Steamworks.SteamStandIn.installedDlcs.Add(0u);  // the DLC's id (placeholder 0 in the game)
-            ((GameObject)Resources.Load("SteamManager")).GetComponent<SteamManager>().enableSteam = true;  // a Steam build
         }
         var weapons = new[] { "KS_GALINA", "KS_STALOS", "KS_BERANI" };
         var items = Array.ConvertAll(weapons, n => Asset<WeaponItemData>(w => w.itemName = n));
         Chest chest = null;
-        var zone = Corridor(new EventSO[] { Event<Event_GiveKickstarterWeapons>(e => { e.galinaKSWeapon = items[0]; e.stalosKSWeapon = items[1]; e.beraniKSWeapon = items[2]; }) },
-            z => { chest = PutChest(z, 0, 1, "EventChest_Kickstarter"); chest.gameObject.AddComponent<KickstarterChest>(); });
+        var zone = Corridor(new EventSO[] { Event<Event_GiveKickstarterWeapons>(e => { e.galinaKSWeapon = items[0]; e.stalosKSWeapon = items[1]; e.beraniKSWeapon = items[2]; }) }, z =>
+        {
+            if (owned) SteamBuild();
+            chest = PutChest(z, 0, 1, "EventChest_Kickstarter");
+            chest.gameObject.AddComponent<KickstarterChest>();
+        });
         NewGame(zone);
         Assert.Equal(owned, Asset<Condition_KickstarterDLCObtained>().Check());
         Assert.Equal(owned, chest.gameObject.activeSelf);
@@ -475,29 +440,38 @@ public class EventTests : TestWorld
         AssertNoErrors();
     }
 
-    // The zone's conditions: Condition_Door and Condition_EdgeClosed follow a door and its edge as Event_OpenDoor opens them;
-    // Condition_BeraniEdge holds on a node with a Berani wall edge and fails on one without (NOTactive: the other way).
+    // Facing a closed edge whose event is an Event_OpenDoor, worldAction opens the node's door: the edge opens both ways, the
+    // zone remembers the open door, and the next worldAction crosses it. The zone's conditions follow: Condition_Door and
+    // Condition_EdgeClosed the door and its edge; Condition_BeraniEdge holds on a node with a Berani wall edge and fails on
+    // one without (NOTactive: the other way).
     [Fact]
-    public void DoorEdgeAndBeraniWallConditionsFollowTheZone()
+    public void DoorEventOpensTheClosedEdgeAndTheZoneConditionsFollow()
     {
         Condition_Door DoorIs(bool open) => Asset<Condition_Door>(c => { c.nodeID = new IntVector3(0, 0, 1); c.state = open ? Condition_Door.DoorState.Open : Condition_Door.DoorState.Closed; });
         Condition_EdgeClosed Edge(bool open) => Asset<Condition_EdgeClosed>(c =>
             { c.nodeID = new IntVector3(0, 0, 1); c.edge = NodeDirection.Right; c.state = open ? Condition_EdgeClosed.OpenessState.Open : Condition_EdgeClosed.OpenessState.Closed; });
         Condition_BeraniEdge Wall(int x, bool active) => Asset<Condition_BeraniEdge>(c =>
             { c.nodeID = new IntVector3(x, 0, 0); c.state = active ? Condition_BeraniEdge.BeraniEdgeState.active : Condition_BeraniEdge.BeraniEdgeState.NOTactive; });
-        NewGame(new Zone("Zone", 2, 2, z =>
+        var zone = new Zone("Zone", 2, 2, z =>
         {
             z.Path(0, 0, NodeDirection.Forward);
             z.Path(0, 1, NodeDirection.Right, closed: true).edgeEvents.Add(Event<Event_OpenDoor>(e => { e.nodePosition = new IntVector3(0, 0, 1); e.edge = NodeDirection.Right; }));
             Door(z[0, 1]);
             z.Path(1, 0, NodeDirection.Forward, closed: true).beraniEdge = true;
-        }));
+        });
+        NewGame(zone);
         Assert.Equal((false, true, false, true), (DoorIs(true).Check(), DoorIs(false).Check(), Edge(true).Check(), Edge(false).Check()));
         Assert.Equal((true, false, false, true), (Wall(1, true).Check(), Wall(1, false).Check(), Wall(0, true).Check(), Wall(0, false).Check()));
 
         Walk(KeyCode.Return);
         Walk(KeyCode.RightArrow, KeyCode.Return);
+        Assert.Same(zone[0, 1], Here);
         Assert.Equal((true, false, true, false), (DoorIs(true).Check(), DoorIs(false).Check(), Edge(true).Check(), Edge(false).Check()));
+        Assert.False(zone[1, 1].GetEdge(NodeDirection.Left).closed);
+        Assert.Contains(SceneController.scene.activeScene.openedDoors, d => d.nodeIndex == new IntVector3(0, 0, 1) && d.edge == NodeDirection.Right);
+
+        Walk(KeyCode.Return);
+        Assert.Same(zone[1, 1], Here);
         AssertNoErrors();
     }
 }

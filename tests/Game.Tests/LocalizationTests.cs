@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Localization (InterfaceInfo reading the CSV table that ships with the Interface object) and the diary and bestiary
-// (BestdiaryController on GeneralVariables) that the dialogue's actions advance and the save keeps.
+// Localization (InterfaceInfo reading the CSV table that ships with the Interface object) and the bestiary
+// (BestdiaryController on GeneralVariables) that the dialogue's actions advance.
 public class LocalizationTests : TestWorld
 {
     InterfaceInfo info;
@@ -46,35 +46,6 @@ public class LocalizationTests : TestWorld
             Engine.Step();
             Assert.Equal(text, LocalizedText.LocalizeCode("DIA_T1_1"));
         }
-    }
-
-    // A dialogue's AdvanceDiary action unlocks the first paragraph of the current turn's page; the counter goes into
-    // GameInfo's save and comes back with the load.
-    [Fact]
-    public void DiaryPageShowsOnceItsThresholdIsReachedAndTheSaveKeepsIt()
-    {
-        PersistentRoot();
-        info.languaje = InterfaceInfo.Lang.ENG;
-        Engine.Step();
-        // the camera that takes the save's screenshot (made after the frames: it has no camera system to update)
-        Spawn<MainCameraController>("CameraSystem", m => m.cam_World = Child(null, "cam_World", typeof(Camera)).transform);
-        Assert.Empty(diary.GetOwnersWithDataToShow(BestdiaryController.BestDiaryMode.Diary));
-
-        action.Execute("AdvanceDiary");
-        action.Execute("AdvanceDiary");  // the prologue's last paragraph waits for the next turn
-        Assert.Equal(new[] { "DIA_T0" }, diary.GetOwnersWithDataToShow(BestdiaryController.BestDiaryMode.Diary));
-        Assert.Equal("I woke on the beach, without remembering my name.", diary.GetItemData("DIA_T0", BestdiaryController.BestDiaryMode.Diary));
-
-        Directory.CreateDirectory(Application.persistentDataPath + "/Saves");  // as the save menu does
-        GameInfo.current.SaveInfo(new SaveDataStrings(), 0);
-        diary.diary_thresholdCounters = new int[8];
-        SaveDataStrings loaded = null;
-        GameInfo.GameInfoLoadedFromData += data => loaded = data;  // the inventories load next
-        GameInfo.Load(Application.persistentDataPath + "/Saves/savedGame0.dat");
-
-        Assert.NotNull(loaded);
-        Assert.Equal(new[] { "DIA_T0" }, diary.GetOwnersWithDataToShow(BestdiaryController.BestDiaryMode.Diary));
-        Assert.Equal("I woke on the beach, without remembering my name.", diary.GetItemData("DIA_T0", BestdiaryController.BestDiaryMode.Diary));
     }
 
     // The story makes the Divider known (a dialogue's KnownDivider action); the bestiary, opened from a node, then shows

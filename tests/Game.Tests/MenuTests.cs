@@ -54,6 +54,47 @@ public class MenuTests : TestWorld
         Assert.True(Screen(1).transform.Find("Equipment").gameObject.activeSelf);
     }
 
+    // The Status menu shows the leader's real stats: Galina, a level up and hurt, with her health out of her maximum and
+    // her current attack.
+    [Fact]
+    public void StatusShowsTheLeadersStats()
+    {
+        StartInWorld();
+        galina.tree.AddLevel(1);
+        galina.hp = 57;
+
+        OpenMenu(0);
+        Assert.Equal(FSM.State.Status, fsm.current);
+        var stats = Screen(1).transform.Find("Stats");
+        Assert.Equal("57 / " + galina.hpMax, TextAt(stats, "HP/Value"));
+        Assert.Equal("" + galina.tempStats.attack, TextAt(stats, "Stat (0)/Value"));
+    }
+
+    // The Diary menu lists a page per turn whose entries the story has unlocked (AdvanceDiary, a dialogue's action): the
+    // prologue, complete once a new turn has begun, and turn 1 with its first entry (its last one waits for the next turn).
+    // Down and Return open turn 1's page.
+    [Fact]
+    public void DiaryListsTheUnlockedPagesAndOpensOne()
+    {
+        StartInWorld();
+        GameInfo.current.dm.action.Execute("AdvanceDiary");
+        GameInfo.current.currentNarrativeTurn = 1;  // as the dialogue's AdvanceNarrativeTurn
+        GameInfo.current.dm.action.Execute("AdvanceDiary");
+        GameInfo.current.dm.action.Execute("AdvanceDiary");
+
+        OpenMenu(3);
+        Assert.Equal(FSM.State.Diary, fsm.current);
+        var frame = Screen(1).transform.Find("Diary/Frame");
+        Assert.Equal(("P", "T", "1"), (TextAt(frame, "BackgroundTitles/Titles1/NameInfo"), TextAt(frame, "BackgroundTitles/Titles2/NameInfo"), TextAt(frame, "BackgroundTitles/Titles2/NameNum")));
+        Assert.False(frame.Find("BackgroundTitles/Titles3").gameObject.activeSelf);
+
+        Engine.Step(15);  // the menu's input cooldown
+        Press(KeyCode.DownArrow, 20);
+        Assert.Equal(LocalizedText.LocalizeCode("DIA_T1"), TextAt(frame, "TurnTitle"));
+        Press(KeyCode.Return);
+        Assert.Equal(LocalizedText.LocalizeCode("DIA_T1_1"), TextAt(frame, "Text/Scroll View/Viewport/Content"));
+    }
+
     // In the inventory, the map key uses the catalyst under the cursor on the party leader: Galina heals 30% of her
     // maximum health and one catalyst is gone.
     [Fact]
@@ -128,16 +169,29 @@ public class MenuTests : TestWorld
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
     }
 
-    // Saving at a save point (MenuStateSave with saving on) to slot 0 writes Saves/savedGame0.dat; after the party walks
-    // to the next node, is hurt and loses its catalysts, loading slot 0 from the wheel reloads the zone with the party
-    // back on its node, with its health and its bag.
+    // Saving at a save point (MenuStateSave with saving on) to slot 0 writes Saves/savedGame0.dat with the party's stats,
+    // level tree, equipment and skill tokens, the bag and the diary. After the party walks to the next node, is hurt,
+    // loses its catalysts and starts its stats and diary again, loading slot 0 from the wheel reloads the zone with the
+    // party back on its node and all of it back (equipment found by name among the game's items). The LoadData state
+    // loads the slot in GameInfo.loadFile (the save menu's) the same way.
     [Fact]
     public void SaveToASlotAndLoadItBack()
     {
         StartInWorld();
         var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
+        var (sickle, belt) = (Item<WeaponItemData>("Weapons/GalinaSickleMoon"), Item<AccesoryData>("Accesories/GalinaBelt"));
+        var stalos = StatsGameObject.current.stalosStats;
+        var diary = ArtisticVariablesController.current.GetComponent<BestdiaryController>();
         bag.slots.Add(new InventorySlot(vitality, 15, 2));
-        galina.hp = 31;
+        galina.tree.AddLevel(2);
+        galina.EquipWeapon(sickle);
+        galina.EquipGear(belt, 1);
+        galina.EquipGear(null, 2);
+        galina.equipedTokens = new[] { Skill.SkillToken.Alfil, Skill.SkillToken.Torre, Skill.SkillToken.Reina };
+        galina.hp = 31.5f;
+        stalos.echo = 40;
+        GameInfo.current.dm.action.Execute("AdvanceDiary");  // as a dialogue's action
+        var stats = (galina.hpMax, galina.attack, galina.tempStats.attack, galina.tempStats.defense, galina.tempStats.speed, galina.tempStats.aim);
 
         fsm.GetComponent<MenuStateSave>().saving = true;
         fsm.ChangeState(FSM.State.SaveLoad);
@@ -147,8 +201,16 @@ public class MenuTests : TestWorld
 
         Walk(KeyCode.Return);
         Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
-        galina.hp = 3;
         bag.slots.Clear();
+        foreach (var member in new[] { galina, stalos })
+        {
+            member.equipedWeapon = null; member.equipedGear1 = null;
+            member.equipedTokens = new Skill.SkillToken[3];
+            member.treeAlreadyCreated = false;
+            member.CharacterInit();
+        }
+        galina.hp = 3;
+        diary.diary_thresholdCounters = new int[8];
 
         OpenMenu(2);
         Assert.Equal(FSM.State.SaveLoad, fsm.current);
@@ -160,8 +222,25 @@ public class MenuTests : TestWorld
 
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
         Assert.Equal(new IntVector3(0, 0, 0), Here.positionIndex);
-        Assert.Equal(31, galina.hp);
+        Assert.Equal(31.5f, galina.hp);
+        Assert.Equal(stats, (galina.hpMax, galina.attack, galina.tempStats.attack, galina.tempStats.defense, galina.tempStats.speed, galina.tempStats.aim));
+        Assert.Equal((sickle, belt, null), (galina.equipedWeapon, galina.equipedGear1, galina.equipedGear2));
+        Assert.Equal(new[] { Skill.SkillToken.Alfil, Skill.SkillToken.Torre, Skill.SkillToken.Reina }, galina.equipedTokens);
+        Assert.True(galina.tree.UltimateUnlocked());
+        Assert.Equal(40, stalos.echo);
         Assert.Equal(2, Count(bag, vitality));
+        Assert.Equal(new[] { "DIA_T0" }, diary.GetOwnersWithDataToShow(BestdiaryController.BestDiaryMode.Diary));
+
+        Settle();
+        Walk(KeyCode.Return);
+        galina.hp = 3;
+        loads = GameInfo.current.index;
+        fsm.ChangeState(FSM.State.LoadData);
+        StepUntil(() => GameInfo.current.index > loads);
+        Settle();
+        Assert.Equal(FSM.State.NodeWorld, fsm.current);
+        Assert.Equal(new IntVector3(0, 0, 0), Here.positionIndex);
+        Assert.Equal(31.5f, galina.hp);
     }
 
     // Options, video tab: the quality row (two Down) is changed with Return, Left, Return and applied with Escape and

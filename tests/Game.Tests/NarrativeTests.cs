@@ -223,41 +223,32 @@ public class NarrativeTests : TestWorld
     }
 
     // An actor told to follow the player joins the followers and walks after the party to a free standing point of the
-    // node it steps to; told to stop, it leaves them. Followers can also be added by their prefab's name.
+    // node it steps to; told to stop, it leaves them. Followers can also be added by their prefab's name (W7): in the next
+    // zone such a follower stands behind the party and walks a node with it each turn.
     [Fact]
     public void FollowersWalkAfterTheParty()
     {
-        NewGame(Ruins());
+        var other = new Zone("Other", 1, 2, z => z.Path(0, 0, NodeDirection.Forward));
+        NewGame(Ruins(), other);
         Run("SpawnActor%Lorunc%A%Back", "FollowPlayer%Lorunc%true");
         Engine.Step(2);
-        Run("AddFollower%IquiesWorld");
-        Assert.Equal(new[] { "LoruncWorld", "IquiesWorld" }, GameInfo.current.followingStrings);
+        Run("AddFollower%ArdaliaWorld");
+        Assert.Equal(new[] { "LoruncWorld", "ArdaliaWorld" }, GameInfo.current.followingStrings);
 
         Walk(KeyCode.Return);
-        StepUntil(() => Vector3.Distance(Here.transform.Find("Points/P1").position, GameObject.Find("LoruncWorld(Clone)").transform.position) < 0.2f);
+        StepUntil(() => From(GameObject.Find("LoruncWorld(Clone)"), Here, 1) < 0.2f);
 
         Run("FollowPlayer%Lorunc%false");
         Engine.Step(2);
-        Assert.Equal(new[] { "IquiesWorld" }, GameInfo.current.followingStrings);
-        AssertNoErrors();
-    }
+        Assert.Equal(new[] { "ArdaliaWorld" }, GameInfo.current.followingStrings);
 
-    // The story's counters: the Shinn hub's time, the diary (an entry of the turn per call; a new turn completes the ones
-    // before), the narrative turn (with its Steam achievement) and the Promaquina shop.
-    [Fact]
-    public void StoryCountersAdvance()
-    {
-        Steamworks.SteamStandIn.clientRunning = true;
-        NewGame(Ruins());
-        Spawn<SteamManager>("SteamManager", steam => { steam.enableSteam = true; steam.gameObject.AddComponent<SteamAchievements>(); });
-        var diary = ArtisticVariablesController.current.GetComponent<BestdiaryController>().diary_thresholdCounters;
-
-        Run("AdvanceShinnTime", "AdvanceDiary", "AdvanceDiary", "AdvanceNarrativeTurn", "AdvanceDiary", "ActivatePromaquina");
-        Assert.Equal(1, GameInfo.current.currentShinnIndex);
-        Assert.Equal(1, GameInfo.current.currentNarrativeTurn);
-        Assert.Equal(new[] { 2, 1 }, diary.Take(2));
-        Assert.True(Steamworks.SteamStandIn.achievements["EndTurn_0"]);
-        Assert.True(GameInfo.current.promaquinaAvailiable);
+        Run("ChangeZone%Other%0,0,0%Forward");
+        Settle();
+        var ardalia = other.container.Find("ArdaliaWorld(Clone)").gameObject;
+        Assert.True(From(ardalia, other[0, 0], 1) < 0.05f);
+        Walk(KeyCode.Return);
+        StepUntil(() => From(ardalia, other[0, 1], 1) < 0.05f);
+        Assert.True(ardalia.GetComponent<FollowPlayer>().follow);
         AssertNoErrors();
     }
 

@@ -18,34 +18,6 @@ public class StateTests : TestWorld
         return new Zone("TestZone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); build?.Invoke(z); });
     }
 
-    // LoadData with a slot in GameInfo.loadFile loads that save (GameInfo.Load(int)): the zone is reloaded with the party
-    // back on its saved node and with its saved health.
-    [Fact]
-    public void LoadDataLoadsTheSlotInLoadFile()
-    {
-        NewGame(TestZone());
-        var galina = StatsGameObject.current.galinaStats;
-        galina.hp = 31;
-        Fsm.GetComponent<MenuStateSave>().saving = true;
-        Fsm.ChangeState(FSM.State.SaveLoad);
-        Press(KeyCode.Return);
-        Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/Saves/savedGame0.dat"));
-        Walk(KeyCode.Return);
-        Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
-        galina.hp = 3;
-
-        int loads = GameInfo.current.index;
-        GameInfo.current.loadFile = 0;
-        Fsm.ChangeState(FSM.State.LoadData);
-        StepUntil(() => GameInfo.current.index > loads);
-        Settle();
-
-        Assert.Equal(FSM.State.NodeWorld, State);
-        Assert.Equal(new IntVector3(0, 0, 0), Here.positionIndex);
-        Assert.Equal(31, galina.hp);
-        AssertNoErrors();
-    }
-
     // LoadScene shows the loading container while a scene loads; once it is loaded the state is NodeWorld again.
     [Fact]
     public void LoadSceneShowsTheLoadingContainerUntilTheSceneIsLoaded()

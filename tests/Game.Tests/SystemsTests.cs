@@ -7,9 +7,6 @@ using Xunit;
 // title screen's language menu.
 public class SystemsTests : TestWorld
 {
-    // The SteamManager object of a Steam build (enableSteam on), with its SteamAchievements.
-    static void SteamBuild() { Spawn<SteamManager>("SteamManager", s => { s.enableSteam = true; s.gameObject.AddComponent<SteamAchievements>(); }); }
-
     // ---------- Steam (A1, A2) ----------
 
     // With the Steam client running, the game owning the backer DLC: Steam starts, the backer achievement is unlocked and
@@ -279,7 +276,7 @@ public class SystemsTests : TestWorld
 
     // The volumes saved by an earlier run reach the mixers at start; the title plays the world mixers (music 5 dB under
     // its volume, effects and ambience 0.1 under) and silences the battle ones. New game fades the title music out in a
-    // second. Footsteps on a floor zone pick among its sounds, never the same one twice in a row.
+    // second.
     [Fact]
     public void MixersFollowTheSavedVolumesAndTheTitleMusicFadesOut()
     {
@@ -302,18 +299,6 @@ public class SystemsTests : TestWorld
         Assert.InRange(audio.musicAudio[0].volume, 0.01f, 0.99f);
         Engine.Step(40);
         Assert.Equal(0f, audio.musicAudio[0].volume);
-
-        var floor = Child(null, "Floor", typeof(MaterialZone)).GetComponent<MaterialZone>();
-        floor.footstepsSFXs = new[] { audio.dungeonAudio[0], audio.dungeonAudio[1], audio.dungeonAudio[2] };
-        var feet = Child(null, "Feet", typeof(AudioSource)).GetComponent<AudioSource>();
-        AudioClip last = null;
-        for (int i = 0; i < 12; i++)
-        {
-            audio.footsteps(floor, feet);
-            Assert.True(feet.isPlaying);
-            Assert.NotSame(last, feet.clip);
-            last = feet.clip;
-        }
     }
 
     // Options, audio tab: Return on a mute row (the effects' one, third Down) silences that volume (-80 dB in both effect

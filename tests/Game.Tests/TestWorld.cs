@@ -9,7 +9,8 @@
 // Build only what a scene would hold: Child for objects, Spawn<T> for a component whose Awake reads its fields, Asset<T> for
 // ScriptableObjects (events, items, level data), Item<T> and Prefab for what ships in src/Resources; TitleScene is the
 // title screen's scene, SaveRoot what a save and a load go through without a scene. Shared by several files: Door, OpenMenu
-// (the pause wheel), Fight, EnterBattle and PlayTurn (a battle from a node), GalinaHp and From (where a character stands).
+// (the pause wheel), Fight, EnterBattle and PlayTurn (a battle from a node), GalinaHp and From (where a character stands),
+// SteamBuild (Steam on).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -211,6 +212,9 @@ public abstract class TestWorld : GameTest
         else if (dy != 0) InputFeed.Press(dy > 0 ? KeyCode.UpArrow : KeyCode.DownArrow);
         else InputFeed.Press(dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow);
     }
+
+    // The SteamManager object of a Steam build (enableSteam on), with its SteamAchievements.
+    protected static void SteamBuild() { Spawn<SteamManager>("SteamManager", s => { s.enableSteam = true; s.gameObject.AddComponent<SteamAchievements>(); }); }
 
     // The title scene as it holds what GameStateStartGame.GetButtons looks up: Engine.RegisterScene("PressStart", TitleScene).
     protected static void TitleScene()

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The node world: the party walks a zone's grid node by node, arriving on a node runs its events, a door opens an edge,
-// and SceneController keeps each zone's nodes for when the party comes back.
+// The node world: the party walks a zone's grid node by node, arriving on a node runs its events, and SceneController
+// keeps each zone's nodes for when the party comes back (a door opening an edge: EventTests).
 public class WorldTests : TestWorld
 {
     // worldAction steps to the neighbour the party faces when the edge between them is open; a closed edge keeps it there.
@@ -23,29 +23,6 @@ public class WorldTests : TestWorld
         Assert.Same(zone[0, 1], Here);
         Assert.Equal(NodeDirection.Right, GameInfo.current.facing);
         Assert.Equal(1, GameInfo.current.currentTurn);
-    }
-
-    // Facing a closed edge whose event is an Event_OpenDoor, worldAction opens the node's door: the edge opens both ways, the
-    // zone remembers the open door, and the next worldAction crosses it.
-    [Fact]
-    public void DoorEventOpensTheClosedEdge()
-    {
-        var zone = new Zone("Zone", 2, 2, z =>
-        {
-            z.Path(0, 0, NodeDirection.Forward);
-            z.Path(0, 1, NodeDirection.Right, closed: true).edgeEvents.Add(Asset<Event_OpenDoor>(e => { e.nodePosition = new IntVector3(0, 0, 1); e.edge = NodeDirection.Right; }));
-            Door(z[0, 1]);
-        });
-        NewGame(zone);
-        Walk(KeyCode.Return);
-        Walk(KeyCode.RightArrow, KeyCode.Return);
-        Assert.Same(zone[0, 1], Here);
-        Assert.False(zone[0, 1].GetEdge(NodeDirection.Right).closed);
-        Assert.False(zone[1, 1].GetEdge(NodeDirection.Left).closed);
-        Assert.Contains(SceneController.scene.activeScene.openedDoors, d => d.nodeIndex == new IntVector3(0, 0, 1) && d.edge == NodeDirection.Right);
-
-        Walk(KeyCode.Return);
-        Assert.Same(zone[1, 1], Here);
     }
 
     // Arriving on a node runs its events once: coming back, the executed event does not run again, nor once the party has
