@@ -109,7 +109,7 @@ public class BattleMechanicsTests : TestWorld
         Press(KeyCode.K);
         Assert.Equal((BeraniSkills.BeraniAura.Defensive, 8, 4), (berani.currentAura, stats.tempStats.attack, stats.tempStats.technique));
         Press(KeyCode.L);
-        Assert.Equal((BeraniSkills.BeraniAura.Balanced, 8, 8, 70), (berani.currentAura, stats.tempStats.attack, stats.tempStats.defense, stats.tempStats.aim));
+        Assert.Equal((BeraniSkills.BeraniAura.Balanced, 8, 8, 75), (berani.currentAura, stats.tempStats.attack, stats.tempStats.defense, stats.tempStats.aim));
 
         var melkonet = WalkToEnemy(board, berani);
         var key = berani.moving.facingRight ? KeyCode.D : KeyCode.A;
@@ -302,9 +302,8 @@ public class BattleMechanicsTests : TestWorld
         var board = StartBattle(Fight("Melkonet"), () =>
         {
             var bar = StatsGameObject.current.battleItems;
-            bar.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 2));
-            bar.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/ClarityCatalyst"), 15, 1));
-            for (int i = 0; i < 2; i++) bar.slots.Add(new InventorySlot());
+            bar.slots[0].Insert(Item<CatalystData>("Catalysts/VitalityCatalyst"), 2, 15);
+            bar.slots[1].Insert(Item<CatalystData>("Catalysts/ClarityCatalyst"), 1, 15);
         }, "Berani");
         var berani = board.activeAllies[0];
         var slots = board.battleInventory.slots;
@@ -336,8 +335,7 @@ public class BattleMechanicsTests : TestWorld
         {
             StatsGameObject.current.beraniStats.tree.AddLevel(2);
             var bar = StatsGameObject.current.battleItems;
-            bar.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 2));
-            for (int i = 0; i < 3; i++) bar.slots.Add(new InventorySlot());
+            bar.slots[0].Insert(Item<CatalystData>("Catalysts/VitalityCatalyst"), 2, 15);
             ArtisticVariablesController.current.GetComponent<Ultimates_Variables>().UltimateBarFillAmmount = 40;
         }, "Berani");
         var berani = board.activeAllies[0];
@@ -492,6 +490,29 @@ public class BattleMechanicsTests : TestWorld
         Press(KeyCode.F8, 2);
         Assert.All(board.activeEnemies, e => Assert.Equal(0f, e.stats.hp));
         StepUntil(() => State == FSM.State.NodeWorld, 900);
+        AssertNoErrors();
+    }
+
+    // The nodes of the level tree past the first branch unlock the other two: Berani's skill keys K and L (with the skill
+    // mode key), which do nothing before, then start the skills of branches 2 and 1, K's spending its energy.
+    [Fact]
+    public void LevelsUnlockTheOtherSkillBranches()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Berani");
+        var berani = board.activeAllies[0];
+        berani.stats.energy = 3;
+        UseSkill(KeyCode.K);
+        Assert.Equal(3, berani.stats.energy);
+
+        berani.stats.tree.AddLevel(4);
+        berani.stats.tree.AddLevel(5);
+        UseSkill(KeyCode.K);
+        Assert.Equal(2, berani.animador.GetInteger("Skill"));
+        StepUntil(() => !berani.moving.isPerformingAction);
+        Assert.True(berani.stats.energy < 3);
+        berani.stats.energy = 3;
+        UseSkill(KeyCode.L);
+        Assert.Equal(1, berani.animador.GetInteger("Skill"));
         AssertNoErrors();
     }
 }

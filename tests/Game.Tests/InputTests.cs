@@ -84,4 +84,35 @@ public class InputTests : TestWorld
         AssertButton(input.playerInput.worldAction, true, true, false);
         Assert.Equal(InputController.InputDirection.Up, input.playerInput.characterAttack);
     }
+
+    // With a pad plugged in, its buttons drive the actions of their keys and the prompts show its icons: in the node
+    // world the Xbox pad's A steps forward as Return does and Y opens the pause wheel as Escape does, its Select prompt
+    // showing A; the PS4 pad's triangle closes it, its cross steps forward and, the wheel opened again, the prompt shows the cross.
+    [Fact]
+    public void PadButtonsDriveTheirActionsAndThePromptsShowThePadsIcons()
+    {
+        NewGame(new Zone("Zone", 1, 3, z => { z.Path(0, 0, NodeDirection.Forward); z.Path(0, 1, NodeDirection.Forward); }));
+        var input = InputController.current;
+        void Push(string button) { InputFeed.PressButton(button); Engine.Step(20); }
+        string SelectIcon() => input.instancesStorage[input.instancesTag.IndexOf("HelperButton1")].GetComponent<UnityEngine.UI.Image>().sprite.name;
+
+        InputFeed.SetJoystickNames("Controller (XBOX 360 For Windows)");
+        Engine.Step();  // the frame the game takes to attach an Xbox pad
+        Push("Button0");
+        Settle();
+        Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
+        Push("Button3");
+        Assert.Equal(FSM.State.SubMenu, State);
+        Assert.Equal("buttonA", SelectIcon());
+
+        InputFeed.SetJoystickNames("Wireless Controller");
+        Push("Button3");
+        Assert.Equal(FSM.State.NodeWorld, State);
+        Push("Button1");
+        Settle();
+        Assert.Equal(new IntVector3(0, 0, 2), Here.positionIndex);
+        Push("Button3");
+        Assert.Equal("buttonPS4_X", SelectIcon());
+        AssertNoErrors();
+    }
 }

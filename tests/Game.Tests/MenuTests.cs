@@ -55,7 +55,7 @@ public class MenuTests : TestWorld
     }
 
     // In the inventory, the map key uses the catalyst under the cursor on the party leader: Galina heals 30% of her
-    // maximum health and one catalyst is gone.
+    // maximum health and one catalyst is gone. Return puts the catalyst on the first free slot of the battle bar.
     [Fact]
     public void InventoryUsesACatalystOnTheLeader()
     {
@@ -70,17 +70,21 @@ public class MenuTests : TestWorld
         Press(KeyCode.M);
         Assert.Equal(10 + Mathf.FloorToInt(galina.hpMax * 0.3f), galina.hp);
         Assert.Equal(1, Count(bag, vitality));
+
+        Press(KeyCode.Return);
+        var bar = StatsGameObject.current.battleItems.slots;
+        Assert.Equal((vitality, 1), (bar[0].data, bar[0].currentAmount));
+        Assert.Equal(0, bag.slots[0].inBattle);
     }
 
     // In the equipment menu, Return on the weapon row lists Galina's sickles in the bag and Return again equips the
-    // first: the new sickle leaves the bag, the old one goes back into it and her aim follows the new weapon.
+    // first: the new sickle leaves the bag, the one she starts with goes back into it and her aim follows the new weapon.
     [Fact]
     public void EquipmentSwapsGalinasWeapon()
     {
         StartInWorld();
         var oldSickle = Item<WeaponItemData>("Weapons/GalinaSickle");
         var newSickle = Item<WeaponItemData>("Weapons/GalinaSickleMoon");
-        galina.EquipWeapon(oldSickle);
         bag.slots.Add(new InventorySlot(newSickle));
         int aim = galina.aim;
 
@@ -193,5 +197,36 @@ public class MenuTests : TestWorld
         for (int i = 0; i < 10; i++) Press(KeyCode.LeftArrow, 1);
         Assert.True(PlayerPrefs.HasKey("GeneralMixerVolume"));
         Assert.True(PlayerPrefs.GetFloat("GeneralMixerVolume") < 0);
+    }
+
+    // Saving onto a filled slot asks first (OverwriteConfirmCanvas, its text localized from MM_OVERWRITE): Backspace
+    // cancels and keeps the file as it was, Return confirms and writes the slot anew.
+    [Fact]
+    public void SavingOntoAFilledSlotAsksBeforeOverwritingIt()
+    {
+        StartInWorld();
+        var save = fsm.GetComponent<MenuStateSave>();
+        string file = Application.persistentDataPath + "/Saves/savedGame0.dat";
+        save.saving = true;
+        fsm.ChangeState(FSM.State.SaveLoad);
+        Press(KeyCode.Return);
+        var saved = System.IO.File.ReadAllBytes(file);
+        galina.hp = 3;
+
+        save.saving = true;
+        fsm.ChangeState(FSM.State.SaveLoad);
+        Press(KeyCode.Return);
+        var prompt = GameObject.Find("OverwriteConfirmCanvas(Clone)");
+        Assert.True(prompt.transform.Find("ConfirmText").GetComponent<LocalizedText>().locCompleteText);
+        Press(KeyCode.Backspace);
+        Assert.Null(GameObject.Find("OverwriteConfirmCanvas(Clone)"));
+        Assert.Equal(FSM.State.SaveLoad, fsm.current);
+        Assert.Equal(saved, System.IO.File.ReadAllBytes(file));
+
+        Press(KeyCode.Return);
+        Assert.NotNull(GameObject.Find("OverwriteConfirmCanvas(Clone)"));
+        Press(KeyCode.Return);
+        Assert.Equal(FSM.State.NodeWorld, fsm.current);
+        Assert.NotEqual(saved, System.IO.File.ReadAllBytes(file));
     }
 }

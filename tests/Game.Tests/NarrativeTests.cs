@@ -533,4 +533,32 @@ End()";
         Assert.Equal("Node_0_1", Here.name);
         AssertNoErrors();
     }
+
+    // A conversation's EquipWeapon puts on the party member the weapon of that index in the game's list of its weapons:
+    // Galina, who starts with her sickle, takes the moon sickle.
+    [Fact]
+    public void EquipWeaponArmsThePartyMemberFromItsWeaponList()
+    {
+        NewGame(Ruins());
+        var galina = StatsGameObject.current.galinaStats;
+        Assert.Same(Item<WeaponItemData>("Weapons/GalinaSickle"), galina.equipedWeapon);
+        Run("EquipWeapon%Galina%1");
+        Assert.Same(Item<WeaponItemData>("Weapons/GalinaSickleMoon"), galina.equipedWeapon);
+        AssertNoErrors();
+    }
+
+    // The battle tutorial's AddWeapon gives the Stalos it spawned the tutorial weapon of his list of weapons.
+    [Fact]
+    public void TutorialAddWeaponArmsStalos()
+    {
+        UnityEngine.Random.InitState(3);
+        const string script = "Spawn(\"Stalos\", 1, 2)\nAddWeapon(\"Stalos\", \"MorgenoTutorial\")\nWaitTime(100)";
+        NewGame(Ruins(z => z[0, 1].myEvents.Add(Asset<Event_TutorialCombat>(e => e.tutorialScript = new TextAsset(script)))));
+        Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Battle && BoardController.currentBoard != null && BoardController.currentBoard.aggroReferences.Count > 0, 900);
+        Engine.Step(5);
+        var stalos = BoardController.currentBoard.aggroReferences.Find(c => c.tag == "Stalos");
+        Assert.Same(Item<WeaponItemData>("Weapons/StalosSpear"), stalos.stats.equipedWeapon);
+        AssertNoErrors();
+    }
 }

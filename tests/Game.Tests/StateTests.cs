@@ -142,7 +142,7 @@ public class StateTests : TestWorld
     {
         NewGame(TestZone());
         var galina = StatsGameObject.current.galinaStats;
-        galina.tree.unlockedSkills.branch1[0] = true;
+        galina.tree.AddLevel(4);  // the node of her tree that unlocks the branch of her skill 1
         var bishop = new InventorySlot(Item<SkillTokenData>("Tokens/AlfilToken"), 15, 1);
         StatsGameObject.current.playerInventory.slots.Add(bishop);
         var skills = Fsm.GetComponent<MenuStateSkills>();

@@ -117,7 +117,6 @@ public class SystemsTests : TestWorld
     {
         var bag = InWorld();
         var bar = StatsGameObject.current.battleItems;
-        for (int i = 0; i < 4; i++) bar.slots.Add(new InventorySlot());  // the battle bar's four slots
         var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
         var sickle = Item<WeaponItemData>("Weapons/GalinaSickle");
         for (int i = 0; i < 16; i++) bag.AddItem(new Item(vitality));

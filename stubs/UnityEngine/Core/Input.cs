@@ -79,6 +79,7 @@ namespace UnityEngine.StandIn
         public static void Hold(KeyCode key) { Input.queue.Add((Input.K(key), true, false)); }
         public static void Release(KeyCode key) { Input.queue.Add((Input.K(key), false, false)); }
         public static void HoldButton(string name) { Input.queue.Add((Input.B(name), true, false)); }
+        public static void PressButton(string name) { Input.queue.Add((Input.B(name), true, true)); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void SetJoystickNames(params string[] names) { Input.joysticks = names ?? new string[0]; }
 
