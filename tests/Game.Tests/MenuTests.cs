@@ -296,7 +296,7 @@ public class MenuTests : TestWorld
         fsm.ChangeState(FSM.State.SaveLoad);
         Press(KeyCode.Return);
         var prompt = GameObject.Find("OverwriteConfirmCanvas(Clone)");
-        Assert.True(prompt.transform.Find("ConfirmText").GetComponent<LocalizedText>().locCompleteText);
+        Assert.Equal("Overwrite this saved game?", TextAt(prompt.transform, "ConfirmText"));
         Press(KeyCode.Backspace);
         Assert.Null(GameObject.Find("OverwriteConfirmCanvas(Clone)"));
         Assert.Equal(FSM.State.SaveLoad, fsm.current);
