@@ -64,7 +64,7 @@ public class GameStateStartGame : GameState
 	{
 		GameInfo.current.waitingForBattle = false;
 
-		if (MainCameraController.mainCam.cam_World.transform.Find("_Fades").Find("FadeImage"). GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CameraBlack"))
+		if (MainCameraController.mainCam.cam_World.transform.Find("_Fades").Find("FadeImage"). GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("cameraBlack"))
 		{
 			MainCameraController.mainCam.fadeoutBlack();
 		}

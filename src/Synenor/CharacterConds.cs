@@ -2433,6 +2433,10 @@ public class CharacterConds : MonoBehaviour {
 				result = HasAlteredState(enumsStatus.weakness) || HasAlteredState(enumsStatus.exhaustion) ||
 					HasAlteredState(enumsStatus.sickness);
 				break;
+		case CatalystData.CatalystType.Help:
+				result = CanUseCatalyst(CatalystData.CatalystType.Clarity) || CanUseCatalyst(CatalystData.CatalystType.Isolation) ||
+					CanUseCatalyst(CatalystData.CatalystType.Restitution);
+				break;
 		}
 		return result;
 	}

@@ -653,4 +653,50 @@ public class DungeonTests : TestWorld
         Assert.False(roots.transform.Find("Roots").gameObject.activeSelf);
         AssertNoErrors();
     }
+
+    // W4 / W6: Stalos's lightning spear on the world enemy guarding the node ahead gives the party the advantage: stepping
+    // onto it, the board starts in advantage mode.
+    [Fact]
+    public void StalosSpearOnTheEnemyAheadStartsTheBattleInAdvantage()
+    {
+        NewGame("Stalos", new Zone("Zone", 1, 2, z =>
+        {
+            StalosCanJoin(z);
+            z.Path(0, 0, NodeDirection.Forward);
+            var preset = new PresetContainer(true);
+            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[0, 1] }) { battleInfo = Fight("Melkonet") });
+            z.grid.GetComponent<GridInfo>().presets = new List<PresetContainer> { preset };
+            Child(z.container, "Enemies", typeof(EnemyController)).GetComponent<EnemyController>().activePreset = new PresetContainer(true);
+        }));
+        GameInfo.current.stalos.tree.worldSkillUnlocked = true;
+        Press(KeyCode.Backspace, 60);
+        Press(KeyCode.Return, 1);
+        StepUntil(() => State == FSM.State.Battle);
+        Engine.Step();
+        Assert.True(BoardController.currentBoard.advantageMode);
+        AssertNoErrors();
+    }
+
+    // W5: worldAction facing a ladderUp edge takes the party straight up to the same node of the floor above; a ladderDown
+    // edge there brings it back down.
+    [Fact]
+    public void LaddersTakeThePartyUpAndDownAFloor()
+    {
+        var zone = new Zone("Zone", 1, 1, z =>
+        {
+            z.Floor(1, 1, 1);
+            z[0, 0].nodeEdges[(int)NodeDirection.Forward].edgeType = NodeEdge.EdgeType.ladderUp;
+            Node(z, 0, 1, 0).nodeEdges[(int)NodeDirection.Forward].edgeType = NodeEdge.EdgeType.ladderDown;
+        });
+        NewGame(zone);
+        Walk(KeyCode.Return);
+        Assert.Same(Node(zone, 0, 1, 0), Here);
+        Assert.True(From(Party.galina, Here, 0) < 0.05f);
+
+        Engine.Step(60);  // the ladder's one-second cooldown
+        Walk(KeyCode.Return);
+        Assert.Same(zone[0, 0], Here);
+        Assert.True(From(Party.galina, Here, 0) < 0.05f);
+        AssertNoErrors();
+    }
 }

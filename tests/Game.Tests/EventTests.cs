@@ -246,6 +246,7 @@ public class EventTests : TestWorld
         var node = StepOntoEvent(Event<Event_Bestiary>());
         Assert.Equal(FSM.State.Bestiary, State);
         Assert.True(FSM.currentState.screen[6].activeSelf);
+        Assert.True(Executing);
 
         Walk(KeyCode.Backspace);
         Assert.Equal(FSM.State.NodeWorld, State);

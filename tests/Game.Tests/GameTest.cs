@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
 
     static Dictionary<FieldInfo, object> firstValues;
 
-    static void ForgetStatics()
+    protected static void ForgetStatics()
     {
         bool first = firstValues == null;
         if (first) firstValues = new Dictionary<FieldInfo, object>();

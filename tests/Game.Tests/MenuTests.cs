@@ -139,8 +139,7 @@ public class MenuTests : TestWorld
         bag.slots.Add(new InventorySlot(vitality, 15, 2));
         galina.hp = 31;
 
-        fsm.GetComponent<MenuStateSave>().saving = true;
-        fsm.ChangeState(FSM.State.SaveLoad);
+        Child(null, "SavePoint", typeof(SavePoint)).GetComponent<SavePoint>().Activate();
         Press(KeyCode.Return);
         Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/Saves/savedGame0.dat"));
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
@@ -165,7 +164,8 @@ public class MenuTests : TestWorld
     }
 
     // Options, video tab: the quality row (two Down) is changed with Return, Left, Return and applied with Escape and
-    // Return; audio tab: the general volume slider (Return on its row) goes down with Left. Both land in PlayerPrefs.
+    // Return; the screen mode (two Up) changed and left with Backspace, then discarded (Backspace), stays as it is;
+    // audio tab: the general volume slider (Return on its row) goes down with Left. All land in PlayerPrefs.
     [Fact]
     public void OptionsSaveGraphicsAndVolumeInPlayerPrefs()
     {
@@ -185,7 +185,15 @@ public class MenuTests : TestWorld
         Assert.Equal(2, PlayerPrefs.GetInt("QualityLevelValue"));
         Assert.Equal(2, QualitySettings.GetQualityLevel());
 
+        Press(KeyCode.UpArrow, 12);
+        Press(KeyCode.UpArrow, 12);
+        Press(KeyCode.Return, 12);
+        Press(KeyCode.LeftArrow, 12);
+        Press(KeyCode.Return, 12);
         Press(KeyCode.Backspace, 12);
+        Press(KeyCode.Backspace, 12);
+        Assert.True(UnityEngine.Screen.fullScreen);
+        Assert.Equal(0, PlayerPrefs.GetInt("FullScreenValue"));
         Press(KeyCode.DownArrow, 12);
         Press(KeyCode.Return, 12);
         Assert.False(PlayerPrefs.HasKey("GeneralMixerVolume"));
@@ -193,5 +201,23 @@ public class MenuTests : TestWorld
         for (int i = 0; i < 10; i++) Press(KeyCode.LeftArrow, 1);
         Assert.True(PlayerPrefs.HasKey("GeneralMixerVolume"));
         Assert.True(PlayerPrefs.GetFloat("GeneralMixerVolume") < 0);
+    }
+
+    // Galina starts with no belt (gear 1): Down to its row, Return lists the belt in the bag and Return again puts it on; it
+    // leaves the bag and nothing goes back into it.
+    [Fact]
+    public void EquipmentPutsABeltOnGalinasEmptyGearSlot()
+    {
+        StartInWorld();
+        var belt = Item<AccesoryData>("Accesories/GalinaBelt");
+        Assert.Null(galina.equipedGear1);
+        bag.slots.Add(new InventorySlot(belt));
+
+        OpenMenu(7);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return);
+        Press(KeyCode.Return);
+        Assert.Same(belt, galina.equipedGear1);
+        Assert.Empty(bag.slots);
     }
 }

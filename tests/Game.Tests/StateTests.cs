@@ -431,4 +431,35 @@ public class StateTests : TestWorld
         Assert.False(Fsm.screen[4].activeSelf);
         AssertNoErrors();
     }
+
+    // Title -> Load game on a fresh start (no zone loaded yet): the slot saved in an earlier run brings the party back to its
+    // node with its health.
+    [Fact]
+    public void TitleLoadsASlotSavedInAnEarlierRun()
+    {
+        NewGame(TestZone());
+        Walk(KeyCode.Return);
+        StatsGameObject.current.galinaStats.hp = 31;
+        Fsm.GetComponent<MenuStateSave>().saving = true;
+        Fsm.ChangeState(FSM.State.SaveLoad);
+        Press(KeyCode.Return);
+
+        Engine.Reset();  // a new run of the program
+        ForgetStatics();
+        Engine.RegisterScene("PressStart", TitleScene);
+        Engine.RegisterScene("TestZone", TestZone().Build);
+        Boot(2);
+        Press(KeyCode.Space, 12);
+        Press(KeyCode.DownArrow, 12);
+        Press(KeyCode.Return, 12);
+        Assert.Equal(FSM.State.SaveLoad, State);
+        Press(KeyCode.Return);
+        StepUntil(() => SceneController.scene.sceneLoaded && Here != null);
+        Settle();
+
+        Assert.Equal(FSM.State.NodeWorld, State);
+        Assert.Equal(new IntVector3(0, 0, 1), Here.positionIndex);
+        Assert.Equal(31, StatsGameObject.current.galinaStats.hp);
+        AssertNoErrors();
+    }
 }

@@ -479,4 +479,23 @@ public class SystemsTests : TestWorld
         Assert.Equal((-5f, -100f), (Mixer(audio.musicBattleMixer, "musicBattleVolume"), Mixer(audio.musicWorldMixer, "musicWorldVolume")));
         AssertNoErrors();
     }
+
+    // The help catalyst, used from the inventory menu on the leader (the map key), ends what another catalyst would: here
+    // her burn.
+    [Fact]
+    public void HelpCatalystCuresTheLeaderInTheWorld()
+    {
+        var bag = InWorld();
+        var conds = StatsGameObject.current.galinaStats.GetComponent<CharacterConds>();
+        var help = Asset<CatalystData>(c => c.type = CatalystData.CatalystType.Help);
+        bag.slots.Add(new InventorySlot(help, 15, 1));
+        conds.addAlteredState(CharacterConds.enumsStatus.burned, 5, 1, 30);
+        Engine.Step();
+
+        OpenMenu(6);
+        Press(KeyCode.M);
+        Assert.False(conds.HasAlteredState(CharacterConds.enumsStatus.burned));
+        Assert.Equal(0, Count(bag, help));
+        AssertNoErrors();
+    }
 }

@@ -321,8 +321,10 @@ public class NodeWorldState : GameState {
                                 }
                                 else{
                                     if (edge.edgeType == NodeEdge.EdgeType.ladderDown){
+                                        ClimbLadder (false);
                                     }
                                     else if (edge.edgeType == NodeEdge.EdgeType.ladderUp){
+                                        ClimbLadder (true);
                                     }
                                     else if (edge.edgeType == NodeEdge.EdgeType.stairDown){
                                         mov.NavMeshMove(ClimbStairs (false, mov.destDirection), mov.destDirection);

@@ -4,7 +4,7 @@ public class SavePoint : ActivableObject {
 
     public override void Activate()
     {
-        GameInfo.current.saving = true;
+        FSM.currentState.gameObject.GetComponent<MenuStateSave>().saving = true;
         FSM.currentState.ChangeState(FSM.State.SaveLoad);
     }
 

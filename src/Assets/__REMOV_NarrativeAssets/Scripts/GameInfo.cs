@@ -265,9 +265,9 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
     void Init() {
         if (!SceneController.scene.sceneLoaded) {
             GameObject go = GameObject.FindGameObjectWithTag("Grid");
+            dm = FSM.currentState.GetComponent<DialogueManager>();
             if (go != null) {
                 currentGrid = go.GetComponent<GridMap>();
-                dm = FSM.currentState.GetComponent<DialogueManager>();
             }
             GameInfoLoaded();
         }

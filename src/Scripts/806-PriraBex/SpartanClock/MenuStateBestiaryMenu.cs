@@ -92,6 +92,7 @@ public class MenuStateBestiaryMenu : GameState
 
 	public override void OnStateExit()
 	{
+		NodeEventController.eventController.EndOfEventExecution(true);
 		WorldNode nodeData = GameInfo.current.node;
 		if (nodeData != null)
 		{

@@ -146,7 +146,7 @@ public class Event_Combat : EventSO
 					initialPosition = battlePosition.Ambushed;
 				break;
 			}
-			LaunchBattle ((int)initialPosition);
+			LaunchBattle ((int)initialPosition, advantageMode);
 		}
 	}
 

@@ -449,7 +449,10 @@ public class MenuStateEquipment : GameState {
 				    case 0 : //Equiping Weapon
 						equipedWeapon.transform.parent.Find("Glow").GetComponent<UnityEngine.UI.Image>().enabled = true;
 						equipedWeapon.transform.parent.Find("Gear").GetComponent<RotateWheel>().speed = 0;
-					GameInfo.current.playerInventory.AddItem(new Item(stats.equipedWeapon));
+					if(stats.equipedWeapon != null)
+					{
+						GameInfo.current.playerInventory.AddItem(new Item(stats.equipedWeapon));
+					}
 					stats.EquipWeapon((WeaponItemData) availableWeapons[selectedEquipment + displayIndex]);
 					GameInfo.current.playerInventory.RemoveItem(new Item(availableWeapons[selectedEquipment + displayIndex]));
 
@@ -465,7 +468,10 @@ public class MenuStateEquipment : GameState {
 				   case 1 : //Equiping Gear1
 						equipedGear1.transform.parent.Find("Glow").GetComponent<UnityEngine.UI.Image>().enabled = true;
 						equipedGear1.transform.parent.Find("Gear").GetComponent<RotateWheel>().speed = 0;
-					GameInfo.current.playerInventory.AddItem(new Item(stats.equipedGear1));
+					if(stats.equipedGear1 != null)
+					{
+						GameInfo.current.playerInventory.AddItem(new Item(stats.equipedGear1));
+					}
 					stats.EquipGear((AccesoryData)availableGear1[selectedEquipment + displayIndex], 1);
 					GameInfo.current.playerInventory.RemoveItem(new Item(availableGear1[selectedEquipment + displayIndex]));
 

@@ -247,14 +247,7 @@ public class GraphicsUi : MonoBehaviour
     public void DiscardChanges()
     {
         //Cuando el menú es llamado por primera vez comprueba FullScreen
-        if (temporalInfo.temporalFullScreen == 1)
-        {
-            Screen.fullScreen = false;
-        }
-        else if (temporalInfo.temporalFullScreen == 0)
-        {
-            Screen.fullScreen = true;
-        }
+        temporalInfo.temporalFullScreen = Screen.fullScreen ? 0 : 1;
         //Parte de la ventana
 
         //Aristas
