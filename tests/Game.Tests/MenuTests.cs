@@ -197,8 +197,7 @@ public class MenuTests : TestWorld
         GameInfo.current.dm.action.Execute("AdvanceDiary");  // as a dialogue's action
         var stats = (galina.hpMax, galina.attack, galina.tempStats.attack, galina.tempStats.defense, galina.tempStats.speed, galina.tempStats.aim);
 
-        fsm.GetComponent<MenuStateSave>().saving = true;
-        fsm.ChangeState(FSM.State.SaveLoad);
+        Child(null, "SavePoint", typeof(SavePoint)).GetComponent<SavePoint>().Activate();
         Press(KeyCode.Return);
         Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/Saves/savedGame0.dat"));
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
@@ -248,7 +247,8 @@ public class MenuTests : TestWorld
     }
 
     // Options, video tab: the quality row (two Down) is changed with Return, Left, Return and applied with Escape and
-    // Return; audio tab: the general volume slider (Return on its row) goes down with Left. Both land in PlayerPrefs.
+    // Return; the screen mode (two Up) changed and left with Backspace, then discarded (Backspace), stays as it is;
+    // audio tab: the general volume slider (Return on its row) goes down with Left. All land in PlayerPrefs.
     [Fact]
     public void OptionsSaveGraphicsAndVolumeInPlayerPrefs()
     {
@@ -268,7 +268,15 @@ public class MenuTests : TestWorld
         Assert.Equal(2, PlayerPrefs.GetInt("QualityLevelValue"));
         Assert.Equal(2, QualitySettings.GetQualityLevel());
 
+        Press(KeyCode.UpArrow, 12);
+        Press(KeyCode.UpArrow, 12);
+        Press(KeyCode.Return, 12);
+        Press(KeyCode.LeftArrow, 12);
+        Press(KeyCode.Return, 12);
         Press(KeyCode.Backspace, 12);
+        Press(KeyCode.Backspace, 12);
+        Assert.True(UnityEngine.Screen.fullScreen);
+        Assert.Equal(0, PlayerPrefs.GetInt("FullScreenValue"));
         Press(KeyCode.DownArrow, 12);
         Press(KeyCode.Return, 12);
         Assert.False(PlayerPrefs.HasKey("GeneralMixerVolume"));
@@ -307,5 +315,23 @@ public class MenuTests : TestWorld
         Press(KeyCode.Return);
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
         Assert.NotEqual(saved, System.IO.File.ReadAllBytes(file));
+    }
+
+    // Galina starts with no belt (gear 1): Down to its row, Return lists the belt in the bag and Return again puts it on; it
+    // leaves the bag and nothing goes back into it.
+    [Fact]
+    public void EquipmentPutsABeltOnGalinasEmptyGearSlot()
+    {
+        StartInWorld();
+        var belt = Item<AccesoryData>("Accesories/GalinaBelt");
+        Assert.Null(galina.equipedGear1);
+        bag.slots.Add(new InventorySlot(belt));
+
+        OpenMenu(7);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return);
+        Press(KeyCode.Return);
+        Assert.Same(belt, galina.equipedGear1);
+        Assert.Empty(bag.slots);
     }
 }
