@@ -1,33 +1,8 @@
-// Stand-in for BlendModes.BlendMode (the vendored "Blend Modes" asset, whose enum file is missing): the Photoshop-like modes.
+// Stand-in for BlendModes.BlendMode (the vendored "Blend Modes" asset, whose enum file is missing): the modes the game names (Normal).
 namespace BlendModes
 {
     public enum BlendMode
     {
-        Normal,
-        Darken,
-        Multiply,
-        ColorBurn,
-        LinearBurn,
-        DarkerColor,
-        Lighten,
-        Screen,
-        ColorDodge,
-        LinearDodge,
-        LighterColor,
-        Overlay,
-        SoftLight,
-        HardLight,
-        VividLight,
-        LinearLight,
-        PinLight,
-        HardMix,
-        Difference,
-        Exclusion,
-        Subtract,
-        Divide,
-        Hue,
-        Saturation,
-        Color,
-        Luminosity
+        Normal
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for TMPro.TMP_Text (TextMesh Pro): keeps text, enableVertexGradient and colorGradientPreset; textInfo
-// answers the character count of the current text. No mesh is generated.
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): keeps text; textInfo answers the character count of the current text.
+// enableVertexGradient and colorGradientPreset are only set (nothing reads them back). No mesh is generated.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,17 +9,11 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
-        [SerializeField] protected bool m_enableVertexGradient;
-        [SerializeField] protected TMP_ColorGradient m_fontColorGradientPreset;
         [NonSerialized] TMP_TextInfo m_textInfo;
 
         public virtual string text { get { return m_text; } set { m_text = value; } }
-        public bool enableVertexGradient { get { return m_enableVertexGradient; } set { m_enableVertexGradient = value; } }
-        public TMP_ColorGradient colorGradientPreset
-        {
-            get { return m_fontColorGradientPreset; }
-            set { m_fontColorGradientPreset = value; }
-        }
+        public bool enableVertexGradient;
+        public TMP_ColorGradient colorGradientPreset;
 
         public TMP_TextInfo textInfo
         {

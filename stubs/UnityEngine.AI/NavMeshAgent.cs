@@ -14,7 +14,7 @@ namespace UnityEngine.AI
         [NonSerialized] bool pathSet;
 
         public bool isOnNavMesh => true;
-        public bool isStopped { get; set; }
+        public bool isStopped { get; }
 
         // With no path, the agent's own position.
         public Vector3 destination

@@ -7,7 +7,7 @@ namespace UnityEngine.PostProcessing
     [Serializable]
     public class ColorGradingModel : PostProcessingModel
     {
-        public enum Tonemapper { None, ACES, Neutral }
+        public enum Tonemapper { Neutral = 2 }
 
         [Serializable]
         public struct TonemappingSettings

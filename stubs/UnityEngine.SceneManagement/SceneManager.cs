@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     internal class SceneData
     {
@@ -26,11 +26,6 @@ namespace UnityEngine.SceneManagement
                 if (go && go.transform.parent == null && go.sceneData == data) list.Add(go);
             return list.ToArray();
         }
-
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
-        public override bool Equals(object o) { return o is Scene s && s.data == data; }
-        public override int GetHashCode() { return data?.GetHashCode() ?? 0; }
     }
 
     public static class SceneManager

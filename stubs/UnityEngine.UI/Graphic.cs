@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic (Unity UI): keeps color/material/raycastTarget; CrossFadeAlpha tweens the
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): keeps color/material (raycastTarget is only set); CrossFadeAlpha tweens the
 // CanvasRenderer alpha frame by frame (scaled or unscaled time), as Unity's tween runner does. Nothing is drawn.
 using System;
 using UnityEngine.EventSystems;
@@ -12,7 +12,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = new Color(1f, 1f, 1f, 1f);
         [SerializeField] Material m_Material;
-        [SerializeField] bool m_RaycastTarget = true;
         [NonSerialized] CanvasRenderer m_CanvasRenderer;
         [NonSerialized] AlphaTween m_Tween;
 
@@ -39,7 +38,7 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 

@@ -1,14 +1,13 @@
-// Stand-in for UnityEngine.UI.Image (Unity UI): keeps sprite, fillAmount (clamped to 0..1) and preserveAspect.
+// Stand-in for UnityEngine.UI.Image (Unity UI): keeps sprite, fillAmount (clamped to 0..1); preserveAspect is only set.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_PreserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
+        public bool preserveAspect;
     }
 }

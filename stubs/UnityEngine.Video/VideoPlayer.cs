@@ -6,13 +6,13 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip = 0, Url = 1 }
+    public enum VideoSource { }
 
     public class VideoClip : Object
     {
         internal VideoClip() { }
-        public ulong frameCount { get; set; } = 300;
-        public double frameRate { get; set; } = 30.0;
+        public ulong frameCount { get; } = 300;
+        public double frameRate { get; } = 30.0;
     }
 
     public class VideoPlayer : Behaviour, ITickable

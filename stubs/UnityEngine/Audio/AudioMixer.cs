@@ -33,10 +33,6 @@ namespace UnityEngine.Audio
         internal AudioMixerGroup() { }
 
         // A placeholder group gets a mixer of its own on first use.
-        public AudioMixer audioMixer
-        {
-            get { return m_AudioMixer ?? (m_AudioMixer = new AudioMixer { name = name + " Mixer" }); }
-            internal set { m_AudioMixer = value; }
-        }
+        public AudioMixer audioMixer => m_AudioMixer ?? (m_AudioMixer = new AudioMixer { name = name + " Mixer" });
     }
 }

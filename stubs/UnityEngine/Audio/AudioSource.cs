@@ -21,11 +21,7 @@ namespace UnityEngine
         public bool isPlaying => playing && !paused;
 
         // Seconds into the clip.
-        public float time
-        {
-            get { return position; }
-            set { position = clip == null ? 0f : Math.Clamp(value, 0f, clip.length); }
-        }
+        public float time => position;
 
         public void Play()
         {
@@ -63,7 +59,7 @@ namespace UnityEngine
     {
         internal AudioClip() { }
         // A placeholder clip lasts one second.
-        public float length { get; set; } = 1f;
+        public float length { get; } = 1f;
     }
 
     public class AudioListener : Behaviour { }

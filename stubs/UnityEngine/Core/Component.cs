@@ -63,7 +63,7 @@ namespace UnityEngine
         }
 
         public bool isActiveAndEnabled => isEnabled && owner != null && owner.activeInHierarchy;
-        internal bool enabledField { get { return isEnabled; } set { isEnabled = value; } }
+        internal bool enabledField { set { isEnabled = value; } }
     }
 
     public class MonoBehaviour : Behaviour

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.LayerMask (Unity engine): a 32-bit layer mask that converts to and from int.
+// Stand-in for UnityEngine.LayerMask (Unity engine): a 32-bit layer mask that converts to int.
 using System;
 
 namespace UnityEngine
@@ -9,6 +9,5 @@ namespace UnityEngine
         public int value;
 
         public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
     }
 }

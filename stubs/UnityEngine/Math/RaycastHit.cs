@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.RaycastHit (Unity engine): result of a 3D raycast, filled in by the Physics stand-in.
+// Stand-in for UnityEngine.RaycastHit (Unity engine): result of a 3D raycast (the Physics stand-in finds nothing, so it stays empty).
 namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
-        public Vector3 normal { get; set; }
+        public Collider collider { get; }
+        public Vector3 normal { get; }
     }
 }

@@ -3,9 +3,9 @@ namespace UnityEngine
 {
     public struct RaycastHit2D
     {
-        public Collider2D collider { get; internal set; }
-        public Vector2 point { get; set; }
-        public float distance { get; set; }
+        public Collider2D collider { get; }
+        public Vector2 point { get; }
+        public float distance { get; }
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Rect (Unity engine): 2D rectangle (x, y, width, height) with its derived edges.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         public float x;
         public float y;
@@ -14,23 +13,11 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-        public float xMin { get => Math.Min(x, x + width); set { float old = xMax; x = value; width = old - x; } }
-        public float yMin { get => Math.Min(y, y + height); set { float old = yMax; y = value; height = old - y; } }
-        public float xMax { get => Math.Max(x, x + width); set { width = value - x; } }
-        public float yMax { get => Math.Max(y, y + height); set { height = value - y; } }
-        public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-        public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
-
-        public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-        public static bool operator !=(Rect a, Rect b) => !(a == b);
-        public bool Equals(Rect other) => this == other;
-        public override bool Equals(object other) => other is Rect r && this == r;
-        public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
-
-        public override string ToString()
-        {
-            IFormatProvider p = CultureInfo.InvariantCulture;
-            return "(x:" + x.ToString("F2", p) + ", y:" + y.ToString("F2", p) + ", width:" + width.ToString("F2", p) + ", height:" + height.ToString("F2", p) + ")";
-        }
+        public float xMin => Math.Min(x, x + width);
+        public float yMin => Math.Min(y, y + height);
+        public float xMax => Math.Max(x, x + width);
+        public float yMax => Math.Max(y, y + height);
+        public Vector2 min => new Vector2(xMin, yMin);
+        public Vector2 max => new Vector2(xMax, yMax);
     }
 }

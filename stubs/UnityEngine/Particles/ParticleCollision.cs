@@ -6,9 +6,9 @@ namespace UnityEngine
 {
     public struct ParticleCollisionEvent
     {
-        public Vector3 intersection { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Vector3 velocity { get; internal set; }
+        public Vector3 intersection { get; }
+        public Vector3 normal { get; }
+        public Vector3 velocity { get; }
     }
 
     public static class ParticlePhysicsExtensions

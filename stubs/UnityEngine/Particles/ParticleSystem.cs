@@ -8,8 +8,8 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-    public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5, Mesh = 6, ConeVolume = 8, Circle = 10, SingleSidedEdge = 12, MeshRenderer = 13, SkinnedMeshRenderer = 14, BoxShell = 15, BoxEdge = 16, Donut = 17, Rectangle = 18, Sprite = 19, SpriteRenderer = 20 }
+    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
+    public enum ParticleSystemShapeType { MeshRenderer = 13 }
 
     public partial class ParticleSystem : Component, ITickable
     {
@@ -22,21 +22,12 @@ namespace UnityEngine
             public MinMaxCurve startDelay = 0f;
             public MinMaxCurve startLifetime = 5f;
             public MinMaxCurve startSpeed = 5f;
-            public MinMaxCurve startSize = 1f;
-            public MinMaxCurve startRotationZ = 0f;
             public MinMaxGradient startColor = Color.white;
             public ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
             public float simulationSpeed = 1f;
             public int maxParticles = 1000;
         }
         [Serializable] internal class EmissionData { public bool enabled = true; public MinMaxCurve rateOverTime = 10f; }
-        [Serializable] internal class ShapeData
-        {
-            public ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
-            public MeshRenderer meshRenderer;
-            public SkinnedMeshRenderer skinnedMeshRenderer;
-            public Vector3 scale = Vector3.one;
-        }
         [Serializable] internal class VelocityData { public MinMaxCurve x = 0f, y = 0f, z = 0f; }
         [Serializable] internal class NoiseData
         {
@@ -50,7 +41,6 @@ namespace UnityEngine
 
         [SerializeField] internal MainData mainModule = new MainData();
         [SerializeField] internal EmissionData emissionModule = new EmissionData();
-        [SerializeField] internal ShapeData shapeModule = new ShapeData();
         [SerializeField] internal VelocityData velocityModule = new VelocityData();
         [SerializeField] internal NoiseData noiseModule = new NoiseData();
         [SerializeField] internal CollisionData collisionModule = new CollisionData();
@@ -66,12 +56,12 @@ namespace UnityEngine
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
-        public ShapeModule shape => new ShapeModule(this);
+        public ShapeModule shape => new ShapeModule();
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
         public NoiseModule noise => new NoiseModule(this);
         public CollisionModule collision => new CollisionModule(this);
         public TrailModule trails => new TrailModule(this);
-        public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule(this);
+        public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule();
 
         public bool isPlaying => state == State.Playing;
         // Nothing pauses a system here (the game never calls Pause).

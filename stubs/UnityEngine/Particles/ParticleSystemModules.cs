@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.ParticleSystem's nested types (Unity engine): the module structs (each points back at its
-// system, so a copied-out module writes through), MinMaxCurve / MinMaxGradient (constant mode) and Particle.
+// Stand-in for UnityEngine.ParticleSystem's nested types (Unity engine): the module structs (each that keeps settings points
+// back at its system, so a copied-out module writes through), MinMaxCurve / MinMaxGradient (constant mode) and Particle.
 using System;
 
 namespace UnityEngine
@@ -36,17 +36,18 @@ namespace UnityEngine
             MainData D => ps.mainModule;
 
             public float duration { get { return D.duration; } set { D.duration = value; } }
-            public bool loop { get { return D.loop; } set { D.loop = value; } }
-            public bool playOnAwake { get { return D.playOnAwake; } set { D.playOnAwake = value; } }
+            public bool loop => D.loop;
+            public bool playOnAwake => D.playOnAwake;
             public float startDelayMultiplier { get { return D.startDelay.constant; } set { D.startDelay = value; } }
             public float startLifetimeMultiplier { get { return D.startLifetime.constant; } set { D.startLifetime = value; } }
-            public float startSpeedMultiplier { get { return D.startSpeed.constant; } set { D.startSpeed = value; } }
-            public float startSizeMultiplier { get { return D.startSize.constant; } set { D.startSize = value; } }
-            public MinMaxCurve startRotationZ { get { return D.startRotationZ; } set { D.startRotationZ = value; } }
+            public float startSpeedMultiplier { set { D.startSpeed = value; } }
+            // Nothing reads the start size or rotation back (nothing is drawn).
+            public float startSizeMultiplier { set { } }
+            public MinMaxCurve startRotationZ { set { } }
             public MinMaxGradient startColor { get { return D.startColor; } set { D.startColor = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return D.simulationSpace; } set { D.simulationSpace = value; } }
-            public float simulationSpeed { get { return D.simulationSpeed; } set { D.simulationSpeed = value; } }
-            public int maxParticles { get { return D.maxParticles; } set { D.maxParticles = Math.Max(0, value); } }
+            public ParticleSystemSimulationSpace simulationSpace => D.simulationSpace;
+            public float simulationSpeed => D.simulationSpeed;
+            public int maxParticles => D.maxParticles;
         }
 
         public struct EmissionModule
@@ -55,21 +56,18 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
             EmissionData D => ps.emissionModule;
 
-            public bool enabled { get { return D.enabled; } set { D.enabled = value; } }
-            public MinMaxCurve rateOverTime { get { return D.rateOverTime; } set { D.rateOverTime = value; } }
-            public float rateOverTimeMultiplier { get { return D.rateOverTime.constant; } set { D.rateOverTime = value; } }
+            public bool enabled { set { D.enabled = value; } }
+            public MinMaxCurve rateOverTime { set { D.rateOverTime = value; } }
+            public float rateOverTimeMultiplier => D.rateOverTime.constant;
         }
 
+        // Particles are emitted at the system's position: nothing reads the shape back.
         public struct ShapeModule
         {
-            readonly ParticleSystem ps;
-            internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
-            ShapeData D => ps.shapeModule;
-
-            public ParticleSystemShapeType shapeType { get { return D.shapeType; } set { D.shapeType = value; } }
-            public MeshRenderer meshRenderer { get { return D.meshRenderer; } set { D.meshRenderer = value; } }
-            public SkinnedMeshRenderer skinnedMeshRenderer { get { return D.skinnedMeshRenderer; } set { D.skinnedMeshRenderer = value; } }
-            public Vector3 scale { get { return D.scale; } set { D.scale = value; } }
+            public ParticleSystemShapeType shapeType { set { } }
+            public MeshRenderer meshRenderer { set { } }
+            public SkinnedMeshRenderer skinnedMeshRenderer { set { } }
+            public Vector3 scale { set { } }
         }
 
         public struct VelocityOverLifetimeModule
@@ -78,9 +76,9 @@ namespace UnityEngine
             internal VelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
             VelocityData D => ps.velocityModule;
 
-            public float xMultiplier { get { return D.x.constant; } set { D.x = value; } }
-            public float yMultiplier { get { return D.y.constant; } set { D.y = value; } }
-            public float zMultiplier { get { return D.z.constant; } set { D.z = value; } }
+            public float xMultiplier { set { D.x = value; } }
+            public float yMultiplier { set { D.y = value; } }
+            public float zMultiplier { set { D.z = value; } }
         }
 
         public struct NoiseModule
@@ -89,16 +87,16 @@ namespace UnityEngine
             internal NoiseModule(ParticleSystem ps) { this.ps = ps; }
             NoiseData D => ps.noiseModule;
 
-            public bool enabled { get { return D.enabled; } set { D.enabled = value; } }
-            public float frequency { get { return D.frequency; } set { D.frequency = value; } }
-            public MinMaxCurve scrollSpeed { get { return D.scrollSpeed; } set { D.scrollSpeed = value; } }
-            public float strengthMultiplier { get { return D.strength.constant; } set { D.strength = value; } }
-            public MinMaxCurve strengthX { get { return D.strengthX; } set { D.strengthX = value; } }
-            public float strengthXMultiplier { get { return D.strengthX.constant; } set { D.strengthX = value; } }
-            public MinMaxCurve strengthY { get { return D.strengthY; } set { D.strengthY = value; } }
-            public float strengthYMultiplier { get { return D.strengthY.constant; } set { D.strengthY = value; } }
-            public MinMaxCurve strengthZ { get { return D.strengthZ; } set { D.strengthZ = value; } }
-            public float strengthZMultiplier { get { return D.strengthZ.constant; } set { D.strengthZ = value; } }
+            public bool enabled => D.enabled;
+            public float frequency => D.frequency;
+            public MinMaxCurve scrollSpeed => D.scrollSpeed;
+            public float strengthMultiplier => D.strength.constant;
+            public MinMaxCurve strengthX { set { D.strengthX = value; } }
+            public float strengthXMultiplier => D.strengthX.constant;
+            public MinMaxCurve strengthY { set { D.strengthY = value; } }
+            public float strengthYMultiplier => D.strengthY.constant;
+            public MinMaxCurve strengthZ { set { D.strengthZ = value; } }
+            public float strengthZMultiplier => D.strengthZ.constant;
         }
 
         public struct CollisionModule
@@ -122,15 +120,11 @@ namespace UnityEngine
             internal TrailModule(ParticleSystem ps) { this.ps = ps; }
             TrailData D => ps.trailModule;
 
-            public bool enabled { get { return D.enabled; } set { D.enabled = value; } }
-            public float lifetimeMultiplier { get { return D.lifetime.constant; } set { D.lifetime = value; } }
+            public bool enabled => D.enabled;
+            public float lifetimeMultiplier => D.lifetime.constant;
         }
 
         // Only named by the game; there is no force setting to keep.
-        public struct ForceOverLifetimeModule
-        {
-            readonly ParticleSystem ps;
-            internal ForceOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
-        }
+        public struct ForceOverLifetimeModule { }
     }
 }

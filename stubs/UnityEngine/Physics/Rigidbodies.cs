@@ -2,8 +2,8 @@
 // velocities (impulses at once, continuous forces over one fixed step), but nothing integrates them: no physics scene.
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
+    public enum ForceMode { Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode2D { Impulse = 1 }
 
     public class Rigidbody : Component
     {

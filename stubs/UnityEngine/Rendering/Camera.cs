@@ -5,9 +5,9 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    [Flags] public enum CameraType { Game = 1, SceneView = 2, Preview = 4, VR = 8, Reflection = 16 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2 }
+    [Flags] public enum DepthTextureMode { Depth = 1 }
+    [Flags] public enum CameraType { }
 
     public class Camera : Behaviour
     {

@@ -7,11 +7,7 @@ namespace UnityEngine
     {
         [SerializeField] Vector3[] m_Positions = new Vector3[0];
 
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { Array.Resize(ref m_Positions, Math.Max(0, value)); }
-        }
+        public int positionCount { set { Array.Resize(ref m_Positions, Math.Max(0, value)); } }
 
         public void SetPosition(int index, Vector3 position)
         {

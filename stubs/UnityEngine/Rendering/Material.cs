@@ -39,11 +39,7 @@ namespace UnityEngine
             foreach (var p in source.vectorArrays) vectorArrays[p.Key] = (Vector4[])p.Value.Clone();
         }
 
-        public Shader shader
-        {
-            get { return m_Shader ?? (m_Shader = new Shader("Standard")); }
-            set { m_Shader = value; }
-        }
+        public Shader shader => m_Shader ?? (m_Shader = new Shader("Standard"));
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }

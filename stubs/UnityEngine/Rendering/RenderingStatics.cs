@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.RenderSettings, DynamicGI, Graphics and Gizmos (Unity engine): the ambient light is kept and
-// answered back; drawing calls do nothing because nothing is rendered headless.
+// Stand-in for UnityEngine.RenderSettings, DynamicGI, Graphics and Gizmos (Unity engine): the ambient light and gizmo colour
+// are only set; drawing calls do nothing because nothing is rendered headless.
 namespace UnityEngine
 {
     public static class RenderSettings
     {
-        public static Color ambientLight { get; set; } = new Color(0.212f, 0.227f, 0.259f, 1f);
+        public static Color ambientLight;
     }
 
     public static class DynamicGI
@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
+        public static Color color;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }

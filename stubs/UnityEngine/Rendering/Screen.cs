@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine.Screen, QualitySettings and Cursor (Unity engine): a 1920x1080 full-screen display with a few
 // common modes, Unity's six default quality levels plus the game's seventh ("Custom", set through the options' own
-// antialiasing and shadow values; Ultra stays the default), and the settings the game writes, answered back.
+// antialiasing and shadow values; Ultra stays the default), and the settings the game writes, answered back (the cursor's
+// visibility is only set).
 namespace UnityEngine
 {
     public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
-    public enum ShadowResolution { Low = 0, Medium = 1, High = 2, VeryHigh = 3 }
+    public enum ShadowResolution { Low = 0, Medium = 1, High = 2 }
 
     public static class Screen
     {
@@ -61,6 +62,6 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
+        public static bool visible;
     }
 }

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, RGB565 = 7, R16 = 9, DXT1 = 10, RHalf = 15, RGHalf = 16, RFloat = 18, RGFloat = 19 }
 
     public class Texture : Object
     {
@@ -70,7 +70,7 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public static RenderTexture active { get; set; }
+        public static RenderTexture active;
 
         internal RenderTexture() : this(256, 256, 0) { }
         public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
