@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -379,13 +378,8 @@ public class BattleMechanicsTests : TestWorld
     public void VictoryGivesTheDropAndCountsTheBoss()
     {
         var ore = Item<MineralData>("Materials/CopperOre");
-        var boss = (GameObject)Resources.Load("Battle/Characters/MelkonetBattle");
-        boss.GetComponent<CharacterController>().boss = true;
-        boss.GetComponent<CharacterController>().lifeUIPrefab = (GameObject)Resources.Load("Battle/UI/BossLifeBar");
-        boss.GetComponent<CharacterStats>().dropList = new ItemData[] { ore };
-        var combat = Fight();
-        combat.bossBattle = combat.isMidBoss = combat.useFixedEnemyParty = true;
-        combat.enemyList = new List<GameObject> { boss };
+        var combat = Fight("OdritumBoss");
+        combat.bossBattle = combat.isMidBoss = true;
         var board = StartBattle(combat, "Berani");
         Assert.True(board.boss && board.midBoss && board.notShadowBoss);
 
@@ -429,23 +423,25 @@ public class BattleMechanicsTests : TestWorld
         AssertNoErrors();
     }
 
-    // B20: in a battle with the mirror machine, the fallen enemies are not a victory while the mirrors' light misses the
-    // pillar; Berani strikes the mirror round (45 degrees a blow) until its beam runs up to the pillar, and the battle is won.
+    // B20: in a battle with the mirror machine, the fallen enemies are not a victory while the mirror's light misses the
+    // light pillar (on its tile, dark); Berani strikes the mirror round (45 degrees a blow) until its beam runs up its column
+    // onto the pillar, which lights up: the puzzle is complete and the battle is won.
     [Fact]
     public void MirrorPuzzleMustBeSolvedToWin()
     {
-        var machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster");
-        machine.GetComponent<BattleMirrorMasterController>().mirrorInitialAngle[0] = BattleMirrorMasterController.MirrorAngle.a45;
         var combat = Fight("Melkonet");
         combat.instantiateMachine = true;
-        combat.machine = machine;
+        combat.machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster");
         var board = StartBattle(combat, "Berani");
         var berani = board.activeAllies[0];
         var master = board.machineInstance.GetComponent<BattleMirrorMasterController>();
+        var pilar = (LightPilarController)board.tiles[3, 4].refGaOb.GetComponent<CharacterController>();
         board.activeEnemies[0].stats.hp = 0;
         StepUntil(() => board.numEnemy == 0);
         Engine.Step(120);
         Assert.False(master.puzzleCompleted);
+        Assert.False(pilar.activated);
+        Assert.True(pilar.animador.GetCurrentAnimatorStateInfo(0).IsName("PilarOff"));
         Assert.False(board.GCP.victoryMode);
 
         StepUntil(() =>
@@ -456,6 +452,8 @@ public class BattleMechanicsTests : TestWorld
         });
         Press(KeyCode.D, 30);
         Assert.True(master.puzzleCompleted);
+        Assert.True(pilar.activated);
+        Assert.True(pilar.animador.GetCurrentAnimatorStateInfo(0).IsName("PilarOn"));
         StepUntil(() => board.GCP.victoryMode);
         StepUntil(() => State == FSM.State.NodeWorld, 900);
         AssertNoErrors();
@@ -492,6 +490,81 @@ public class BattleMechanicsTests : TestWorld
         Press(KeyCode.F8, 2);
         Assert.All(board.activeEnemies, e => Assert.Equal(0f, e.stats.hp));
         StepUntil(() => State == FSM.State.NodeWorld, 900);
+        AssertNoErrors();
+    }
+
+    // B13: with the ultimate unlocked (level 2) and the bar full, Galina's ultimate key empties it and pauses the battle
+    // for her banner, then brings Berani to her full synchrony; Berani's, immune while his banner shows, then strikes the
+    // training dummy before him. After each the battle goes on.
+    [Fact]
+    public void GalinaAndBeraniUltimatesRunAndTheBattleGoesOn()
+    {
+        var board = StartBattle(Fight("Dummie"), () =>
+        {
+            StatsGameObject.current.galinaStats.tree.AddLevel(2);
+            StatsGameObject.current.beraniStats.tree.AddLevel(2);
+        }, "Galina", "Berani");
+        var galina = (GalinaController)Ally(board, "Galina");
+        var berani = Ally(board, "Berani");
+        var bar = ArtisticVariablesController.current.GetComponent<Ultimates_Variables>();
+        bar.UltimateBarFillAmmount = 100;
+        UseSkill(KeyCode.I);
+        Assert.Equal(0f, bar.UltimateBarFillAmmount);
+        Assert.True(board.GCP.gamePaused);
+        StepUntil(() => !board.GCP.gamePaused, 300);
+        Engine.Step(60);
+        Assert.Same(berani, galina.allySyncTargets[2]);
+        Assert.Equal(galina.stats.tree.GetMaxSyncLevel(), galina.allySyncLevel[2]);
+
+        SwitchTo(berani);
+        var dummie = WalkToEnemy(board, berani);
+        float hp = dummie.stats.hp;
+        bar.UltimateBarFillAmmount = 100;
+        UseSkill(KeyCode.I);
+        Assert.True(berani.inmune && board.GCP.gamePaused);
+        StepUntil(() => !berani.inmune, 300);
+        Assert.False(board.GCP.gamePaused);
+        Assert.Equal(0f, bar.UltimateBarFillAmmount);
+        Assert.True(dummie.stats.hp < hp);
+        AssertNoErrors();
+    }
+
+    // B10: a Gorien's tackle stuns Stalos, out of the player's hands while it lasts; the stun wears off and his attack key
+    // strikes again.
+    [Fact]
+    public void StunnedCharacterRecoversAndActsAgain()
+    {
+        var board = StartBattle(Fight("Gorien", "Gorien"), "Stalos");
+        var stalos = Ally(board, "Stalos");
+        StepUntil(() => stalos.conds.stun != null, 3600);
+        Assert.False(stalos.moving.controllableCharacter);
+        StepUntil(() => stalos.conds.stun == null, 900);
+        Assert.True(stalos.moving.controllableCharacter);
+        var gorien = WalkToEnemy(board, stalos);
+        var key = stalos.moving.facingRight ? KeyCode.D : KeyCode.A;
+        float hp = gorien.stats.hp;
+        StepUntil(() => { if (Time.frameCount % 30 == 0) InputFeed.Press(key); return gorien.stats.hp < hp; }, 600);
+        AssertNoErrors();
+    }
+
+    // B18: a battle tutorial's ShowPopup line puts the resurrect UI over its character in tutorial mode, its text the
+    // line's localized code.
+    [Fact]
+    public void TutorialPopupShowsOverItsCharacter()
+    {
+        var script = new TextAsset("Spawn(\"Berani\", 1, 2)\nSpawn(\"Gorien\", 6, 2)\nShowPopup(\"Berani\", \"OI_G7L5\", \"Attack\")\nWaitTime(60)");
+        NewGame("Berani", new Zone("Zone", 1, 2, z =>
+        {
+            z.Path(0, 0, NodeDirection.Forward);
+            z[0, 1].myEvents.Add(Asset<Event_TutorialCombat>(e => e.tutorialScript = script));
+        }));
+        Press(KeyCode.Return);
+        ResurrectUIBillboard popup = null;
+        StepUntil(() => (popup = UnityEngine.Object.FindObjectOfType<ResurrectUIBillboard>()) != null, 900);
+        Engine.Step(5);
+        Assert.Equal("Berani", popup.transform.parent.tag);
+        Assert.True(popup.tutorialMode);
+        Assert.Equal(LocalizedText.LocalizeCode("OI_G7L5"), TextAt(popup.transform, "Text"));
         AssertNoErrors();
     }
 }

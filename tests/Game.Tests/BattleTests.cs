@@ -112,4 +112,25 @@ public class BattleTests : TestWorld
         Assert.Equal(9, berani.stats.tempStats.defense);
         AssertNoErrors();
     }
+
+    // A boss's node that asks before its fight shows the boss prompt and waits; Return confirms and the boss fight starts.
+    [Fact]
+    public void BossNodeAsksBeforeItsFightStarts()
+    {
+        var fight = Fight("OdritumBoss");
+        fight.bossBattle = fight.askBeforeLaunch = true;
+        NewGame("Berani", new Zone("Zone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); z[0, 1].myEvents.Add(fight); }));
+        InputFeed.Press(KeyCode.Return);
+        StepUntil(() => GameObject.Find("BossConfirmCanvas(Clone)") != null);
+        var prompt = GameObject.Find("BossConfirmCanvas(Clone)");
+        Engine.Step(120);
+        Assert.Equal(FSM.State.NodeWorld, State);
+        Press(KeyCode.Return);
+        Assert.True(prompt == null);
+        StepUntil(() => State == FSM.State.Battle);
+        Engine.Step();
+        Assert.True(BoardController.currentBoard.boss);
+        Assert.Equal("Odritum", BoardController.currentBoard.activeEnemies[0].tag);
+        AssertNoErrors();
+    }
 }

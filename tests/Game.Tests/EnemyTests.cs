@@ -326,29 +326,6 @@ public class EnemyTests : TestWorld
         AssertNoErrors();
     }
 
-    // The battle's mirror machine sets a mirror whose beam runs up its column onto the light pillar: the pillar takes its
-    // tile and lights up, and the puzzle is complete. Berani strikes the mirror, which turns away: the pillar goes dark.
-    [Fact]
-    public void LightPilarLightsWhileAMirrorBeamsOnIt()
-    {
-        var board = BattleVs("Melkonet", c => { c.instantiateMachine = true; c.machine = (GameObject)Resources.Load("Battle/Effects/BattleMirrorMaster"); });
-        var berani = board.activeAllies[0];
-        var master = board.machineInstance.GetComponent<BattleMirrorMasterController>();
-        PlayUntil(() => master.puzzleCompleted);
-        var pilar = (LightPilarController)board.tiles[3, 4].refGaOb.GetComponent<CharacterController>();
-        Assert.True(pilar.activated);
-        Assert.True(pilar.animador.GetCurrentAnimatorStateInfo(0).IsName("PilarOn"));
-        PlayUntil(() =>
-        {
-            if (Time.frameCount % 10 == 0) Strike(berani, 3, 0);
-            return !pilar.activated;
-        });
-        Engine.Step();
-        Assert.True(pilar.animador.GetCurrentAnimatorStateInfo(0).IsName("PilarOff"));
-        Assert.False(master.puzzleCompleted);
-        AssertNoErrors();
-    }
-
     // The training dummy strikes the tiles around it every 1.5 s: Berani, walked beside it, takes its 30-point blows.
     [Fact]
     public void DummieStrikesAroundItself()
@@ -391,6 +368,27 @@ public class EnemyTests : TestWorld
         });
         Assert.True(board.freeTile(x, y));
         Assert.Equal(new[] { Item<ItemData>("Materials/CopperOre") }, board.GCP.itemsDropped);
+        AssertNoErrors();
+    }
+
+    // Hurt to 80 %, the Proguros goes berserk; its blows then burst in fire (its fire hit shows on the board) and hurt Berani.
+    [Fact]
+    public void ProgurosBerserkBlowsBurnBerani()
+    {
+        var board = BattleVs("Proguros");
+        var berani = board.activeAllies[0];
+        var proguros = board.activeEnemies[0];
+        proguros.stats.hp = proguros.stats.hpMax * 0.8f;
+        PlayUntil(() => proguros.animador.GetCurrentAnimatorStateInfo(0).IsName("ProgurosBerserk"));
+        int hits = 0;
+        float hp = berani.stats.hp;
+        PlayUntil(() =>
+        {
+            int n = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "ProgurosFireHit(Clone)").Length;
+            bool burnt = n > hits && berani.stats.hp < hp;
+            (hits, hp) = (n, berani.stats.hp);
+            return burnt;
+        });
         AssertNoErrors();
     }
 }

@@ -3,7 +3,8 @@
 // `triggerStates` (a trigger missing from the table makes its own name the state), or, from the default state, the one a
 // row without trigger leads to while its int parameter has its value (a bool counts as 1). As in Unity, the change
 // happens at the animator's update in the frame (after Update), not at the call. A state's animation events call their
-// function on the animator's object when the state's clock passes their time.
+// function on the animator's object when the state's clock passes their time; a row with neither trigger nor parameter
+// gives its state (the default one, or one a row goes on to) its own time, next state and events.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -54,7 +55,7 @@ namespace UnityEngine
         Dictionary<string, int> Ints => ints ?? (ints = new Dictionary<string, int>());
         Dictionary<string, bool> Bools => bools ?? (bools = new Dictionary<string, bool>());
         List<string> Triggers => pendingTriggers ?? (pendingTriggers = new List<string>());
-        string Current => current ?? (current = defaultState ?? "");
+        string Current { get { if (current == null) Enter(defaultState, null); return current; } }
 
         public bool isInitialized => true;
 
@@ -87,7 +88,7 @@ namespace UnityEngine
         void Enter(string state, StateLink link)
         {
             current = state ?? "";
-            currentLink = link;
+            currentLink = link ?? Array.Find(triggerStates ?? new StateLink[0], l => l != null && l.state == current && string.IsNullOrEmpty(l.trigger) && string.IsNullOrEmpty(l.parameter));
             stateTime = 0f;
         }
 
