@@ -58,14 +58,17 @@ public class EnemyTests : TestWorld
     }
 
     // Alone on the board, the Gorien calls its pack (the call's effect shows where it stands) and a second Gorien, one that cannot
-    // call again, joins the fight.
+    // call again, joins the fight and sets off towards Berani.
     [Fact]
     public void GorienCallsThePack()
     {
         var board = BattleVs("Gorien");
         PlayUntil(() => board.activeEnemies.Count == 2);
         Assert.True(GameObject.Find("CallOfThePack(Clone)") != null);
+        var pack = board.activeEnemies[1].GetComponent<CharacterMoving>();
         Assert.False(((GorienController)board.activeEnemies[1]).canCallOtherGoriens);
+        int x = pack.posX, y = pack.posY;
+        PlayUntil(() => pack.posX != x || pack.posY != y);
         AssertNoErrors();
     }
 

@@ -817,6 +817,8 @@ public class CharacterMoving : MonoBehaviour
 
     private void InitializeMap(bool evadeHorizontal)
     {
+        if (map == null) map = new bool[actor.board.tilesX, actor.board.tilesY];
+        if (nodes == null) nodes = new Node[actor.board.tilesX, actor.board.tilesY];
         CharacterController target = actor.moving.target;
         for (int x = 0; x < actor.board.tilesX; x++)
         {
