@@ -372,13 +372,17 @@ public class EnemyTests : TestWorld
     }
 
     // Hurt to 80 %, the Proguros goes berserk; its blows then burst in fire (its fire hit shows on the board) and hurt Berani.
+    // Berserk, it uses its other skills on Berani too (given the health to outlast them): its uppercut follows its punch,
+    // it erupts the board's columns from an edge, dashes through Berani and back in fire, throws its fire ball and its
+    // Kamehameha, each hurting Berani, and raises its fire shield: struck by Berani, the shield bursts one of its balls.
     [Fact]
     public void ProgurosBerserkBlowsBurnBerani()
     {
         var board = BattleVs("Proguros");
         var berani = board.activeAllies[0];
-        var proguros = board.activeEnemies[0];
+        var proguros = (ProgurosController)board.activeEnemies[0];
         proguros.stats.hp = proguros.stats.hpMax * 0.8f;
+        berani.stats.hpMax = berani.stats.hp = 1000;
         PlayUntil(() => proguros.animador.GetCurrentAnimatorStateInfo(0).IsName("ProgurosBerserk"));
         int hits = 0;
         float hp = berani.stats.hp;
@@ -388,6 +392,23 @@ public class EnemyTests : TestWorld
             bool burnt = n > hits && berani.stats.hp < hp;
             (hits, hp) = (n, berani.stats.hp);
             return burnt;
+        });
+
+        var skills = new[] { "ProgurosUppercut", "ProgurosFireDash", "ProgurosFireBall", "ProgurosKamehameha" };
+        var landed = new HashSet<string>();
+        PlayUntil(() =>
+        {
+            string skill = proguros.EruptionMode ? "Eruption" : Array.Find(skills, s => proguros.animador.GetCurrentAnimatorStateInfo(0).IsName(s));
+            if (skill != null && berani.stats.hp < hp) landed.Add(skill);
+            hp = berani.stats.hp;
+            return landed.Count == 5 && proguros.transform.Find("ProgurosFireShield(Clone)") != null;
+        });
+        var shield = proguros.transform.Find("ProgurosFireShield(Clone)");
+        int balls = shield.childCount;
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, proguros.moving.posX, proguros.moving.posY);
+            return shield.childCount < balls;
         });
         AssertNoErrors();
     }
