@@ -335,7 +335,7 @@ public class MenuStateInventory : GameState {
 
         }
 
-        if (GameInfo.current.playerInventory.slots.Count>0)
+        if (GameInfo.current.playerInventory.slots.Count>cursorPosition + wIndex * 8)
         {
             if (GameInfo.current.playerInventory.slots[cursorPosition + wIndex * 8] != null)
             {

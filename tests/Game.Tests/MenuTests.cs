@@ -18,8 +18,8 @@ public class MenuTests : TestWorld
     }
 
     // A new game in zone "TestZone": two nodes joined by a path (0,0 and 0,1 in front of it) and the merchant Rory (three
-    // vitality catalysts). Galina leads, on node 0,0.
-    void StartInWorld()
+    // vitality catalysts). Galina leads, on node 0,0 (Berani with her when `withBerani`).
+    void StartInWorld(bool withBerani = false)
     {
         NewGame(new Zone("TestZone", 1, 2, z =>
         {
@@ -27,6 +27,7 @@ public class MenuTests : TestWorld
             var rory = Child(Child(z.container, "Merchants").transform, "Rory", typeof(MerchantInfo), typeof(Inventory)).GetComponent<MerchantInfo>();
             rory.merchantInventory = rory.GetComponent<Inventory>();
             rory.merchantInventory.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 3));
+            if (withBerani) GameInfo.current.currentParty = new PartyController("Galina", "Berani");
         }));
         fsm = FSM.currentState;
         galina = StatsGameObject.current.galinaStats;
@@ -116,6 +117,24 @@ public class MenuTests : TestWorld
         var bar = StatsGameObject.current.battleItems.slots;
         Assert.Equal((vitality, 1), (bar[0].data, bar[0].currentAmount));
         Assert.Equal(0, bag.slots[0].inBattle);
+    }
+
+    // Using the last catalyst of the last slot (the cursor one right, on the second slot) takes the slot away with the
+    // cursor still on it; the menu goes on: Tab then changes the leader (Berani has joined).
+    [Fact]
+    public void InventoryGoesOnAfterTheLastSlotIsUsedUp()
+    {
+        StartInWorld(true);
+        bag.slots.Add(new InventorySlot(Item<MineralData>("Materials/CopperOre")));
+        bag.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 1));
+        galina.hp = 10;
+
+        OpenMenu(6);
+        Press(KeyCode.RightArrow);
+        Press(KeyCode.M);
+        Assert.Single(bag.slots);
+        Press(KeyCode.Tab);
+        Assert.Equal("Berani", GameInfo.current.currentParty.partyMembers[0]);
     }
 
     // In the equipment menu, Return on the weapon row lists Galina's sickles in the bag and Return again equips the
