@@ -148,8 +148,8 @@ public class DungeonTests : TestWorld
     }
 
     // W6: the zone's EnemyController puts the living enemies of the grid's first preset on their paths (a dead one stays
-    // away) and moves them a node each turn; the party meeting one on its node (a guard that stays there) fights it
-    // (Event_Combat), and the preset remembers it dead.
+    // away), each with the world model of its fight's first enemy, and moves them a node each turn; the party meeting one
+    // on its node (a guard that stays there) fights it (Event_Combat), and the preset remembers it dead.
     [Fact]
     public void WorldEnemiesPatrolEachTurnAndFightThePartyThatMeetsThem()
     {
@@ -159,8 +159,8 @@ public class DungeonTests : TestWorld
             z.Path(0, 0, NodeDirection.Right);
             z.Path(1, 0, NodeDirection.Forward);
             var preset = new PresetContainer(true);
-            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[0, 2], z[0, 1] }) { battleInfo = fight });
-            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[1, 1] }) { battleInfo = fight });
+            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[0, 2], z[0, 1] }) { battleInfo = Fight("Sphrinx") });
+            preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[1, 1] }) { battleInfo = Fight("Gorien") });
             preset.preset.Add(new EnemyNode(null, null, new List<WorldNode> { z[1, 2] }) { battleInfo = fight, dead = true });
             z.grid.GetComponent<GridInfo>().presets = new List<PresetContainer> { preset };
             Child(z.container, "Enemies", typeof(EnemyController)).GetComponent<EnemyController>().activePreset = new PresetContainer(true);
@@ -168,7 +168,8 @@ public class DungeonTests : TestWorld
         NewGame(zone);
         Engine.Step();
         var patrol = zone[0, 2].GetComponentInChildren<EnemyInfo>();
-        Assert.NotNull(zone[1, 1].GetComponentInChildren<EnemyInfo>());
+        Assert.Equal("SphrinxWorld(Clone)", patrol.transform.GetChild(0).name);
+        Assert.Equal("GorienWorld(Clone)", zone[1, 1].GetComponentInChildren<EnemyInfo>().transform.GetChild(0).name);
         Assert.Null(zone[1, 2].GetComponentInChildren<EnemyInfo>());
 
         Walk(KeyCode.RightArrow, KeyCode.Return);

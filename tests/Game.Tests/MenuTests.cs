@@ -192,7 +192,8 @@ public class MenuTests : TestWorld
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
     }
 
-    // Saving at a save point (MenuStateSave with saving on) to slot 0 writes Saves/savedGame0.dat with the party's stats,
+    // A save point shows its prompt (localized) over the player who enters its trigger, and the pad's A opens the Save
+    // screen (MenuStateSave with saving on): saving to slot 0 writes Saves/savedGame0.dat with the party's stats,
     // level tree, equipment and skill tokens, the bag and the diary. After the party walks to the next node, is hurt,
     // loses its catalysts and starts its stats and diary again, loading slot 0 from the wheel reloads the zone with the
     // party back on its node and all of it back (equipment found by name among the game's items). The LoadData state
@@ -216,7 +217,16 @@ public class MenuTests : TestWorld
         GameInfo.current.dm.action.Execute("AdvanceDiary");  // as a dialogue's action
         var stats = (galina.hpMax, galina.attack, galina.tempStats.attack, galina.tempStats.defense, galina.tempStats.speed, galina.tempStats.aim);
 
-        Child(null, "SavePoint", typeof(SavePoint)).GetComponent<SavePoint>().Activate();
+        var prompt = Child(null, "SavePoint", typeof(SavePoint)).GetComponent<ContextMessage>();  // its trigger and prompt with it
+        prompt.localizationIndex = InterfaceInfo.current.codeArray.IndexOf("MM_SAVEG");
+        var player = GameObject.FindGameObjectWithTag("Player").AddComponent<BoxCollider2D>();
+        Engine.Step();
+        typeof(ContextMessage).GetMethod("OnTriggerEnter2D", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(prompt, new object[] { player });
+        Engine.Step(2);
+        Assert.Equal(LocalizedText.LocalizeCode("MM_SAVEG"), TextAt(prompt.messageCanvas.transform, "Text"));
+        InputFeed.PressButton("mandoA");
+        Engine.Step(3);
+        Assert.Equal(FSM.State.SaveLoad, fsm.current);
         Press(KeyCode.Return);
         Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/Saves/savedGame0.dat"));
         Assert.Equal(FSM.State.NodeWorld, fsm.current);

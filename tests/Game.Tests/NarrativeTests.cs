@@ -85,25 +85,29 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
-    // Actors: one comes into the scene from its world prefab at a narrative point facing as told, walks to another point
-    // (the conversation waits for it to get there) and leaves.
+    // Actors: each comes into the scene from its world prefab at a narrative point facing as told (a story actor, one of the
+    // Laushani line, a world enemy on its enemy node); one walks to another point (the conversation waits for it to get
+    // there) and leaves.
     [Fact]
     public void ActorsAreSpawnedMovedAndRemoved()
     {
         NewGame(Ruins());
-        Run("SpawnActor%Berani%A%Left");
-        var berani = GameObject.Find("BeraniWorld(Clone)");
-        Assert.Same(GameObject.Find("SceneContainer").transform, berani.transform.parent);
-        Assert.Equal(new Vector3(2, 0, 0), berani.transform.position);
-        Assert.Equal(NodeDirections.ToRotation(NodeDirection.Left), berani.transform.localRotation);
-        Assert.Contains(berani.transform, Dm.speakersTransform);
+        Run("SpawnActor%Iquies%A%Left", "SpawnActor%LaushaniA%B%Back", "SpawnActor%GorienA%B%Right");
+        var iquies = GameObject.Find("IquiesWorld(Clone)");
+        Assert.Same(GameObject.Find("SceneContainer").transform, iquies.transform.parent);
+        Assert.Equal(new Vector3(2, 0, 0), iquies.transform.position);
+        Assert.Equal(NodeDirections.ToRotation(NodeDirection.Left), iquies.transform.localRotation);
+        Assert.Contains(iquies.transform, Dm.speakersTransform);
+        Assert.Equal(new Vector3(2, 0, 4), GameObject.Find("LaushaniAWorld(Clone)").transform.position);
+        var gorien = GameObject.Find("GorienA");
+        Assert.Equal((new Vector3(2, 0, 4), "GorienWorld(Clone)"), (gorien.transform.position, gorien.transform.GetChild(0).name));
 
-        Run("MoveActor%Berani%B%true", "WaitForPosition%Berani%B");
-        Assert.True(Vector3.Distance(new Vector3(2, 0, 4), berani.transform.position) < 0.2f);
-        Assert.False(berani.GetComponentInChildren<Animator>().GetBool("Walk"));
+        Run("MoveActor%Iquies%B%true", "WaitForPosition%Iquies%B");
+        Assert.True(Vector3.Distance(new Vector3(2, 0, 4), iquies.transform.position) < 0.2f);
+        Assert.False(iquies.GetComponentInChildren<Animator>().GetBool("Walk"));
 
-        Run("RemoveActor%Berani");
-        Assert.Null(GameObject.Find("BeraniWorld(Clone)"));
+        Run("RemoveActor%Iquies");
+        Assert.Null(GameObject.Find("IquiesWorld(Clone)"));
         AssertNoErrors();
     }
 
