@@ -146,15 +146,15 @@ public class BattleMechanicsTests : TestWorld
     }
 
     // B7: each party member's first skill (Peon token, branch unlocked by a level) on the skill keys: Berani's rush spends
-    // 2 energy and strikes the two tiles ahead, Stalos's lightning spends 20 echo and falls on the three tiles ahead, and
-    // Galina, in synchro with herself, heals herself with her recreation.
+    // 2 energy and strikes the two tiles ahead, and J again during it runs it past its third hit; Stalos's lightning spends
+    // 20 echo and falls on the three tiles ahead, and Galina, in synchro with herself, heals herself with her recreation.
     [Fact]
     public void PartySkillsSpendTheirEnergyAndStrikeTheirTiles()
     {
         var board = StartBattle(Fight("Melkonet", "Melkonet"), "Galina", "Stalos", "Berani");
         var galina = (GalinaController)Ally(board, "Galina");
         var stalos = Ally(board, "Stalos");
-        var berani = Ally(board, "Berani");
+        var berani = (BeraniController)Ally(board, "Berani");
         foreach (var ally in board.activeAllies) ally.stats.tree.AddLevel(3);
 
         galina.stats.hp = 50;
@@ -177,12 +177,14 @@ public class BattleMechanicsTests : TestWorld
         Assert.All(rays, r => Assert.Equal(y, Mathf.RoundToInt(r.position.z)));
 
         SwitchTo(berani);
-        berani.stats.energy = 3;
+        berani.stats.energy = 5;
         berani.stats.tempStats.aim = 100;
         WalkToEnemy(board, berani);
         UseSkill(KeyCode.J);
-        Assert.Equal(1, berani.stats.energy);
+        Assert.Equal(3, berani.stats.energy);
         StepUntil(() => berani.myLastDamageDone.Count > 0, 20);
+        UseSkill(KeyCode.J);
+        StepUntil(() => berani.alluvionCounter == 4, 60);
         AssertNoErrors();
     }
 
@@ -267,12 +269,13 @@ public class BattleMechanicsTests : TestWorld
         AssertNoErrors();
     }
 
-    // B13: with the ultimate unlocked (level 2), every hit fills the bar (5 a hit given); once it is full, Stalos's ultimate
-    // key empties it and his cannon sweeps the board row by row, destroying the enemies.
+    // B13: with the ultimate unlocked (level 2), every hit fills the bar (5 a hit given); once it is full, Stalos's wind (K)
+    // and stone (L) skills, unlocked by levels 4 and 5, each take hp off the Melkonet beside him and leave him in IdleState;
+    // then his ultimate key empties the bar and his cannon sweeps the board row by row, destroying the enemies.
     [Fact]
     public void UltimateFilledByHitsSweepsTheBoard()
     {
-        var board = StartBattle(Fight("Melkonet", "Melkonet"), () => StatsGameObject.current.stalosStats.tree.AddLevel(2), "Stalos");
+        var board = StartBattle(Fight("Melkonet", "Melkonet"), () => { foreach (var node in new[] { 2, 4, 5 }) StatsGameObject.current.stalosStats.tree.AddLevel(node); }, "Stalos");
         var stalos = (StalosController)board.activeAllies[0];
         var bar = ArtisticVariablesController.current.GetComponent<Ultimates_Variables>();
         Assert.True(board.canUseUltimate);
@@ -282,6 +285,15 @@ public class BattleMechanicsTests : TestWorld
         var key = stalos.moving.facingRight ? KeyCode.D : KeyCode.A;
         StepUntil(() => { if (Time.frameCount % 30 == 0) InputFeed.Press(key); return stalos.myLastDamageDone.Count > 0; }, 300);
         Assert.Equal(100f, bar.UltimateBarFillAmmount);
+
+        foreach (var skill in new[] { KeyCode.K, KeyCode.L })
+        {
+            StepUntil(() => !stalos.moving.isPerformingAction);
+            var melkonet = WalkToEnemy(board, stalos);
+            float hp = melkonet.stats.hp;
+            UseSkill(skill);
+            StepUntil(() => melkonet.stats.hp < hp && stalos.animador.GetCurrentAnimatorStateInfo(0).IsName("IdleState"), 120);
+        }
 
         StepUntil(() => !stalos.moving.isPerformingAction);
         UseSkill(KeyCode.I);
@@ -492,25 +504,43 @@ public class BattleMechanicsTests : TestWorld
     }
 
     // The nodes of the level tree past the first branch unlock the other two: Berani's skill keys K and L (with the skill
-    // mode key), which do nothing before, then start the skills of branches 2 and 1, K's spending its energy.
+    // mode key), which do nothing before, then start the skills of branches 2 and 1 beside the Melkonet. K's sharp eye
+    // spends its energy and answers the Melkonet's next hit on him with damage; L held charges the jump (3 energy a step),
+    // let go after the first step it stops at the second and the jump damages the Melkonet beside.
     [Fact]
     public void LevelsUnlockTheOtherSkillBranches()
     {
         var board = StartBattle(Fight("Melkonet"), "Berani");
-        var berani = board.activeAllies[0];
+        var berani = (BeraniController)board.activeAllies[0];
         berani.stats.energy = 3;
         UseSkill(KeyCode.K);
         Assert.Equal(3, berani.stats.energy);
 
         berani.stats.tree.AddLevel(4);
         berani.stats.tree.AddLevel(5);
-        UseSkill(KeyCode.K);
-        Assert.Equal(2, berani.animador.GetInteger("Skill"));
-        StepUntil(() => !berani.moving.isPerformingAction);
-        Assert.True(berani.stats.energy < 3);
+        berani.stats.tempStats.aim = 100;
+        var melkonet = WalkToEnemy(board, berani);
         berani.stats.energy = 3;
-        UseSkill(KeyCode.L);
-        Assert.Equal(1, berani.animador.GetInteger("Skill"));
+        UseSkill(KeyCode.K);
+        Assert.Equal(1, berani.stats.energy);
+        StepUntil(() => !berani.moving.isPerformingAction);
+        float hp = melkonet.stats.hp, own = berani.stats.hp;
+        StepUntil(() => berani.stats.hp < own, 1200);
+        Assert.True(melkonet.stats.hp < hp);
+
+        StepUntil(() => !berani.moving.isPerformingAction);
+        melkonet = WalkToEnemy(board, berani);
+        berani.stats.energy = 12;
+        hp = melkonet.stats.hp;
+        InputFeed.Hold(KeyCode.LeftShift);
+        InputFeed.Hold(KeyCode.L);
+        StepUntil(() => berani.skillSet.ChargedJumpStep == 1, 60);
+        InputFeed.Release(KeyCode.L);
+        InputFeed.Release(KeyCode.LeftShift);
+        StepUntil(() => berani.skillSet.ChargedJumpStep == 0, 120);
+        Assert.Equal(6, berani.stats.energy);
+        Assert.True(melkonet.stats.hp < hp);
+        Assert.False(berani.animador.GetBool("ChargedJump"));
         AssertNoErrors();
     }
 
