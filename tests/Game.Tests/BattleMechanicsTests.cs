@@ -215,7 +215,7 @@ public class BattleMechanicsTests : TestWorld
         var board = StartBattle(Fight("Melkonet"), "Stalos", "Galina");
         var stalos = (StalosController)Ally(board, "Stalos");
         var galina = (GalinaController)Ally(board, "Galina");
-        foreach (var ally in board.activeAllies) ally.stats.tree.AddLevel(3);
+        galina.stats.tree.AddLevel(3);
 
         Assert.Equal(new[] { 2, 1, 1 }, stalos.trapsCounter);
         var melkonet = WalkToEnemy(board, stalos);
@@ -395,8 +395,8 @@ public class BattleMechanicsTests : TestWorld
     }
 
     // B17: a battle that levels the party up (level node 3): after the victory the level-up screen shows Berani's new
-    // values and what the level unlocks; Return hurries it, Return again closes it, and back in the node world the level is
-    // in his tree: stats raised, his first skill branch available.
+    // values and what the level unlocks (a skill branch, a passive); Return hurries it, Return again closes it, and back in
+    // the node world the level is in his tree: stats raised, his first skill branch available.
     [Fact]
     public void BattleLevelUpAddsTheLevelToTheTree()
     {
@@ -411,6 +411,7 @@ public class BattleMechanicsTests : TestWorld
         StepUntil(() => GameObject.Find("LevelUpPortrait(Clone)") != null, 900);
         var portrait = GameObject.Find("LevelUpPortrait(Clone)").GetComponent<LevelUpPortrait>();
         Assert.Equal(LocalizedText.LocalizeCode("UNLOCK_SKBR"), portrait.isUnlocked[0].text);
+        Assert.Equal(LocalizedText.LocalizeCode("UNLOCK_PAS"), portrait.isUnlocked[1].text);
         Press(KeyCode.Return);
         StepUntil(() => portrait.everythingShown, 120);
         Assert.Equal("10", TextAt(portrait.transform, "Stat (0)/Value (0)"));
@@ -418,6 +419,117 @@ public class BattleMechanicsTests : TestWorld
         Press(KeyCode.Return);
         StepUntil(() => State == FSM.State.NodeWorld, 900);
         Assert.Equal((10, 120f, true), (stats.attack, stats.hpMax, stats.tree.SkillAvailable(0, Skill.SkillToken.Peon)));
+        AssertNoErrors();
+    }
+
+    // Level node 3 gives Stalos his first passive, the thrown dagger: with the Melkonet two tiles ahead, his attack key
+    // throws a dagger (one of his three) that flies over the free tile into it.
+    [Fact]
+    public void StalosThrowsHisDaggerAtTheEnemyTwoTilesAhead()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Stalos");
+        var stalos = (StalosController)board.activeAllies[0];
+        var melkonet = board.activeEnemies[0];
+        stalos.stats.tree.AddLevel(3);
+        stalos.stats.tempStats.aim = 100;
+        StepUntil(() => melkonet.moving.posY == stalos.moving.posY && melkonet.moving.posX == stalos.moving.posX + 2);
+        Press(KeyCode.D, 30);
+        Assert.True(melkonet.stats.hp < melkonet.stats.hpMax);
+        Assert.Equal(2, stalos.skillSet.currentAmmo);
+        AssertNoErrors();
+    }
+
+    // Level node 3 gives Galina her recreation (J, in synchrony with herself) and the passive that may make it heal twice:
+    // among her recreations, one shows two numbers over her at once.
+    [Fact]
+    public void GalinaRecreationSometimesHealsTwice()
+    {
+        var board = StartBattle(Fight("Dummie"), "Galina");
+        var galina = (GalinaController)board.activeAllies[0];
+        galina.stats.tree.AddLevel(3);
+        int Numbers() => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "DamageNumbers(Clone)");
+        int heals = 0;
+        for (int i = 0; i < 12 && heals < 2; i++)
+        {
+            StepUntil(() => !galina.moving.isPerformingAction);
+            galina.stats.hp = 30;
+            InputFeed.Hold(KeyCode.J);
+            StepUntil(() => galina.allySyncLevel[0] == 1, 300);
+            InputFeed.Release(KeyCode.J);
+            StepUntil(() => !galina.moving.isPerformingAction);
+            UseSkill(KeyCode.J, 1);
+            int shown = Numbers();
+            StepUntil(() => galina.stats.hp > 30, 60);
+            heals = Numbers() - shown;
+        }
+        Assert.Equal(2, heals);
+        AssertNoErrors();
+    }
+
+    // Level node 3 gives Berani the passive that may double the energy a blow gives him: emptied before each of his blows
+    // on the Melkonet, he once has 2 after one.
+    [Fact]
+    public void BeraniBlowSometimesGivesDoubleEnergy()
+    {
+        var board = StartBattle(Fight("Melkonet"), "Berani");
+        var berani = board.activeAllies[0];
+        berani.stats.tree.AddLevel(3);
+        berani.stats.tempStats.aim = 100;
+        WalkToEnemy(board, berani);
+        var key = berani.moving.facingRight ? KeyCode.D : KeyCode.A;
+        StepUntil(() =>
+        {
+            if (Time.frameCount % 40 == 0) { berani.stats.energy = 0; InputFeed.Press(key); }
+            return berani.stats.energy == 2;
+        }, 1200);
+        AssertNoErrors();
+    }
+
+    // Galina's attack key pressed again in each swing carries on her combo: her second blow lands on the training dummy
+    // too, and there the combo ends; her level node 1 gives her combo a third blow.
+    [Fact]
+    public void GalinaComboLandsItsBlowsAndGrowsWithHerLevel()
+    {
+        var board = StartBattle(Fight("Dummie"), "Galina");
+        var galina = (GalinaController)board.activeAllies[0];
+        var dummie = WalkToEnemy(board, galina);
+        var key = galina.moving.facingRight ? KeyCode.D : KeyCode.A;
+        int Combo()
+        {
+            int blows = 0;
+            float hp = dummie.stats.hp;
+            galina.stats.tempStats.aim = 100;
+            StepUntil(() => !galina.moving.isPerformingAction && galina.cdts.AttackCDT <= 0);
+            InputFeed.Press(key);
+            StepUntil(() =>
+            {
+                if (dummie.stats.hp < hp) { blows++; hp = dummie.stats.hp; }
+                bool swinging = !galina.animador.GetCurrentAnimatorStateInfo(0).IsName("IdleState");
+                if (swinging && !galina.initAttack && Time.frameCount % 6 == 0) InputFeed.Press(key);
+                return blows > 0 && !galina.moving.isPerformingAction && !galina.animador.GetBool("ContinueCombo");
+            });
+            return blows;
+        }
+        Assert.Equal(2, Combo());
+        galina.stats.tree.AddLevel(1);
+        Assert.Equal(3, Combo());
+        AssertNoErrors();
+    }
+
+    // Galina's level node 5 gives her self recreation (L) and a second synchrony level with herself: J held brings her to
+    // it, and L then memorizes the tile she stands on.
+    [Fact]
+    public void GalinaMemorizesHerTileAtHerSecondSynchronyLevel()
+    {
+        var board = StartBattle(Fight("Dummie"), "Galina");
+        var galina = (GalinaController)board.activeAllies[0];
+        galina.stats.tree.AddLevel(5);
+        InputFeed.Hold(KeyCode.J);
+        StepUntil(() => galina.allySyncLevel[0] == 2, 600);
+        InputFeed.Release(KeyCode.J);
+        StepUntil(() => !galina.moving.isPerformingAction);
+        UseSkill(KeyCode.L, 40);
+        Assert.True(galina.skillSet.TileMemorized);
         AssertNoErrors();
     }
 

@@ -56,14 +56,17 @@ public class DungeonTests : TestWorld
         return mech;
     }
 
-    // W4: worldSkill (Backspace) with Stalos leading throws his lightning spear: from a node where he can, the orb he faces
-    // lights up with his dagger in it, the zone remembers the mechanism, and the HUD counter shows Stalos's.
+    // W4: worldSkill (Backspace) with Stalos leading throws his lightning spear once his level node 1 has given it (before,
+    // the key does nothing): from a node where he can, the orb he faces lights up with his dagger in it, the zone remembers
+    // the mechanism, and the HUD counter shows Stalos's.
     [Fact]
     public void StalosLightningSpearLightsTheOrbHeFaces()
     {
         LightningMechanism orb = null;
         NewGame("Stalos", new Zone("Zone", 1, 2, z => { StalosCanJoin(z); z[0, 0].stalosOnSite = true; orb = Orb(z[0, 1]); }));
-        GameInfo.current.stalos.tree.worldSkillUnlocked = true;
+        Press(KeyCode.Backspace, 60);
+        Assert.False(orb.active);
+        GameInfo.current.stalos.tree.AddLevel(1);
         Press(KeyCode.Backspace, 60);
         Assert.True(orb.active);
         Assert.Equal(1, orb.transform.Find("DaggerPosition").childCount);
@@ -79,7 +82,7 @@ public class DungeonTests : TestWorld
     {
         var zone = new Zone("Zone", 1, 3, z => { z.Path(0, 0, NodeDirection.Forward); z.Path(0, 1, NodeDirection.Forward); });
         NewGame(zone);
-        GameInfo.current.galina.tree.worldSkillUnlocked = true;
+        GameInfo.current.galina.tree.AddLevel(1);
         var skills = Party.galina.GetComponentInChildren<GalinaWorldSkills>();
         Press(KeyCode.Backspace);
         Assert.Same(zone[0, 0], skills.memorizedNode);
@@ -346,7 +349,7 @@ public class DungeonTests : TestWorld
             control.controledDoor = Door(z[2, 0]);
         });
         NewGame("Stalos", zone);
-        GameInfo.current.stalos.tree.worldSkillUnlocked = true;
+        GameInfo.current.stalos.tree.AddLevel(1);
         Press(KeyCode.Backspace, 60);
         Assert.True(single.active);
         Assert.True(zone[2, 0].GetEdge(NodeDirection.Forward).closed);
@@ -435,7 +438,7 @@ public class DungeonTests : TestWorld
             }
         });
         NewGame("Stalos", zone);
-        GameInfo.current.stalos.tree.worldSkillUnlocked = true;
+        GameInfo.current.stalos.tree.AddLevel(1);
         Walk(KeyCode.Return);
         Press(KeyCode.Backspace);
         StepUntil(() => Here == Node(zone, 0, 1, 1));
@@ -652,7 +655,7 @@ public class DungeonTests : TestWorld
             z.grid.GetComponent<GridInfo>().presets = new List<PresetContainer> { preset };
             Child(z.container, "Enemies", typeof(EnemyController)).GetComponent<EnemyController>().activePreset = new PresetContainer(true);
         }));
-        GameInfo.current.stalos.tree.worldSkillUnlocked = true;
+        GameInfo.current.stalos.tree.AddLevel(1);
         Press(KeyCode.Backspace, 60);
         Press(KeyCode.Return, 1);
         StepUntil(() => State == FSM.State.Battle);
