@@ -123,6 +123,78 @@ public class EnemyTests : TestWorld
         AssertNoErrors();
     }
 
+    // The Germaspora boss settles in the middle of the board, holding the tiles around it, and brings up three Germasporas.
+    // Berani, led by the keys, strikes it from beside that ring until it falls: the ring is freed with it.
+    [Fact]
+    public void GermasporaBossHoldsTheMiddleWithItsBrood()
+    {
+        var board = BattleVs("GermasporaBoss", Boss);
+        var berani = board.activeAllies[0];
+        var germaspora = board.activeEnemies[0];
+        PlayUntil(() => board.activeEnemies.Count == 4);
+        Assert.All(board.activeEnemies.GetRange(1, 3), g => Assert.Equal(("Germaspora", false), (g.tag, g.boss)));
+        for (int x = 5; x < 8; x++) for (int y = 2; y < 5; y++) Assert.Same(germaspora.gameObject, board.tiles[x, y].refGaOb);
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, 5, 3);
+            return germaspora.moving.death;
+        });
+        for (int x = 5; x < 8; x++) for (int y = 2; y < 5; y++) Assert.True(board.freeTile(x, y));
+        AssertNoErrors();
+    }
+
+    // The Obbemex boss holds the board's right edge. Berani, at the top of his level tree and led by the keys, strikes it
+    // from beside that edge: hurt below 75 % it jumps onto the middle of the board, holding the tiles around it, and once
+    // its levitation is over it jumps onto the other edge. Berani strikes it there and in the middle until it falls.
+    [Fact]
+    public void ObbemexBossJumpsFromEdgeToMiddleToEdge()
+    {
+        var board = BattleVs("ObbemexBoss", Boss);
+        var berani = board.activeAllies[0];
+        var obbemex = board.activeEnemies[0];
+        berani.stats.tree.AddLevelList(new[] { 1, 2, 3, 4, 5 });
+        for (int y = 0; y < 7; y++) Assert.Same(obbemex.gameObject, board.tiles[11, y].refGaOb);
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, obbemex.moving.posX, 3);
+            return obbemex.moving.posX == 6;
+        });
+        Assert.True(obbemex.stats.hp < 0.75f * obbemex.stats.hpMax);
+        for (int x = 5; x < 8; x++) for (int y = 2; y < 5; y++) Assert.Same(obbemex.gameObject, board.tiles[x, y].refGaOb);
+        for (int y = 0; y < 7; y++) Assert.True(board.freeTile(11, y));
+        PlayUntil(() => obbemex.moving.posX == 0);
+        for (int y = 0; y < 7; y++) Assert.Same(obbemex.gameObject, board.tiles[0, y].refGaOb);
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, obbemex.moving.posX == 6 ? 5 : obbemex.moving.posX, 3);
+            return obbemex.moving.death;
+        });
+        AssertNoErrors();
+    }
+
+    // The Sphrinx boss holds the board's right edge; after a while it takes a break: it flies up, brings rocks down on the
+    // board and comes down on the other edge. Berani, led by the keys, turns the mirror in the middle of the board with
+    // his blows until its light falls on the Sphrinx, which it fells.
+    [Fact]
+    public void SphrinxBossFliesToTheOtherEdgeAndFallsToTheMirrorsLight()
+    {
+        var board = BattleVs("SphrinxBoss", Boss);
+        var berani = board.activeAllies[0];
+        var sphrinx = board.activeEnemies[0];
+        for (int y = 0; y < 7; y++) Assert.Same(sphrinx.gameObject, board.tiles[11, y].refGaOb);
+        PlayUntil(() => sphrinx.moving.posX == 0);
+        for (int y = 0; y < 7; y++) Assert.Same(sphrinx.gameObject, board.tiles[0, y].refGaOb);
+        PlayUntil(() => UnityEngine.Object.FindObjectsOfType<OdritumBossFallingRockController>().Length > 0);
+        PlayUntil(() => !sphrinx.inmune);
+        Assert.Equal(-5f, sphrinx.transform.position.x, 3);
+        PlayUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) Strike(berani, 6, 3);
+            return sphrinx.moving.death;
+        });
+        AssertNoErrors();
+    }
+
     // The Obbemex sucks in air and blows a frozen bubble onto the tile before it; Berani, walked onto that tile, is frozen.
     [Fact]
     public void ObbemexFrozenBubbleFreezesWhoStepsIn()
