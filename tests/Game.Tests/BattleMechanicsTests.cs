@@ -75,6 +75,15 @@ public class BattleMechanicsTests : TestWorld
         StepUntil(() => { if (Time.frameCount % 10 == 0) InputFeed.Press(KeyCode.Tab); return ally.moving.active; });
     }
 
+    // J held until Galina's synchrony with herself reaches `level`, then let go until she is idle.
+    static void SyncWithHerself(GalinaController galina, int level)
+    {
+        InputFeed.Hold(KeyCode.J);
+        StepUntil(() => galina.allySyncLevel[0] == level, 300 * level);
+        InputFeed.Release(KeyCode.J);
+        StepUntil(() => !galina.moving.isPerformingAction);
+    }
+
     static bool Beside(CharacterController a, CharacterController b) =>
         b.moving.posY == a.moving.posY && b.moving.posX == a.moving.posX + (a.moving.facingRight ? 1 : -1);
 
@@ -158,10 +167,7 @@ public class BattleMechanicsTests : TestWorld
         foreach (var ally in board.activeAllies) ally.stats.tree.AddLevel(3);
 
         galina.stats.hp = 50;
-        InputFeed.Hold(KeyCode.J);
-        StepUntil(() => galina.allySyncLevel[0] == 1, 300);
-        InputFeed.Release(KeyCode.J);
-        StepUntil(() => !galina.moving.isPerformingAction);
+        SyncWithHerself(galina, 1);
         UseSkill(KeyCode.J, 40);
         Assert.True(galina.stats.hp > 50);
         Assert.Equal(0, galina.allySyncLevel[0]);
@@ -233,10 +239,7 @@ public class BattleMechanicsTests : TestWorld
         StatsGameObject.current.galinaStats.equipedTokens[0] = Skill.SkillToken.Reina;
         SwitchTo(galina);
         galina.stats.hp = 40;
-        InputFeed.Hold(KeyCode.J);
-        StepUntil(() => galina.allySyncLevel[0] == 1, 300);
-        InputFeed.Release(KeyCode.J);
-        StepUntil(() => !galina.moving.isPerformingAction);
+        SyncWithHerself(galina, 1);
         UseSkill(KeyCode.J, 40);
         var throne = galina.positiveThrones[0].GetComponent<GalinaSkill_ThroneController>();
         Assert.Equal((GalinaSkill_ThroneController.GalinaThroneSize.Big, galina.transform), (throne.size, throne.transform.parent));
@@ -465,10 +468,7 @@ public class BattleMechanicsTests : TestWorld
         {
             StepUntil(() => !galina.moving.isPerformingAction);
             galina.stats.hp = 30;
-            InputFeed.Hold(KeyCode.J);
-            StepUntil(() => galina.allySyncLevel[0] == 1, 300);
-            InputFeed.Release(KeyCode.J);
-            StepUntil(() => !galina.moving.isPerformingAction);
+            SyncWithHerself(galina, 1);
             UseSkill(KeyCode.J, 1);
             int shown = Numbers();
             StepUntil(() => galina.stats.hp > 30, 60);
@@ -536,10 +536,7 @@ public class BattleMechanicsTests : TestWorld
         var board = StartBattle(Fight("Dummie"), "Galina");
         var galina = (GalinaController)board.activeAllies[0];
         galina.stats.tree.AddLevel(5);
-        InputFeed.Hold(KeyCode.J);
-        StepUntil(() => galina.allySyncLevel[0] == 2, 600);
-        InputFeed.Release(KeyCode.J);
-        StepUntil(() => !galina.moving.isPerformingAction);
+        SyncWithHerself(galina, 2);
         UseSkill(KeyCode.L, 40);
         Assert.True(galina.skillSet.TileMemorized);
         AssertNoErrors();
