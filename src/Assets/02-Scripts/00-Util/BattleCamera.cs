@@ -75,8 +75,8 @@ public class BattleCamera : MonoBehaviour {
 
             if (shakeOnHit) {
                 CamShake();
-                shakeOnHitTime -= Time.deltaTime;
-                if (shakeOnHitTime <= 0) { 
+                shakeTimer -= Time.deltaTime;
+                if (shakeTimer <= 0) { 
                     shakeOnHit = false;
                 }
             } else {
@@ -255,6 +255,7 @@ public class BattleCamera : MonoBehaviour {
     }
 
     public void ShakeOnHit() {
+        shakeTimer = shakeOnHitTime;
         shakeOnHit = true;
     }
 }
