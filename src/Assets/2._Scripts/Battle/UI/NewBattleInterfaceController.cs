@@ -161,7 +161,14 @@ public class NewBattleInterfaceController : MonoBehaviour
 
         bhelpersRef = GameObject.Find("BackgroundHelpers");
         HideRetryButton();
-        LoadCharacterPortraits();
+        if (board == null && this.transform.parent.Find("Board") != null)
+        {
+            this.board = this.transform.parent.Find("Board").GetComponent<BoardController>();
+        }
+        if (board != null)
+        {
+            LoadCharacterPortraits();
+        }
         ultiVars = ArtisticVariablesController.current.GetComponent<Ultimates_Variables>();
 
         if (ultiVars == null || board == null || board != null && board.canUseUltimate != true)
@@ -173,7 +180,7 @@ public class NewBattleInterfaceController : MonoBehaviour
             ultimateBar.gameObject.SetActive(true);
         }
 
-        if (board.boss == true)
+        if (board != null && board.boss == true)
         {
             int bossCount = 0;
             this.bossesToControl = new List<CharacterController>();
