@@ -69,7 +69,7 @@ public class ProgurosController : CharacterController {
                 machine2.GetComponent<ProgurosMachineController>().positionY = board.tilesY - 1;
                 machine2.transform.position = new Vector3(board.udW * pX, 101.07f, board.udH * (board.tilesY - 1));
                 board.tiles[pX, board.tilesY - 1].content = "ProgurosMachine";
-                board.tiles[pX, board.tilesY - 1].refGaOb = machine;
+                board.tiles[pX, board.tilesY - 1].refGaOb = machine2;
                 board.tiles[pX, board.tilesY - 1].typeContent = "M";
 
             }
