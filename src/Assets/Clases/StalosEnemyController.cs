@@ -159,7 +159,7 @@ public class StalosEnemyController : CharacterController {
                             } else {
                                 shieldInstance.GetComponent<HexagonShield> ().DisappearShield ();
                             }
-                        } else {
+                        } else if (shieldInstance != null) {
                             shieldInstance.GetComponent<HexagonShield> ().DisappearShield ();
                         }
                         if (board.GCP.gameBattle && !board.GCP.gamePaused && !AudioController.current.musicAudio [4].isPlaying && !AudioController.current.musicAudio [16].isPlaying) {

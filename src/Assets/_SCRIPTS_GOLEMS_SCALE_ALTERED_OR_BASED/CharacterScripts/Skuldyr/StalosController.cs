@@ -227,7 +227,7 @@ public class StalosController: CharacterController
                                 shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                             }
                         }
-                        else
+                        else if (shieldInstance != null)
                         {
                             shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                         }
