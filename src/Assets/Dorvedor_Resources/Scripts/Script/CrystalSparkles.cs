@@ -32,7 +32,9 @@ public class CrystalSparkles : MonoBehaviour {
 
 		MeshRenderer[] mrs = GetComponentsInChildren<MeshRenderer> ();
 		foreach (var item in mrs) {
-			CreateSparks (item);
+			if (item != mr) {
+				CreateSparks (item);
+			}
 		}
 
 	}
