@@ -114,6 +114,8 @@ public class CustomTrail : MonoBehaviour {
 		mesh.RecalculateBounds ();
 		mesh.RecalculateNormals ();
 
+		if (filter.sharedMesh != null)
+			Destroy (filter.sharedMesh);
 		filter.mesh = mesh;
 
 	}
