@@ -2415,7 +2415,7 @@ public class NarrativeAction : MonoBehaviour {
 					Debug.Log("There are two narrative points with the same name: '" +narrativePointName +"'. Narrative points shouldn't share a name in a scene");
 				}
 			}else if(!pointFound && i==narrativePoint.Length-1){
-				throw new  Exception ("NO POINT called "+narrativePointName+" in scene");
+				Debug.Log ("NO POINT called "+narrativePointName+" in scene");
 			}
 		}
       		
@@ -3216,6 +3216,7 @@ public class NarrativeAction : MonoBehaviour {
 			FadeInAudio (audioSourceTemp, parsedFadeTime, parsedMaxVol);    
 		} else {
 			Debug.Log ("Could not find an AudioSource named " + audioSource);
+			StopAction ();
 		}
 	}
 
@@ -3242,6 +3243,7 @@ public class NarrativeAction : MonoBehaviour {
 			FadeOutAudio(audioSourceTemp, parsedFadeTime);
 		} else {
 			Debug.Log ("Could not find an AudioSource named " + audioSource);
+			StopAction ();
 		}
 
 	}
@@ -3712,6 +3714,7 @@ public class NarrativeAction : MonoBehaviour {
 		if (file.Contains ("13.-")) {
 			if (GameInfo.current.currentNarrativeTurn < 1) {
 				AdvanceNarrativeTurn (GameInfo.current.currentNarrativeTurn);
+				return;
 			} 
 
 
@@ -3719,26 +3722,31 @@ public class NarrativeAction : MonoBehaviour {
 		} else if (file.Contains ("28.-")) {
 			if (GameInfo.current.currentNarrativeTurn < 2) {
 				AdvanceNarrativeTurn (GameInfo.current.currentNarrativeTurn);
+				return;
 			} 
 
 
 		} else if (file.Contains ("46.-")) {
 			if (GameInfo.current.currentNarrativeTurn < 3) {
 				AdvanceNarrativeTurn (GameInfo.current.currentNarrativeTurn);
+				return;
 			}
 
 
 		} else if (file.Contains ("52.-")) {
 			if (GameInfo.current.currentNarrativeTurn < 4) {
 				AdvanceNarrativeTurn (GameInfo.current.currentNarrativeTurn);
+				return;
 			}
 		} else if (file.Contains ("56.-")) {
 			if (GameInfo.current.currentNarrativeTurn < 5) {
 				AdvanceNarrativeTurn (GameInfo.current.currentNarrativeTurn);
+				return;
 			} 
 		} else if (file.Contains ("63.-")) {
 			if (GameInfo.current.currentNarrativeTurn < 6) {
 				AdvanceNarrativeTurn (GameInfo.current.currentNarrativeTurn);
+				return;
 			} 
 		} 
 
