@@ -53,7 +53,7 @@ public class RanuraAudioController : MonoBehaviour
         {
             if (audioSource)
             {
-                if (audioSource.isPlaying && audioSource.time == time)
+                if (audioSource.isPlaying && audioSource.time >= time && audioSource.time < time + Time.deltaTime)
                 {
                     StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
                 }
