@@ -117,5 +117,10 @@ namespace UnityEngine
         {
             Engine.invocations.Add(new Invocation { target = this, method = methodName, at = Time.time + time, repeat = Math.Max(repeatRate, 0.0001f) });
         }
+
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.invocations.Exists(inv => ReferenceEquals(inv.target, this) && inv.method == methodName);
+        }
     }
 }

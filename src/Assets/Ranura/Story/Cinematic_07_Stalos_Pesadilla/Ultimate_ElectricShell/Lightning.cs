@@ -36,7 +36,8 @@ public class Lightning : MonoBehaviour
 	
 	void Update ()
     {
-        InvokeRepeating("ZapTarget", 0, 40f);
+        if (!IsInvoking("ZapTarget"))
+            InvokeRepeating("ZapTarget", 0, 40f);
 
         //If there is still some zap timer left, then some zap will execute
         if (zapTimer > 0)
