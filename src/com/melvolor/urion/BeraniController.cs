@@ -1332,7 +1332,7 @@ public class BeraniController : CharacterController
 	
 	public void AlluvionSFX()
 	{
-		numClip = Random.Range(0, randomClips.Length-1);
+		numClip = Random.Range(0, randomClips.Length);
 		
 		if(numClip == lastClip)
 		{

@@ -17,7 +17,7 @@ public class RockDropSFX : MonoBehaviour
 
     void PlayRandomSFX()
     {
-        numClip = UnityEngine.Random.Range(0, randomClips.Length - 1);
+        numClip = UnityEngine.Random.Range(0, randomClips.Length);
 
         if (numClip == lastClip)
         {
