@@ -96,7 +96,7 @@ public class GorienController : CharacterController {
                                 } else {
                                     this.shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                                 }
-                            } else {
+                            } else if (this.shieldInstance != null) {
                                 this.shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                             }
 
