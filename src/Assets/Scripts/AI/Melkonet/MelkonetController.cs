@@ -82,7 +82,7 @@ public class MelkonetController : CharacterController
                                 } else {
                                     this.shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                                 }
-                            } else {
+                            } else if (this.shieldInstance != null) {
                                 this.shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                             }
 
