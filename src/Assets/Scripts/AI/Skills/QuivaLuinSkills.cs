@@ -484,6 +484,7 @@ public class QuivaLuinSkills : Skill
         }
 
         this.activateMemorization = false;
+        this.TileMemorized = false;
 
         this.actor.gameObject.GetComponent<QuivaluinSkillsVFX>().ActivateMemorizacionEffect();
 
