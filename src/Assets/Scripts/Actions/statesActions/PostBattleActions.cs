@@ -32,7 +32,7 @@ public class PostBattleActions : DialogueActions {
 
             Vector2 ShakePos = Random.insideUnitCircle * shakeAmount;
             var mycam = cam.GetComponent<DungeonCamera>();
-            cam.position = stalos.position + Vector3.up * mycam.offsetY + new Vector3(ShakePos.x, ShakePos.y, cam.position.z);
+            cam.position = stalos.position + Vector3.up * mycam.offsetY + new Vector3(ShakePos.x, ShakePos.y, cam.position.z - stalos.position.z);
 
             if (Vector3.Distance(door.position, doorPositionClosed.position) < 0.1f) {
 				closeDoor = false;

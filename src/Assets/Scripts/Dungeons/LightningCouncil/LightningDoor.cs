@@ -23,7 +23,7 @@ public class LightningDoor : MonoBehaviour
         {
             door.transform.localPosition += Vector3.up * doorSpeed * Time.deltaTime;
             Vector2 circle = Random.insideUnitCircle * shakeCamForce;
-            cam.position = player.position + Vector3.up * dunCam.offsetY + new Vector3(circle.x, circle.y, cam.position.z);
+            cam.position = player.position + Vector3.up * dunCam.offsetY + new Vector3(circle.x, circle.y, cam.position.z - player.position.z);
         }
         else
         {
