@@ -19,6 +19,7 @@ public class PushGalinaActions : DialogueActions {
 	void Update()
 	{
 		if (fromBattle && (GameInfo.current.gameState == GameInfo.GameState.World)) {
+			fromBattle = false;
 			StopAction ();
 			next.LaunchDialogue ();
 		}
@@ -36,6 +37,7 @@ public class PushGalinaActions : DialogueActions {
         if (temp != null && toBattle && temp.fadeOK) {
             toBattle = false;
             enemy.GetComponent<enemyBattleLauncher>().LaunchBattle(0, false);
+            fromBattle = true;
         }
     }
 
@@ -62,7 +64,6 @@ public class PushGalinaActions : DialogueActions {
         toBattle = true;
         temp = Camera.main.GetComponent<BattleTransitions>();
         temp.StartFX(true);
-        fromBattle = true;
 		galina.localEulerAngles = new Vector3 (0, -90.0f, 0);
 
 	}
