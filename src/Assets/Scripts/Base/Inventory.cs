@@ -198,7 +198,11 @@ public class Inventory : MonoBehaviour, GameInfo.Isaveable<SaveData>
         }
         else
         {
-            slots.Remove(slot);
+            slot.WipeOutSlot();
+            if (GameInfo.current.battleItems != this)
+            {
+                slots.Remove(slot);
+            }
         }
     }
 
