@@ -101,6 +101,7 @@ public class GardenHeartController : CharacterController
                     }
 
                     currentAllies = myMaxAllies;
+                    canRespawnAllies = false;
                 }
             }
             else
