@@ -359,6 +359,10 @@ public class IvanquilController : CharacterController
             yield return null;
         }
         MoveHeart(posX, posY);
+        if (!heartSet)
+        {
+            StartCoroutine(SelectNewHeartPosition());
+        }
     }
 
     private void MoveHeart(int posX, int posY)
