@@ -1938,6 +1938,11 @@ public class BoardController : MonoBehaviour
                 SpawnBlandEnemyAt(character, posX, posY);
                 found = true;
             }
+            else
+            {
+                posX = UnityEngine.Random.Range(0, tilesX);
+                posY = UnityEngine.Random.Range(0, tilesY);
+            }
             yield return null;
         }
     }
@@ -2340,7 +2345,7 @@ public class BoardController : MonoBehaviour
                     D = tiles[X, Y].refGaOb.GetComponent<CharacterController>();
                     D.modifyHealth(0, A, interrupts, null);
                 }
-                else if (tiles[X, Y].typeContent == "P" && tiles[X, Y].refGaOb.GetComponent<CharacterController>().holdByIvanquil || tiles[X, Y].refGaOb.GetComponent<CharacterController>().holdByQuivaluin)
+                else if (tiles[X, Y].typeContent == "P" && (tiles[X, Y].refGaOb.GetComponent<CharacterController>().holdByIvanquil || tiles[X, Y].refGaOb.GetComponent<CharacterController>().holdByQuivaluin))
                 {
                     D = tiles[X, Y].refGaOb.GetComponent<CharacterController>();
 
