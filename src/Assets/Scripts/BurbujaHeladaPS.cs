@@ -159,7 +159,7 @@ public class BurbujaHeladaPS : MonoBehaviour {
         float currentTime = 0;
         float timeMultiplier = 1 / changeDuration;
 
-        if(obbemex.myAudios[1] && firstTimeBreaking)
+        if(obbemex != null && obbemex.myAudios[1] && firstTimeBreaking)
         {
             AudioController.current.audioPS(obbemex.myAudios[1], true);
             firstTimeBreaking = false;
