@@ -110,8 +110,8 @@ public class NodeEventController : MonoBehaviour
 									}
 									else
 									{
-										nextEventTimer = StartCoroutine(EventTimer());
 										EndOfEventExecution(false);
+										nextEventTimer = StartCoroutine(EventTimer());
 									}
 								}
 								else // CONDITIONS COUNT = 0
@@ -130,7 +130,10 @@ public class NodeEventController : MonoBehaviour
 								}
 
 
-								nextEventTimer = StartCoroutine(EventTimer());
+								if (nextEventTimer == null)
+								{
+									nextEventTimer = StartCoroutine(EventTimer());
+								}
 							}
 							else
 							{
@@ -184,8 +187,8 @@ public class NodeEventController : MonoBehaviour
 							}
 							else
 							{
-								nextEventTimer = StartCoroutine(EventTimer());
 								EndOfEventExecution(false);
+								nextEventTimer = StartCoroutine(EventTimer());
 							}
 						}
 						else
@@ -194,7 +197,10 @@ public class NodeEventController : MonoBehaviour
 							events[counter].Execute();
 						}
 
-						nextEventTimer = StartCoroutine(EventTimer());
+						if (nextEventTimer == null)
+						{
+							nextEventTimer = StartCoroutine(EventTimer());
+						}
 					}
 					else
 					{
@@ -304,8 +310,6 @@ public class NodeEventController : MonoBehaviour
 							else
 							{
 								EndOfEventExecution(false);
-								nextEventTimer = StartCoroutine(EventTimer());
-								outIndex = 0;
 							}
 						}
 						else
@@ -327,8 +331,6 @@ public class NodeEventController : MonoBehaviour
 					else
 					{
 						EndOfEventExecution(false);
-						nextEventTimer = StartCoroutine(EventTimer());
-						outIndex = 0;
 					}
 				}
 			}
