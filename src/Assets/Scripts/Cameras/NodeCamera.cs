@@ -26,7 +26,7 @@ public class NodeCamera : MonoBehaviour {
 
 
             this.transform.position = Vector3.Lerp(this.transform.position, targetPosition, Time.deltaTime * smoothSpeed);
-            this.transform.LookAt(targetPosition);
+            this.transform.LookAt(cameraTarget.position + new Vector3(0, this.offsetY, 0));
 
         }
 	}
