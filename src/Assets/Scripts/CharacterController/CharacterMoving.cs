@@ -172,12 +172,12 @@ public class CharacterMoving : MonoBehaviour
                 {
                     moveUp();
                 }
-                else if (posY < targetY && this.actor.board.tiles[posX, posY + 1].refGaOb != this.target && this.actor.board.tiles[posX, posY + 1].content != string.Empty)
+                else if (posY < targetY && this.actor.board.tiles[posX, posY + 1].refGaOb != this.target.gameObject && this.actor.board.tiles[posX, posY + 1].content != string.Empty)
                 {
                     this.roundDown = false;
                     this.roundUp = true;
                 }
-                else if(posY > targetY && this.actor.board.tiles[posX, posY - 1].refGaOb != this.target && this.actor.board.tiles[posX, posY - 1].content != string.Empty)
+                else if(posY > targetY && this.actor.board.tiles[posX, posY - 1].refGaOb != this.target.gameObject && this.actor.board.tiles[posX, posY - 1].content != string.Empty)
                 {
                     this.roundUp = false;
                     this.roundDown = true;
@@ -347,7 +347,7 @@ public class CharacterMoving : MonoBehaviour
                     {
                         p.Add(3);
                     }
-                    else
+                    else if (this.posY < targetPosition.y)
                     {
                         p.Add(1);
                     }
@@ -392,7 +392,7 @@ public class CharacterMoving : MonoBehaviour
                     {
                         targetLocation.x = targetLocationTiles[i].First;
                         targetLocation.y = targetLocationTiles[i].Second;
-                        if (targetLocation != startLocation && targetLocation.x >= 0 && targetLocation.y >= 0 && this.actor.board.GetCharacterInTile((int)targetLocation.x, (int)targetLocation.y) == null)
+                        if (targetLocation != startLocation && targetLocation.x >= 0 && targetLocation.y >= 0 && targetLocation.x < this.actor.board.tilesX && targetLocation.y < this.actor.board.tilesY && this.actor.board.GetCharacterInTile((int)targetLocation.x, (int)targetLocation.y) == null)
                         {
                             InitializeMap(evadeHorizontal);
                             endPath = GetPath(nodes[(int)startLocation.x, (int)startLocation.y], nodes[(int)targetLocation.x, (int)targetLocation.y], false);
