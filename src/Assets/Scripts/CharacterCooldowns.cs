@@ -90,13 +90,15 @@ public class CharacterCooldowns : MonoBehaviour {
 
 			if(actor.stats.hp > 1 && actor.conds.alteredStatus[0] == true){
 
-				if(PoisonedCDT >= 0 && actor.moving.death == false) {
+				if(PoisonedCDT >= 0) {
 
 					PoisonedCDT -= Time.deltaTime;
 
-				}else{
+				}else if(actor.moving.death == false){
 
 					actor.stats.modStatus(-1,1,actor.stats.RT_hp/5);
+
+					PoisonedCDT = 1f;
 
 				}
 
