@@ -344,9 +344,9 @@ public class CharacterController : MonoBehaviour
         int distance = -1;
         if (target != null)
         {
-            if (moving.target.boss && (moving.target.tag == "Germaspora" || moving.target.tag == "Odritum" || moving.target.tag == "Sphrinx" || moving.target.tag == "Obbemex"))
+            if (target.boss && (target.tag == "Germaspora" || target.tag == "Odritum" || target.tag == "Sphrinx" || target.tag == "Obbemex"))
             {
-                if (moving.target.tag == "Germaspora")
+                if (target.tag == "Germaspora")
                 {
                     int distX = Mathf.Max(Mathf.Abs(moving.posX - target.moving.posX) - 1, 0);
                     int distY = Mathf.Max(Mathf.Abs(moving.posY - target.moving.posY) - 1, 0);
@@ -1341,6 +1341,7 @@ public class CharacterController : MonoBehaviour
         if (tutorialPopupUIInstance != null)
         {
             Destroy(tutorialPopupUIInstance);
+            tutorialPopupUIInstance = null;
         }
         if (tutorialPopupUIInstance == null && tutorialPopupUIInstance == null && resUIPrefab != null)
         {
@@ -1570,7 +1571,7 @@ public class CharacterController : MonoBehaviour
             {
                 if (typeCharacter == "P")
                 {
-                    if (skillId >= -1 && skillId < stats.equipedTokens.Length)
+                    if (skillId >= 0 && skillId < stats.equipedTokens.Length)
                     {
                         switch (tag)
                         {
