@@ -93,7 +93,7 @@ public class BlackKnightController : CharacterController
                             //Shows the shield only while guarding
                             if (moving.covering && shieldInstance != null && animador.GetCurrentAnimatorStateInfo(0).IsName("GuardState")) {
                                 shieldInstance.GetComponent<HexagonShield>().AppearShield();
-                            } else {
+                            } else if (shieldInstance != null) {
                                 shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                             }
 
