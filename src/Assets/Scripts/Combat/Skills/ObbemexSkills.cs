@@ -155,6 +155,7 @@ public class ObbemexSkills : Skill {
                     pacManData.typeContent = board.tiles [actor.moving.posX, actor.moving.posY].typeContent;
                     bool success = board.GetTile (board.tilesX - 1, actor.moving.posY, pacManData);
                     if (success) {
+                        actor.inmune = true;
                         actor.StartCoroutine (PacManController ());
                     }
                 }
