@@ -216,6 +216,7 @@ public class CutsceneBridgeConversation : DialogueActions
             fallingPieces();
             myFloor.enabled = false; 
             alreadyDestroyed = true;
+            destroyFloor = false;
 
             player.anim.SetBool("Crouching",false);
             doppledAnim.SetBool("Crouching",false);
