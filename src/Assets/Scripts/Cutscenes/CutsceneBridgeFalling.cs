@@ -87,6 +87,7 @@ public class CutsceneBridgeFalling : MonoBehaviour
 
              Destroy(pp1,5f);
              Destroy(pp2,5f);
+             cooldownDestroyFloor = 0;
 
         }
 
