@@ -297,6 +297,7 @@ public class Dialogue {
 
 									XmlNodeList possibleNodes = subsubfield.ParentNode.ParentNode.ChildNodes;
 									mood = "";
+									lineText = "";
 									foreach (XmlNode xNode in possibleNodes) {
 										if (xNode.FirstChild.Name == "Title" && xNode.FirstChild.InnerText == InterfaceInfo.current.languaje.ToString()) {
 											lineText = xNode.FirstChild.NextSibling.InnerText;
@@ -397,7 +398,7 @@ public class Dialogue {
 
 								XmlNodeList possibleNodes2 = subsubfield.ParentNode.ParentNode.ParentNode.ChildNodes;
 								foreach (XmlNode xNode in possibleNodes2) {
-									if (xNode.Name == "OutgoingLinks") {
+									if (xNode.Name == "OutgoingLinks" && xNode.FirstChild != null) {
 										XmlAttributeCollection theNode = xNode.FirstChild.Attributes;
 										foreach (XmlAttribute idx in theNode) {
 											if (((XmlNode)idx).Name == "DestinationDialogID") {
@@ -443,15 +444,15 @@ public class Dialogue {
         foreach (XmlNode xn in xnListAudioClip)
         {
 
+            string thisName = string.Empty;
+            string thisValue = string.Empty;
+
             foreach (XmlNode child in xn.ChildNodes)
             {
                 foreach (XmlNode grandChild in child.ChildNodes)
                 {
                     foreach (XmlNode gran2Child in grandChild.ChildNodes)
                     {
-
-                        string thisName = string.Empty;
-                        string thisValue = string.Empty;
 
                         if (gran2Child.InnerText == "Name")
                         {
@@ -461,13 +462,13 @@ public class Dialogue {
                         {
                             thisValue = gran2Child.NextSibling.InnerText;
                         }
-
-                        if (thisName != string.Empty)
-                        {
-                            variab.Add(thisName, thisValue);
-                        }
                     }
                 }
+            }
+
+            if (thisName != string.Empty)
+            {
+                variab.Add(thisName, thisValue);
             }
         }
     }
