@@ -16,7 +16,7 @@ public class DamageTerrain : MonoBehaviour
 
     void OnCollisionStay2D(Collision2D collision)
     {
-        if(cd < 0)
+        if(cd < 0 && collision.collider.tag == "Player")
         {
             move.isBlinking = true;
             cd = coolDown;
