@@ -15,6 +15,7 @@ public class LightningDoor : MonoBehaviour
     DungeonCamera dunCam;
 
     public string characterAtDoor;
+    bool playerInTrigger;
 
     void Update()
     {
@@ -35,7 +36,7 @@ public class LightningDoor : MonoBehaviour
         }
 
         //Si el personaje que puede pasar es diferente al actual, lo comprueba
-        if (characterAtDoor != string.Empty && characterAtDoor != GameInfo.current.currentParty.partyMembers[0])
+        if (playerInTrigger && characterAtDoor != string.Empty && characterAtDoor != GameInfo.current.currentParty.partyMembers[0])
         {
             CheckCharacter();
         }
@@ -59,12 +60,14 @@ public class LightningDoor : MonoBehaviour
     //Cuando detecta al jugador, guarda la puerta y comprueba si es válido
     void OnTriggerEnter2D(Collider2D col)
     {
+        playerInTrigger = true;
         CheckCharacter();
     }
 
     //Cuando sale del trigger, borra la referencia actual a la puerta que está parpadeando
     void OnTriggerExit2D(Collider2D col)
     {
+        playerInTrigger = false;
         FSM.currentState.gameObject.GetComponent<GameStateWorld>().lightningDoor = null;
     }
 
