@@ -357,6 +357,9 @@ public class EnvironmentLightingController : MonoBehaviour
 
     private IEnumerator ChangeEmissionColor(MeshRenderer rend, Color FromColor, Color ToColor)
     {
+        if (rend == null)
+            yield break;
+
         float lerper = 0;
 
         while (lerper < 1)
@@ -564,7 +567,10 @@ public class EnvironmentLightingController : MonoBehaviour
 
     private ParticleSystem GetLightPS(Light l)
     {
-        Transform parent = l.transform.parent.parent;
+        Transform parent = l.transform.parent != null ? l.transform.parent.parent : null;
+
+        if (parent == null)
+            return null;
 
         ParticleSystem ps = parent.gameObject.GetComponentInChildren<ParticleSystem>();
 
@@ -573,7 +579,10 @@ public class EnvironmentLightingController : MonoBehaviour
 
     private MeshRenderer GetLightMaterial(Light l)
     {
-        Transform parent = l.transform.parent.parent;
+        Transform parent = l.transform.parent != null ? l.transform.parent.parent : null;
+
+        if (parent == null)
+            return null;
 
         MeshRenderer ps = parent.gameObject.GetComponentInChildren<MeshRenderer>();
 
