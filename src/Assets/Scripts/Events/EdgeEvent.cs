@@ -31,7 +31,7 @@ public class EdgeEvent
     {
         if (ExecuteConditions())
         {
-            if (eventType == EdgeEventType.Extraction)
+            if (eventType == EdgeEventType.Extraction && !used)
             {
                 ExecuteExtractionEvent();
             }
