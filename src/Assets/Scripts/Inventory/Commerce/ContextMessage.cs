@@ -61,7 +61,7 @@ public class ContextMessage : MonoBehaviour
             ShowMessage();
 
         }
-        else
+        else if (otherCollider.tag == "Player")
         {
             HideMessage();
         }
