@@ -4,7 +4,7 @@ using TMPro;
 public class LocalizedTextMeshPro : MonoBehaviour
 {
         
-        private int index;
+        private int index = -1;
         public bool locCompleteText = false;
         private InterfaceInfo.Lang currentLoc;
         // Start is called before the first frame update
@@ -19,7 +19,7 @@ public class LocalizedTextMeshPro : MonoBehaviour
 
         private void Update()
         {
-            if (currentLoc != InterfaceInfo.current.languaje)
+            if (index >= 0 && currentLoc != InterfaceInfo.current.languaje)
             {
                 gameObject.GetComponent<TextMeshProUGUI>().text = InterfaceInfo.current.textArray[index];
                 currentLoc = InterfaceInfo.current.languaje;
