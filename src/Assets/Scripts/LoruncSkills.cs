@@ -239,7 +239,7 @@ public class LoruncSkills : Skill
         }
         for (int i = 1; i < 4; i++)
         {
-            if (quadrantAlliesCount[i] < quadrantAlliesCount[i - 1])
+            if (quadrantAlliesCount[i] < quadrantAlliesCount[leastAllies])
             {
                 leastAllies = i;
             }
