@@ -85,7 +85,7 @@ public class NewTutorialController : MonoBehaviour {
         int paramIndex = -1;
         int nameControl = 0;
 
-        if (order[0] != '#') {
+        if (order.Length > 0 && order[0] != '#') {
             //Interpret the order
             for (int i = 0; i < order.Length; i++) {
                 //Not inside a parameters list yet
@@ -615,6 +615,10 @@ public class NewTutorialController : MonoBehaviour {
         }
 
         allObjectivesCompleted = false;
+        if (objectiveController != null) {
+            StopCoroutine(objectiveController);
+            objectiveController = null;
+        }
         for (int a = 0; a < objectives.Count; a++) {
             StopCoroutine(objectives[a]);
         }
@@ -883,6 +887,7 @@ public class NewTutorialController : MonoBehaviour {
             yield return null;
         }
 
+        yield return null;
         objectives[myIndex] = null;
     }
 
