@@ -13,5 +13,6 @@ public class OffsetVariation : MonoBehaviour {
 	void Update () {
 		newOffset.x += Time.deltaTime*OffsetSpeed.x;
 		newOffset.y += Time.deltaTime*OffsetSpeed.y;
+		mr.material.mainTextureOffset = newOffset;
 	}
 }
