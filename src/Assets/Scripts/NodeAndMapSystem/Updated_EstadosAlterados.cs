@@ -234,8 +234,8 @@ public class EstadosAlterados : MonoBehaviour
                 foreach (SkinnedMeshRenderer mr in stalosMRs)
                 {
                     mr.material = FrozenMat;
-                    mr.material.SetColor("_TColor", TopFrozzenColor);
-                    mr.material.SetColor("_BottomColor", BotFrozzenColor);
+                    FrozenMat.SetColor("_TColor", TopFrozzenColor);
+                    FrozenMat.SetColor("_BottomColor", BotFrozzenColor);
                 }
 
                 break;
