@@ -115,7 +115,7 @@ public class Event_Treasure : EventSO
         }
         else
         {
-            if (GameInfo.current.node.transform.Find("ObjecOnFloor")!=null)
+            if (GameInfo.current.node.transform.Find("ObjecOnFloor")!=null && GameInfo.current.node.transform.Find("ObjecOnFloor").Find("Glow")!=null)
             itemFloor = GameInfo.current.node.transform.Find("ObjecOnFloor").Find("Glow").GetComponent<ParticleSystem>();
         }
         if (itemFloor!=null)
