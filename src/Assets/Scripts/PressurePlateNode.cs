@@ -91,6 +91,7 @@ public class PressurePlateNode : MonoBehaviour
 
         if (goActive && !active)
         {
+            reactivated = true;
             Activate();
         }
         else if (active && !goActive)
