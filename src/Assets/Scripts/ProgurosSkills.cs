@@ -112,7 +112,14 @@ public class ProgurosSkills : Skill
 
     public override void StartCombat()
     {
-        actor.stats.StartCoroutine(ProgurosPassive());
+        if (actor.stats != null)
+        {
+            actor.stats.StartCoroutine(ProgurosPassive());
+        }
+        else
+        {
+            actor.StartCoroutine(ProgurosPassive());
+        }
     }
 
     IEnumerator ProgurosPassive()
