@@ -44,6 +44,7 @@ public class SceneInfo {
 
     public SceneInfo(string name, GridData gridData, NodesData nodesData)
     {
+        sceneName = name;
         myNodes = nodesData;
         this.gridData = gridData;
     }
