@@ -690,7 +690,7 @@ public class ProgurosSkills : Skill
             reservedTiles.RemoveAt(0);
         }
 
-        if (counter < 3)
+        if (Mathf.Abs(counter) < 3)
         {
             float randomEffect = Random.Range(0, 100);
 

@@ -494,7 +494,7 @@ public class BeraniSkills : Skill
             }
             reservedTiles.RemoveAt(0);
         }
-        if (counter < 3)
+        if (Mathf.Abs(counter) < 3)
         {
             float randomValue = UnityEngine.Random.Range(0, 100);
             if (randomValue < 25)
