@@ -40,7 +40,7 @@ public class StalosDaggerAttack : MonoBehaviour
                 if (board.ValidTile(myPositionX, myPositionY))
                 {
                     board.signArea(myPositionX, myPositionY, 1.5f, 0);
-                    if (board.tiles[myPositionX, myPositionY].typeContent != string.Empty && board.tiles[myPositionX, myPositionY].typeContent != stalos.typeCharacter)
+                    if (board.tiles[myPositionX, myPositionY].typeContent != string.Empty)
                     {
                         GameObject obj = board.GetCharacterInTile(myPositionX, myPositionY);
 
