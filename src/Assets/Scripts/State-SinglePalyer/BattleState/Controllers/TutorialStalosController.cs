@@ -92,6 +92,7 @@ public class TutorialStalosController : StalosController
                             //Asigno el token que se va a utilizar en la skill
                             animador.SetInteger("Token", (int)stats.equipedTokens[0]);
                             animador.SetInteger("Skill", 0);
+                            performingSkill = true;
                         }
                     }
                 }
