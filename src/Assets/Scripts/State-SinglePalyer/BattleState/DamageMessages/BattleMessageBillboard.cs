@@ -25,14 +25,15 @@ public class BattleMessageBillboard : MonoBehaviour
             //Rotate the text
             myUI.LookAt(targetRot);
             //Modify the y and z rotation values
-            transform.rotation = Quaternion.Euler(eulerRot.x, 0, eulerRot.z);
+            eulerRot.y = transform.eulerAngles.y;
+            transform.rotation = Quaternion.Euler(eulerRot.x, eulerRot.y, eulerRot.z);
             //Stop this code from running a secound time
             FirstTime = false;
         }
         else
         {
             //Modify the y and z rotation values
-            transform.rotation = Quaternion.Euler(eulerRot.x, 0, eulerRot.z);
+            transform.rotation = Quaternion.Euler(eulerRot.x, eulerRot.y, eulerRot.z);
         }
     }
 }
