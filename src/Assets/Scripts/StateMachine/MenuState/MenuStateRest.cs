@@ -79,11 +79,11 @@ public class MenuStateRest : GameState
         }
         else
         {
-            for (int i = 0; i < helperImage0.transform.childCount; i++)
+            for (int i = 0; i < helperImage1.transform.childCount; i++)
             {
-                if (helperImage0.transform.GetChild(i).name != "Text")
+                if (helperImage1.transform.GetChild(i).name != "Text")
                 {
-                    Destroy(helperImage0.transform.GetChild(i).gameObject);
+                    Destroy(helperImage1.transform.GetChild(i).gameObject);
                 }
             }
 
