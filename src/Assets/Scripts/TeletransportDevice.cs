@@ -104,5 +104,6 @@ public class TeletransportDevice : MonoBehaviour
     {
         teletransportTarget = node;
         targetDevice = node.transform.Find("TeleportNode").Find("Nodo_teletransporte_puzzle").GetComponent<Animator>();
+        targetControl = node.GetComponent<TeletransportDevice>();
     }
 }
