@@ -1084,7 +1084,7 @@ public class MenuStateOptions : GameState
             {
                 inputNormal.SetActive(false);
                 inputControllers.SetActive(true);
-                xboxImage.color = new Color(0, 0, 0, 0);
+                if (controllerOption0 == 0) xboxImage.color = new Color(0, 0, 0, 0);
                 ps4Image.color = new Color(0, 0, 0, 0);
                 InputPS4.SetActive(false);
             }
