@@ -12,6 +12,17 @@ public class NodeLighting : MonoBehaviour
     
     private bool changingLights;
 
+    private Dictionary<Light, int> lightFades = new Dictionary<Light, int>();
+
+    private int BeginFade(Light myLight)
+    {
+        int id;
+        lightFades.TryGetValue(myLight, out id);
+        id++;
+        lightFades[myLight] = id;
+        return id;
+    }
+
     private void Awake()
     {
         if (current == null)
@@ -100,8 +111,10 @@ public class NodeLighting : MonoBehaviour
     public IEnumerator LightsOnC(Light myLight, float maxIntensity, float time)
     {
         float startLight = 0;
+        int fadeId = BeginFade(myLight);
         while (myLight.intensity < maxIntensity)
         {           
+            if (lightFades[myLight] != fadeId) yield break;
             myLight.intensity += startLight + Time.deltaTime / time;
             yield return null;
         }
@@ -109,8 +122,10 @@ public class NodeLighting : MonoBehaviour
     }
     public IEnumerator LightsOffC(Light myLight, float time)
     {
+        int fadeId = BeginFade(myLight);
         while (myLight.intensity > 0)
         {
+            if (lightFades[myLight] != fadeId) yield break;
             if (!changingLights)
             {
                 changingLights = true;
