@@ -21,7 +21,7 @@ public class LevelsTree
     {
         this.characterGamestats = character;
 
-        this.obtainedNodes = new bool[character.myNodesList.myNodes.Count];
+        this.obtainedNodes = new bool[character.myNodesList != null ? character.myNodesList.myNodes.Count : 0];
 
         this.owner = character.tag;
 
