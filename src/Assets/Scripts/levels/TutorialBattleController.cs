@@ -8,7 +8,7 @@ public class TutorialBattleController : BattleController
 	// Update is called once per frame
 	private void Update()
 	{
-		if(((TutorialBoardController)board).normalCombat)
+		if(board && ((TutorialBoardController)board).normalCombat)
 		{
 			base.Update();
 		}
