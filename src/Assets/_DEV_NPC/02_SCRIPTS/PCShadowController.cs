@@ -25,6 +25,13 @@ public class PCShadowController : MonoBehaviour
             //shadow median the fall
             myRay = Physics2D.Raycast(myModel.transform.position, Vector3.down, 5, myMask);
 
+            if (!myRay)
+            {
+                //shadow hidden, no ground below
+                mySprite.color = new Color32(myColorPreset.r, myColorPreset.g, myColorPreset.b, 0);
+                return;
+            }
+
             transform.position = myRay.point;
 
             //Shadow median the Child movement
