@@ -759,6 +759,11 @@ public class KeyboardConfigurationController : MonoBehaviour {
 			case InputController.InputButtonType.Movement_Left:
 			case InputController.InputButtonType.Movement_Right:
 				return InputMode.Common;
+			case InputController.InputButtonType.GameMenuOption_0:
+			case InputController.InputButtonType.GameMenuOption_1:
+			case InputController.InputButtonType.GameMenuOption_2:
+			case InputController.InputButtonType.GameMenuOption_3:
+				return InputMode.WorldMenu;
 			default:
 				return InputMode.None;
 		}
