@@ -520,7 +520,7 @@ public class StalosController: CharacterController
             }
 
             List<Pair<int, int>> secondEffectSkill = new List<Pair<int, int>>();
-            if (stats.equipedTokens[0] == Skill.SkillToken.Peon)
+            if (stats.equipedTokens[1] == Skill.SkillToken.Peon)
             {
                 secondEffectSkill = this.skillSet.EffectLane(2, 1, true);
                 int targets = 0;
@@ -533,7 +533,7 @@ public class StalosController: CharacterController
                 }
                 canUseSecondSkill = targets > 1;
             }
-            else if (stats.equipedTokens[0] == Skill.SkillToken.Caballo)
+            else if (stats.equipedTokens[1] == Skill.SkillToken.Caballo)
             {
                 int direction = 0;
                 if (moving.facingRight)
@@ -550,11 +550,11 @@ public class StalosController: CharacterController
                     canUseSecondSkill = true;
                 }
             }
-            else if (stats.equipedTokens[0] == Skill.SkillToken.Torre)
+            else if (stats.equipedTokens[1] == Skill.SkillToken.Torre)
             {
                 canUseSecondSkill = !this.defensiveStreamActive;
             }
-            else if (stats.equipedTokens[0] == Skill.SkillToken.Reina)
+            else if (stats.equipedTokens[1] == Skill.SkillToken.Reina)
             {
                 secondEffectSkill = this.skillSet.EffectSquare(1);
                 int targets = 0;
@@ -569,7 +569,7 @@ public class StalosController: CharacterController
             }
 
             List<Pair<int, int>> thirdEffectSkill = new List<Pair<int, int>>();
-            if (stats.equipedTokens[0] == Skill.SkillToken.Peon)
+            if (stats.equipedTokens[2] == Skill.SkillToken.Peon)
             {
                 thirdEffectSkill = this.skillSet.EffectFrontColumn(1, this.moving.facingRight);
                 if (this.moving.facingRight)
@@ -594,15 +594,15 @@ public class StalosController: CharacterController
                 }
                 canUseThirdSkill = targets > 1;
             }
-            else if (stats.equipedTokens[0] == Skill.SkillToken.Alfil)
+            else if (stats.equipedTokens[2] == Skill.SkillToken.Alfil)
             {
                 canUseThirdSkill = !this.estelaQuebradizaActive;
             }
-            else if (stats.equipedTokens[0] == Skill.SkillToken.Torre)
+            else if (stats.equipedTokens[2] == Skill.SkillToken.Torre)
             {
                 canUseThirdSkill = !this.imantationActive;
             }
-            else if (stats.equipedTokens[0] == Skill.SkillToken.Reina)
+            else if (stats.equipedTokens[2] == Skill.SkillToken.Reina)
             {
                 thirdEffectSkill = this.skillSet.EffectAllLane(1, true);
                 int targets = 0;
@@ -713,7 +713,7 @@ public class StalosController: CharacterController
                 {
                     cdts.ThinkCDT = 5.0f;
                     animador.SetInteger("Skill", 2);
-                    animador.SetInteger("Token", (int)stats.equipedTokens[1]);
+                    animador.SetInteger("Token", (int)stats.equipedTokens[2]);
                 }
             }
             else if (!moving.isPerformingAction)
@@ -1150,7 +1150,7 @@ public class StalosController: CharacterController
         }
         else if (attackDirection == InputController.InputDirection.Left)
         {
-            if (moving.posX + 1 > 0)
+            if (moving.posX > 0)
             {
                 position.First = moving.posX - 1;
                 position.Second = moving.posY + 0;
@@ -1198,13 +1198,13 @@ public class StalosController: CharacterController
                                                                                  new Pair<int, int>(moving.posX - 1, moving.posY),
                                                                                  new Pair<int, int>(moving.posX, moving.posY + 1),
                                                                                  new Pair<int, int>(moving.posX, moving.posY - 1) };
-            bool enemyAvailable = true;
+            bool enemyAvailable = false;
             for (int i = 0; i < neightborhoodTiles.Count; i++)
             {
                 GameObject enemy = this.board.GetCharacterInTile(neightborhoodTiles[i].First, neightborhoodTiles[i].Second);
                 if (enemy != null && enemy.GetComponent<CharacterController>().typeCharacter == "E" && !enemy.GetComponent<CharacterController>().moving.death)
                 {
-                    enemyAvailable = false;
+                    enemyAvailable = true;
                 }
             }
             if (enemyAvailable)
