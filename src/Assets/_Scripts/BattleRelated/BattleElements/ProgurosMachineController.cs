@@ -77,6 +77,7 @@ public class ProgurosMachineController : CharacterController
             {
                 //Si acaba el CD de activación nos desactivamos.
                 activated = false;
+                wallTilesControl = null;
                 vfx.Stop();
                 iceWallAnim.SetTrigger("DeactivateMachine");
             }
