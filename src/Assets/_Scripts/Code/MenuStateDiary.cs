@@ -10,6 +10,7 @@ public class MenuStateDiary : GameState
 	private GameObject scrollView;
 	private bool itemsSet;
 	private GameObject[] infoBg = new GameObject[10];
+	private Vector3[] infoBgPositions = new Vector3[10];
 	private Text[] characterName = new Text[10];
 	private Text[] characterNum = new Text[10];
 
@@ -54,6 +55,7 @@ public class MenuStateDiary : GameState
 		{
 			characterName[i - 1] = menuScreen.transform.Find("Frame").Find("BackgroundTitles").Find("Titles" + i).Find("NameInfo").GetComponent<Text>();
 			infoBg[i - 1] = menuScreen.transform.Find("Frame").Find("BackgroundTitles").Find("Titles" + i).gameObject;
+			infoBgPositions[i - 1] = infoBg[i - 1].transform.localPosition;
 			characterNum[i - 1] = menuScreen.transform.Find("Frame").Find("BackgroundTitles").Find("Titles" + i).Find("NameNum").GetComponent<Text>();
 		}
 
@@ -280,7 +282,7 @@ public class MenuStateDiary : GameState
 	{
 		InputController.current.RemoveAllButtonImagesContaining("HelperButton");
 
-		infoBg[index].transform.localPosition += new Vector3(80, 0, 0);
+		infoBg[index].transform.localPosition = infoBgPositions[index];
 		index = 0;
 
 		for (int i = 0; i < infoBg.Length; i++)
