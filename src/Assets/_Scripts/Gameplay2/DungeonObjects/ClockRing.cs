@@ -103,7 +103,7 @@ public class ClockRing : MonoBehaviour {
             curveTime += Time.deltaTime* rotationSpeed;
             curveAmount = rotationCurve.Evaluate(curveTime);
             float currentAngle = 90 * -curveAmount + oldAngle;
-            transform.localRotation = Quaternion.Euler(transform.rotation.eulerAngles.x,currentAngle,transform.rotation.eulerAngles.z);
+            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x,currentAngle,transform.rotation.eulerAngles.z);
             
 
             yield return null;
@@ -162,7 +162,7 @@ public class ClockRing : MonoBehaviour {
             curveTime += Time.deltaTime * rotationSpeed;
             curveAmount = rotationCurve.Evaluate(curveTime);
             float currentAngle = 90 * curveAmount + oldAngle;
-            transform.localRotation = Quaternion.Euler(transform.rotation.eulerAngles.x, currentAngle, transform.rotation.eulerAngles.z);
+            transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, currentAngle, transform.rotation.eulerAngles.z);
 
 
             yield return null;
