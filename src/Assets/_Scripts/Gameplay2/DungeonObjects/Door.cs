@@ -26,6 +26,7 @@ public class Door : MonoBehaviour
     {
         if (goActive && !alreadyOpen)
         {
+            goActive = false;
             Activate();
         }
 
