@@ -41,6 +41,7 @@ public class ShowSaveInfo : MonoBehaviour {
         {            
             saveExists = true;
             var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            bf.Binder = new GameInfo.SaveBinder();
             var file = File.Open(Application.persistentDataPath + "/Saves/savedGame" + fileNumber + ".dat", FileMode.Open);
             SaveDataStrings data = (SaveDataStrings)bf.Deserialize(file);
             file.Close();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -353,6 +354,7 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
         Debug.Log("----------------------------------------------> GameInfo.Load: " + fileNumber);
         if (File.Exists(Application.persistentDataPath + "/Saves/savedGame" + fileNumber + ".dat")) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/Saves/savedGame" + fileNumber + ".dat", FileMode.Open);
             SaveDataStrings saveData = (SaveDataStrings)bf.Deserialize(file);
 
@@ -369,9 +371,27 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
         }
     }
 
+    public sealed class SaveBinder : SerializationBinder {
+        public override Type BindToType(string assemblyName, string typeName) {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsAllowed(type)) {
+                throw new SerializationException("Type not allowed in save data: " + typeName);
+            }
+            return type;
+        }
+
+        private static bool IsAllowed(Type type) {
+            if (type.IsArray) return IsAllowed(type.GetElementType());
+            if (type.IsGenericType && !type.GetGenericArguments().All(IsAllowed)) return false;
+            if (type.IsPrimitive || type == typeof(string) || type.Assembly == typeof(SaveDataStrings).Assembly) return true;
+            return type.Assembly == typeof(List<>).Assembly && type.Namespace == "System.Collections.Generic";
+        }
+    }
+
     public static void Load(string savePath) {
         if (File.Exists(savePath)) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveBinder();
             FileStream file = File.Open(savePath, FileMode.Open);
             SaveDataStrings saveData = (SaveDataStrings)bf.Deserialize(file);
 
