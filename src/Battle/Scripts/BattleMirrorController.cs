@@ -405,7 +405,7 @@ public class BattleMirrorController : CharacterController
 
         myRotationBeforeReset = this.gameObject.transform.rotation;
 
-        Quaternion newRotation = new Quaternion(this.gameObject.transform.rotation.x, this.gameObject.transform.rotation.y - 135f, this.gameObject.transform.rotation.z, this.gameObject.transform.rotation.w);
+        Quaternion newRotation = Quaternion.Euler(new Vector3(this.gameObject.transform.rotation.eulerAngles.x, this.gameObject.transform.rotation.eulerAngles.y - 135f, this.gameObject.transform.rotation.eulerAngles.z));
         StartCoroutine(ActivationMovement(false, newRotation));
     }
 
