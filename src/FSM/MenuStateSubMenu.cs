@@ -87,6 +87,7 @@ public class MenuStateSubMenu : GameState
     {
         _cd = stateEnterCooldown;
 
+        bool wasHidden = hideMenu;
         hideMenu = false;
         playerController = GameObject.FindGameObjectWithTag("Player").GetComponent<PCController>();
         menuScreen = FSM.currentState.screen[1];
@@ -186,7 +187,7 @@ public class MenuStateSubMenu : GameState
             ZoomInCam();
         }
 
-        if (hideMenu)
+        if (wasHidden)
         {
             hideMenu = false;
 
