@@ -34,6 +34,7 @@ public class SystemMessage : MonoBehaviour
         if (_display != null)
         {
             Destroy(_display);
+            _display = null;
         }
 
         if (_display == null && displayPrefab)
@@ -51,6 +52,7 @@ public class SystemMessage : MonoBehaviour
         if (_display != null)
         {
             Destroy(_display);
+            _display = null;
         }
 
         if (_display == null && displayPrefab)
