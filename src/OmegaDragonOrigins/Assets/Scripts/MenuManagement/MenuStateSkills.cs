@@ -760,7 +760,7 @@ public class MenuStateSkills : GameState
 
                 if (skillTokenData.token == token)
                 {
-                    tok = GameInfo.current.playerInventory.slots[i].equiped;
+                    tok += GameInfo.current.playerInventory.slots[i].equiped;
                 }
             }
         }
