@@ -4,6 +4,7 @@ public class BattleLauncher : MonoBehaviour {
 
     private bool goBattle = false;
     private float cooldown;
+    private bool fadeStarted = false;
 
     private BattleTransitions fadeFX;
 
@@ -22,9 +23,10 @@ public class BattleLauncher : MonoBehaviour {
         {
             fadeFX.StartFX(true);
             goBattle = false;
+            fadeStarted = true;
         }
 
-        if (cooldown <= 0f)
+        if (cooldown <= 0f && fadeStarted)
         {
             if (fadeFX.black.color.a == 1)
             {
