@@ -69,10 +69,12 @@ public class BattleMonologueController : MonoBehaviour {
             if (battlePaused && !continueButtonSet)
             {
                 InputController.current.SetButtonImage("BattleContinueDialogueButton", continueDialogueButtonPosition, InputController.InputButtonType.WorldAction, true, true);
+                continueButtonSet = true;
             }
             else if(!battlePaused && continueButtonSet)
             {
                 InputController.current.RemoveButtonImage("BattleContinueDialogueButton");
+                continueButtonSet = false;
             }
 
             battleInterfaceInstance.GetComponent<NewBattleInterfaceController>().board.tutorialPause = battlePaused;
