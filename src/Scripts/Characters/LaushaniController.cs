@@ -56,7 +56,7 @@ public class LaushaniController : CharacterController
                                 shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                             }
                         }
-                        else
+                        else if (shieldInstance != null)
                         {
                             shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                         }
@@ -147,6 +147,11 @@ public class LaushaniController : CharacterController
                             }
 
                             List<Pair<int,int>> areaTiles = skillSet.EffectSquare(1);
+                            for(int i = 0; i < areaTiles.Count; i++){
+                                GameObject characterTemp = board.GetCharacterInTile(areaTiles[i].First, areaTiles[i].Second);
+                                if(characterTemp!=null && characterTemp.GetComponent<CharacterController>().typeCharacter == "P")
+                                    characterArea.Add(characterTemp.GetComponent<CharacterController>());
+                            }
                             //Cono-> son 3x3 en frente
                             //Linea -> son 3xN, es decir, los objetivos en su mapeado
                             //Suelo -> son en 1 radio, 9 casillas.
