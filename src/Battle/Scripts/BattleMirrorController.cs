@@ -302,7 +302,7 @@ public class BattleMirrorController : CharacterController
     //registers the mirror that lights this one
     public void AddActivator(BattleMirrorController activator)
     {
-        if (mirrorsActivatingMe.Count == 0)
+        if (!mirrorsActivatingMe.Contains(activator))
         {
             mirrorsActivatingMe.Add(activator);
         }

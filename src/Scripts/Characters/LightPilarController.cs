@@ -61,7 +61,7 @@ public class LightPilarController : CharacterController
 
 	public void AddActivator(BattleMirrorController activator)
 	{
-		if(mirrorsActivatingMe.Count == 0)
+		if(!mirrorsActivatingMe.Contains(activator))
 		{		
 			mirrorsActivatingMe.Add(activator);
 			if(!activated)
@@ -77,7 +77,7 @@ public class LightPilarController : CharacterController
 		if(mirrorsActivatingMe.Contains(activator))
 		{
 			mirrorsActivatingMe.Remove(activator);
-			if(activated)
+			if(activated && mirrorsActivatingMe.Count == 0)
 			{
 				animador.SetTrigger("TurnOFF");
 				activated = false;
