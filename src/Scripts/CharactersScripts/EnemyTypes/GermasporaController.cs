@@ -177,7 +177,7 @@ public class GermasporaController : CharacterController
                             shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                         }
                     }
-                    else
+                    else if (shieldInstance != null)
                     {
                         shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                     }
@@ -278,7 +278,7 @@ public class GermasporaController : CharacterController
                         else
                         {
                             // For type B and C, check if moving would be possible before doing it
-                            bool canMove = false;
+                            bool canMove = true;
                             if (enemyType == EnemyType.TypeB || enemyType == EnemyType.TypeC)
                             {
                                 if (moving.facingRight) canMove = board.freeTile(moving.posX + 1, moving.posY);
@@ -510,8 +510,11 @@ public class GermasporaController : CharacterController
         int targetPositionX = 0, targetPositionY = 0;
         while (!found)
         {
-            targetPositionX = moving.target.moving.posX;
-            targetPositionY = moving.target.moving.posY;
+            if (moving.target != null)
+            {
+                targetPositionX = moving.target.moving.posX;
+                targetPositionY = moving.target.moving.posY;
+            }
             if (isMoving)
             {
                 while (!found)
@@ -613,6 +616,12 @@ public class GermasporaController : CharacterController
                                     }
                                     else movementCD = 1;
                                 }
+                            }
+                            if (!movementPossible) // Stay put
+                            {
+                                board.GetTile(moving.posX, moving.posY, myData);
+                                EndMovement(moving.posX, moving.posY);
+                                found = true;
                             }
                         }
                         else
@@ -747,8 +756,8 @@ public class GermasporaController : CharacterController
         moving.posY = newPosY;
 
         // Flip orientation if enemy would be facing away from target
-        if ((moving.facingRight && moving.target.moving.posX < moving.posX) ||
-           (!moving.facingRight && moving.target.moving.posX > moving.posX))
+        if (moving.target != null && ((moving.facingRight && moving.target.moving.posX < moving.posX) ||
+           (!moving.facingRight && moving.target.moving.posX > moving.posX)))
         {
             moving.facingRight = !moving.facingRight;
 
