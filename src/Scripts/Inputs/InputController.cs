@@ -581,10 +581,10 @@ public partial class InputController : MonoBehaviour
             tempInput.worldAction = GetKeyboardInput(playerKeyboardConfig.worldAction);
             tempInput.worldMap = GetKeyboardInput(playerKeyboardConfig.worldMap);
             tempInput.gameMenu = GetKeyboardInput(playerKeyboardConfig.gameMenu);
-            tempInput.gameMenuButton_0 = playerInput.worldAction;
-            tempInput.gameMenuButton_1 = playerInput.worldSkill;
-            tempInput.gameMenuButton_2 = playerInput.gameMenu;
-            tempInput.gameMenuButton_3 = playerInput.worldMap;
+            tempInput.gameMenuButton_0 = tempInput.worldAction;
+            tempInput.gameMenuButton_1 = tempInput.worldSkill;
+            tempInput.gameMenuButton_2 = tempInput.gameMenu;
+            tempInput.gameMenuButton_3 = tempInput.worldMap;
             
             tempInput.trap_A = GetKeyboardInput(playerKeyboardConfig.trap_A);
             tempInput.trap_B = GetKeyboardInput(playerKeyboardConfig.trap_B);
