@@ -714,12 +714,12 @@ public class GalinaSkills : Skill
             yield return null;
         }
         activateMemorization = false;
-        board.tiles[posX, posY].content = actor.idCharacter;
-        board.tiles[posX, posY].refGaOb = actor.gameObject;
-        board.tiles[posX, posY].typeContent = "P";
         board.tiles[actor.moving.posX, actor.moving.posY].content = string.Empty;
         board.tiles[actor.moving.posX, actor.moving.posY].refGaOb = null;
         board.tiles[actor.moving.posX, actor.moving.posY].typeContent = string.Empty;
+        board.tiles[posX, posY].content = actor.idCharacter;
+        board.tiles[posX, posY].refGaOb = actor.gameObject;
+        board.tiles[posX, posY].typeContent = "P";
         actor.moving.posX = posX;
         actor.moving.posY = posY;
         actor.gameObject.transform.position = new Vector3(board.udW * actor.moving.posX, actor.gameObject.transform.position.y, board.udH * actor.moving.posY);
