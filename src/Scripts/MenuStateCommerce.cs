@@ -301,15 +301,15 @@ public class MenuStateCommerce: GameState
                                     break;
 
                                 case MerchantInfo.MerchantRequeriment.Catalyst_Ingredients:
-                                    if (playerInventory.slots[cursorPosition+wIndex*8].data.GetType() == typeof(LiquidData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(PlantData)
-                                        || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(AcceleratorData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(CatalystData))
+                                    if (playerInventory.slots.Count > cursorPosition + wIndex * 8 && (playerInventory.slots[cursorPosition+wIndex*8].data.GetType() == typeof(LiquidData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(PlantData)
+                                        || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(AcceleratorData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(CatalystData)))
                                     {
                                         posibleQuest = true;
                                     }
                                     break;
 
                                 case MerchantInfo.MerchantRequeriment.Item_Materials:
-                                    if(playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(MineralData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(SimpleLootData))
+                                    if(playerInventory.slots.Count > cursorPosition + wIndex * 8 && (playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(MineralData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(SimpleLootData)))
                                     {
                                         posibleQuest = true;
                                     }
@@ -405,15 +405,15 @@ public class MenuStateCommerce: GameState
                                 break;
 
                             case MerchantInfo.MerchantRequeriment.Catalyst_Ingredients:
-                                if (playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(LiquidData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(PlantData)
-                                    || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(AcceleratorData))
+                                if (playerInventory.slots.Count > cursorPosition + wIndex * 8 && (playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(LiquidData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(PlantData)
+                                    || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(AcceleratorData)))
                                 {
                                     acceptedItem = true;
                                 }
                                 break;
 
                             case MerchantInfo.MerchantRequeriment.Item_Materials:
-                                if (playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(MineralData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(SimpleLootData))
+                                if (playerInventory.slots.Count > cursorPosition + wIndex * 8 && (playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(MineralData) || playerInventory.slots[cursorPosition + wIndex * 8].data.GetType() == typeof(SimpleLootData)))
                                 {
                                     acceptedItem = true;
                                 }
@@ -680,7 +680,7 @@ public class MenuStateCommerce: GameState
 
                         }
                     }
-                    else if (cursorPosition + 8 < 32 && wIndex + 4 >= playerRow)
+                    else if (cursorPosition + 8 < 32)
                     {
                         if(playerRow <= cursorRow)
                         {
@@ -841,7 +841,7 @@ public class MenuStateCommerce: GameState
 
                         }
                     }
-                    else if (cursorPosition + 8 < 32 && merchantWIndex + 4 >= merchantRow)
+                    else if (cursorPosition + 8 < 32)
                     {
                         if (merchantRow <= cursorRow)
                         {
