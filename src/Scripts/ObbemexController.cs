@@ -345,13 +345,13 @@ public class ObbemexController : CharacterController {
                                 attackDirection = InputController.InputDirection.Left;
                             }
 
-                            if(stats.hp > stats.hpMax * .5f && stats.hp < stats.hpMax * 0.75f && bossPhase == BossPhase.Phase0) {
+                            if(stats.hp < stats.hpMax * 0.75f && bossPhase == BossPhase.Phase0) {
                                 bossPhase = BossPhase.Phase1;
                                 cdts.ThinkCDT = 5;
                                 animador.SetTrigger("BossJump");
                                 currentPhase = ObbemexBossPhase.OnCenter;
                                 Debug.Log("GO TO PHASE 1");
-                            } else if(stats.hp > stats.hpMax * .25f && stats.hp < stats.hpMax * 0.5f && bossPhase == BossPhase.Phase1) {
+                            } else if(stats.hp < stats.hpMax * 0.5f && bossPhase == BossPhase.Phase1) {
                                 bossPhase = BossPhase.Phase2;
                                 cdts.ThinkCDT = 5;
                                 animador.SetTrigger("BossJump");
@@ -721,9 +721,7 @@ public class ObbemexController : CharacterController {
 
                 target.GetComponent<CharacterController>().moving.posX = currentX;
             } else {
-                if(currentX > 0 && currentX < board.tilesX - 1) {
-                    currentX += offsetX;
-                }
+                currentX += offsetX;
             }
             yield return null;
         }
