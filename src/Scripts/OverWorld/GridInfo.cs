@@ -52,6 +52,11 @@ public class GridInfo : MonoBehaviour
         InterfaceInfo.InterfaceLoaded += Init;
     }
 
+    private void OnDestroy()
+    {
+        InterfaceInfo.InterfaceLoaded -= Init;
+    }
+
     private void Init()
     {
         if (!SceneController.scene.sceneLoaded)
