@@ -3,6 +3,7 @@ using UnityEngine;
 public class TextureCreation : MonoBehaviour
 {
     Material mat;
+    Texture2D rippleTexture;
     public int width;
     public int height;
 
@@ -18,7 +19,13 @@ public class TextureCreation : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        mat.SetTexture("_Ripples", GenerateTexture(width, height));
+        Texture2D next = GenerateTexture(width, height);
+        mat.SetTexture("_Ripples", next);
+        if (rippleTexture != null)
+        {
+            Destroy(rippleTexture);
+        }
+        rippleTexture = next;
     }
 
     Texture2D GenerateTexture(int width, int height)
