@@ -157,7 +157,6 @@ public class CatalystData : ConsumableItemData {
 					} else {
 						healAmmount = 15;
 					}
-					healAmmount = 15;
 					break;
 				case CatalystPower.Power2:
 					if (user.tag == "Berani")
@@ -168,7 +167,6 @@ public class CatalystData : ConsumableItemData {
 					{
 						healAmmount = 15;
 					}
-					healAmmount = 15;
 					break;
 				default:
 					if (user.tag == "Berani")
@@ -335,6 +333,8 @@ public class CatalystData : ConsumableItemData {
 		float nextModification = 0;
 		float alreadyModified = 0;
 		float nextModificationRest = 0;
+
+		yield return null;
 
 		while (Time.timeScale == 0){
 			yield return null;
