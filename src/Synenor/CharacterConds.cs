@@ -695,7 +695,7 @@ public class CharacterConds : MonoBehaviour {
 				stopStun = true;
 			}
 			if (!actorController.boss) {
-				battleInitialColors = GetInitialColors (actorController.gameObject);
+				if (battleInitialColors == null) battleInitialColors = GetInitialColors (actorController.gameObject);
 				ChangeMaterialColor(LerpColorLoop (myVFX.stunColor1, myVFX.stunColor1, 2f), actorController.gameObject);
 			}
 			if (effectInstance == null && actorController != null) {
@@ -943,8 +943,8 @@ public class CharacterConds : MonoBehaviour {
 			actorController.moving.controllableCharacter = true;
 		}
 		if (frozenEffectInstance != null) {
-			CharacterSMR meshCollector = actorController.gameObject.GetComponent<CharacterSMR> ();
-			actorController.animador.speed = 1;
+			CharacterSMR meshCollector = frozenEffectInstance.GetComponentInParent<CharacterSMR> ();
+			frozenEffectInstance.GetComponentInParent<CharacterController> ().animador.speed = 1;
 			foreach (SkinnedMeshRenderer mesh in meshCollector.skinnedMeshes) {
 				if (mesh != null) {
 					Material[] materials = new Material[mesh.materials.Length - 1];
@@ -1822,6 +1822,8 @@ public class CharacterConds : MonoBehaviour {
 					currentTime = end;
 				}
 				yield return null;
+			} else {
+				yield return null;
 			}
 		}
 		if (actorController != null) {
@@ -1930,13 +1932,15 @@ public class CharacterConds : MonoBehaviour {
 					currentTime = Time.time;
 					yield return null;
 				}
+			} else {
+				yield return null;
 			}
 		}
 
 		if (actorController != null) {
 			actorController.moving.controllableCharacter = true;
 		}
-		if (isEstela) {
+		if (isEstela && hasGoneDown && actorController != null) {
 			actorController.transform.position = initialPos;
 		}
 		stopStill = false;
@@ -1962,7 +1966,7 @@ public class CharacterConds : MonoBehaviour {
 		}
 		while (inmune == null && (!stopLevitation && currentTime < end && actorController != null && actorController.board != null && actorController.board.GCP != null)) {
 			if (!actorController.boss) {
-				battleInitialColors = GetInitialColors (actorController.gameObject);
+				if (battleInitialColors == null) battleInitialColors = GetInitialColors (actorController.gameObject);
 				ChangeMaterialColor(LerpColorLoop (myVFX.stunColor1, myVFX.stunColor1, 2f), actorController.gameObject);
 			}
 			if (effectInstance == null && actorController != null) {
