@@ -842,7 +842,7 @@ public class TutorialController : MonoBehaviour
         // Let's check out who is going to look at the target
         if (character.GetComponent<CharacterController>().typeCharacter == "P")
         { // player controlled character 
-            for (int i = 0; i < board.playerCharacters.Length && i < board.aggroReferences.Count && cc == null; i++)
+            for (int i = 0; i < board.aggroReferences.Count && cc == null; i++)
             { // start going over the active characters for the player
 
                 if (board.aggroReferences[i] != null && board.aggroReferences[i].idCharacter == character.GetComponent<CharacterController>().idCharacter)
@@ -1137,6 +1137,8 @@ public class TutorialController : MonoBehaviour
                 if (character == null)
                 { // if there is no reference character attached, it means the tutorial is performing an action potentially talking about anyone that has called
                     // for checking if the character isn't null, this function must be called before checking who executed the action (see next if comparation)
+                    lastActionExecuted = TutorialCharacterActions.none;
+                    lastExecuter = string.Empty;
                     break;
                 }
                 if (character.idCharacter == lastExecuter)
