@@ -134,7 +134,10 @@ public class UI_ParticleSystem : MonoBehaviour {
         } else {
             Stop();
         }
-        StartCoroutine(SpawnParticles()); 
+    }
+
+    private void OnEnable() {
+        StartCoroutine(SpawnParticles());
     }
 
     private void CleanGarbage() {
@@ -358,6 +361,7 @@ public class UI_ParticleSystem : MonoBehaviour {
                 );
                 break;
             case ShapeModule.Shape.Line:
+                particle.gameObject.SetActive(true);
                 particle.InitializeParticle(
                     GetLifeTime(),
                     GetLineVelocity(),
@@ -420,10 +424,10 @@ public class UI_ParticleSystem : MonoBehaviour {
 
                 currentTime += Time.deltaTime;
 
-                if (timeSinceLastParticle <= 1.0f / emission.rateOverTime) {
-                    timeSinceLastParticle += Time.deltaTime;
-                } else {
-                    timeSinceLastParticle = 0;
+                timeSinceLastParticle += Time.deltaTime;
+                float interval = 1.0f / emission.rateOverTime;
+                while (interval > 0 && timeSinceLastParticle >= interval) {
+                    timeSinceLastParticle -= interval;
                     EmitParticle();
                 }
 
