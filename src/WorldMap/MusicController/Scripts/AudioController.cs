@@ -406,7 +406,7 @@ public class AudioController : MonoBehaviour {
 				}
 				yield return null;
 			}
-			audioSource.volume = startVolume;
+			audioSource.volume = minVolume;
 		}
 	}
 	public static IEnumerator audioPlayWithDelay(AudioSource audioSource, string function, float waitTime) {
@@ -495,8 +495,8 @@ public class AudioController : MonoBehaviour {
 			float startVolume ; current.generalMixer.audioMixer.GetFloat("generalVolume", out startVolume);
 			float minVolume = -80f; float exposedVolume = startVolume;
 
-			while (current.generalMixer != null && startVolume > minVolume) {
-				exposedVolume -= startVolume * Time.deltaTime / FadeTime;
+			while (current.generalMixer != null && exposedVolume > minVolume) {
+				exposedVolume -= (startVolume - minVolume) * Time.deltaTime / FadeTime;
 				current.generalMixer.audioMixer.SetFloat("generalVolume", exposedVolume);
 				
 				yield return null;
