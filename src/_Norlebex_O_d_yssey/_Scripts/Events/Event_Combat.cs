@@ -131,22 +131,23 @@ public class Event_Combat : EventSO
 		else 
 		{
 			//Galina, Stalos, Berani
+			battlePosition position = initialPosition;
 			switch (GameInfo.current.currentParty.partyMembers[0])
 			{
 			case "Galina":
 				if (GameInfo.current.galina.gameObject.GetComponent<CharacterConds>().blind != null)
-					initialPosition = battlePosition.Ambushed;
+					position = battlePosition.Ambushed;
 				break;
 			case "Stalos":
 				if (GameInfo.current.stalos.gameObject.GetComponent<CharacterConds>().blind != null)
-					initialPosition = battlePosition.Ambushed;
+					position = battlePosition.Ambushed;
 				break;
 			case "Berani":
 				if (GameInfo.current.berani.gameObject.GetComponent<CharacterConds>().blind != null)
-					initialPosition = battlePosition.Ambushed;
+					position = battlePosition.Ambushed;
 				break;
 			}
-			LaunchBattle ((int)initialPosition, advantageMode);
+			LaunchBattle ((int)position, advantageMode);
 		}
 	}
 

@@ -66,6 +66,7 @@ public class NodeEventController : MonoBehaviour
 			{
 				if (node.enemyEvent != null)
 				{
+					Event_Combat.battlePosition position = node.enemyEvent.initialPosition;
 					if (node.enemyGO.GetComponent<EnemyInfo>().myNode.ambushedByBlindness == true)
 					{
 						node.enemyEvent.initialPosition = Event_Combat.battlePosition.Ambushed;
@@ -73,6 +74,7 @@ public class NodeEventController : MonoBehaviour
 					executingEvent = true;
 					worldEnemyEvent = true;
 					node.enemyEvent.Execute();
+					node.enemyEvent.initialPosition = position;
 
 					EnemyController.current.EnemyDead(node.enemyGO.GetComponent<EnemyInfo>().myNode);
 					Destroy(node.enemyGO, 6.0f);
