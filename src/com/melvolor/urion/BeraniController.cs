@@ -127,7 +127,7 @@ public class BeraniController : CharacterController
 							shieldInstance.GetComponent<HexagonShield>().DisappearShield();
 						}
 					}
-					else
+					else if(shieldInstance != null)
 					{
 						shieldInstance.GetComponent<HexagonShield>().DisappearShield();
 					}
@@ -648,7 +648,7 @@ public class BeraniController : CharacterController
 				cdts.RoundCDT = moving.timeToReachTarget;
 			}
 		}
-		else if(canUseSkills && !moving.isPerformingAction && cdts.ThinkCDT <= 0 && cRankings.Count > 1 && skillSet.skillCosts[2] <= stats.energy && !moving.aiNeedToRunAway) // C
+		else if(canUseSkills && !moving.isPerformingAction && cdts.ThinkCDT <= 0 && cRankings.Count > (stats.equipedTokens[2] == Skill.SkillToken.Torre ? 1 : 0) && skillSet.skillCosts[2] <= stats.energy && !moving.aiNeedToRunAway) // C
 		{
 			if(skillSet.ConsumeEnergy(2))
 			{
