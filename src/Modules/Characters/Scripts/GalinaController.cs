@@ -257,7 +257,7 @@ public class GalinaController : CharacterController {
 							shieldInstance.GetComponent<HexagonShield>().DisappearShield();
 						}
 					}
-					else
+					else if(shieldInstance != null)
 					{
 						shieldInstance.GetComponent<HexagonShield>().DisappearShield();
 					}
