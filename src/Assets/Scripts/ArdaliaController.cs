@@ -135,7 +135,7 @@ public class ArdaliaController : CharacterController
                     {
                         shieldInstance.GetComponent<HexagonShield>().AppearShield();
                     }
-                    else
+                    else if (shieldInstance != null)
                     {
                         shieldInstance.GetComponent<HexagonShield>().DisappearShield();
                     }
