@@ -29,7 +29,7 @@ public class RandomCreatureSFX : MonoBehaviour {
 		}
 
 		void PlayRandomCreature(){
-			numClip = Random.Range(0, randomClips.Length-1);
+			numClip = Random.Range(0, randomClips.Length);
 
 			if(numClip == lastClip){
 				numClip++;
