@@ -54,7 +54,7 @@ public class EntradaRuinosaAudioController : MonoBehaviour {
 	
 	public void fadeOutAt(float time, AudioSource audioSource, float FadeTime) {
 		if (audioSource && audioSource.isPlaying) { 
-			if (audioSource.time == time) {
+			if (audioSource.time >= time && audioSource.time < time + Time.deltaTime) {
 				StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
 			}
 		}
