@@ -47,7 +47,7 @@ public class LaboratorioCristalAudioController : MonoBehaviour {
 	}
 
 	public void fadeOutAt(float time, AudioSource audioSource, float FadeTime){
-		if(audioSource && audioSource.isPlaying && audioSource.time == time){
+		if(audioSource && audioSource.isPlaying && audioSource.time >= time && audioSource.time < time + Time.deltaTime){
 			StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
 		}
 	}
