@@ -46,7 +46,7 @@ public class TuberiasAudioController : MonoBehaviour {
 	}
 
 	public void fadeOutAt(float time, AudioSource audioSource, float FadeTime){
-		if(audioSource && audioSource.isPlaying && audioSource.time == time){
+		if(audioSource && audioSource.isPlaying && audioSource.time >= time && audioSource.time < time + Time.deltaTime){
 			StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
 		}
 	}
