@@ -27,7 +27,7 @@ public class MusicController : MonoBehaviour {
 	}
 
 	public void fadeOutAt(float time, AudioSource audioSource, float FadeTime){
-		if(audioSource.isPlaying && audioSource.time == time){ 
+		if(audioSource.isPlaying && audioSource.time >= time && audioSource.time < time + Time.deltaTime){ 
 			StartCoroutine(AudioController.audioFadeOut(audioSource, FadeTime));
 		} 
 	}
