@@ -111,6 +111,17 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
+    // An actor looks at an object of the scene that is no narrative point (one of the container's): it turns to face it and
+    // the conversation goes on.
+    [Fact]
+    public void ActorLooksAtAnObjectOfTheSceneThatIsNoNarrativePoint()
+    {
+        NewGame(Ruins(z => Child(z.container, "Door").transform.position = new Vector3(2, 0, 12)));
+        Run("SpawnActor%Iquies%A%Left", "ActorLookAt%Iquies%Door%1");
+        Assert.True(Quaternion.Angle(Quaternion.LookRotation(Vector3.forward), GameObject.Find("IquiesWorld(Clone)").transform.localRotation) < 1);
+        AssertNoErrors();
+    }
+
     // The party is made anew from the names given; the inventory is put aside and given back later.
     [Fact]
     public void PartyIsRemadeAndTheInventoryPutAsideAndGivenBack()
@@ -157,6 +168,15 @@ public class NarrativeTests : TestWorld
         Run("StopMusic%Ruinas_Lorunc");
         Engine.Step(150);
         Assert.Equal(0f, sources[0].volume);
+        AssertNoErrors();
+    }
+
+    // A fade in or out of a clip that the zone's audio sequence does not hold is passed over: the conversation goes on.
+    [Fact]
+    public void AudioFadesOfAClipTheZoneLacksLetTheConversationGoOn()
+    {
+        NewGame(Ruins());
+        Run("FadeInAudio%Lluvia%1%0.5", "FadeOutAudio%Lluvia%1");
         AssertNoErrors();
     }
 
@@ -279,6 +299,21 @@ public class NarrativeTests : TestWorld
         Assert.Equal(hpMax + gain, galina.hpMax);
         StepUntil(() => !Dm.typing);
         Assert.Equal("¡Más fuerte!", TextAt(GameObject.Find("DialogueCanvas(Clone)").transform, "Text"));
+        AssertNoErrors();
+    }
+
+    // A chapter's closing conversation ("13.-" and the others the story names) advances the story turn once, and the line
+    // after the action is still said.
+    [Fact]
+    public void ChapterEndConversationAdvancesTheStoryTurnOnce()
+    {
+        NewGame(Ruins());
+        var file = Script(new[] { "AdvanceNarrativeTurn" }, "Un nuevo día.");
+        file.name = "13.- Test";
+        Talk(file);
+        StepUntil(() => !Dm.typing && Dm.readyForInput);
+        Assert.Equal(1, GameInfo.current.currentNarrativeTurn);
+        Assert.Equal("Un nuevo día.", TextAt(GameObject.Find("DialogueCanvas(Clone)").transform, "Text"));
         AssertNoErrors();
     }
 
