@@ -119,6 +119,26 @@ public class MenuTests : TestWorld
         Assert.Equal(0, bag.slots[0].inBattle);
     }
 
+    // The last catalyst, put on the battle bar (Return) and then used (the map key), leaves the bar too: its bar slot is
+    // empty, not still holding one catalyst.
+    [Fact]
+    public void InventoryUsingTheLastCatalystOnTheBattleBarEmptiesItsBarSlot()
+    {
+        StartInWorld();
+        var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
+        bag.slots.Add(new InventorySlot(vitality, 15, 1));
+        galina.hp = 10;
+
+        OpenMenu(6);
+        Press(KeyCode.Return);
+        var bar = StatsGameObject.current.battleItems.slots;
+        Assert.Equal((vitality, 1), (bar[0].data, bar[0].currentAmount));
+
+        Press(KeyCode.M);
+        Assert.Equal(0, Count(bag, vitality));
+        Assert.Equal((null, 0), (bar[0].data, bar[0].currentAmount));
+    }
+
     // Using the last catalyst of the last slot (the cursor one right, on the second slot) takes the slot away with the
     // cursor still on it; the menu goes on: Tab then changes the leader (Berani has joined).
     [Fact]
