@@ -401,6 +401,31 @@ public class EnemyTests : TestWorld
         AssertNoErrors();
     }
 
+    // Each wave waits its 30 s: Galina fells the Melkonet, then the one the heart brings back, and that one is not back
+    // before 30 s either.
+    [Fact]
+    public void GardenHeartWaitsAgainBeforeTheNextWave()
+    {
+        var fight = Fight("GardenHeart");
+        fight.useFixedEnemyParty = true;
+        fight.enemyList = new List<GameObject> { fight.enemyTypes[0], (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
+        var board = EnterBattle(fight, "Galina");
+        var galina = board.activeAllies[0];
+        for (int wave = 0; wave < 2; wave++)
+        {
+            var melkonet = board.activeEnemies[1];
+            PlayUntil(() =>
+            {
+                if (Time.frameCount % 10 == 0) Strike(galina, melkonet.moving.posX, melkonet.moving.posY);
+                return melkonet.moving.death;
+            });
+            Engine.Step(60 * 29);
+            Assert.Single(board.activeEnemies);
+            PlayUntil(() => board.activeEnemies.Count == 2 && board.activeEnemies[1].moving != null);  // the new one started
+        }
+        AssertNoErrors();
+    }
+
     // The training dummy strikes the tiles around it every 1.5 s: Berani, walked beside it, takes its 30-point blows.
     [Fact]
     public void DummieStrikesAroundItself()
