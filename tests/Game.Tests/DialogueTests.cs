@@ -84,9 +84,9 @@ public class DialogueTests : TestWorld
 
     // A new game (the player chose Spanish in the language menu) into a zone of two nodes whose second holds the
     // conversation; worldAction steps onto it, whose event starts the conversation.
-    void WalkIntoTheConversation(bool skippable)
+    void WalkIntoTheConversation(bool skippable, string xml = Xml)
     {
-        dialogueEvent = Asset<Event_Dialogue>(e => { e.dialogueFile = new TextAsset(Xml) { name = "Test" }; e.skippable = skippable; });
+        dialogueEvent = Asset<Event_Dialogue>(e => { e.dialogueFile = new TextAsset(xml) { name = "Test" }; e.skippable = skippable; });
         var zone = new Zone("Zone", 1, 2, z => { z.Path(0, 0, NodeDirection.Forward); z[0, 1].myEvents.Add(dialogueEvent); });
         PlayerPrefs.SetInt("languajeSet", 3);
         NewGame(zone);
@@ -159,5 +159,94 @@ public class DialogueTests : TestWorld
         Assert.False(Dm.chooseOption);
         Assert.False(box.gameObject.activeSelf);
         Assert.False(NodeEventController.eventController.executingEvent);
+    }
+
+    // A user variable (Known, first True) opens Lorunc's greeting; the answer "Later." leads nowhere (no links).
+    const string VariableXml = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<ChatMapperProject>
+ <Assets>
+  <Actors>
+   <Actor ID=""1""><Fields><Field><Title>Name</Title><Value>Lorunc</Value></Field></Fields></Actor>
+  </Actors>
+  <UserVariables>
+   <UserVariable><Fields><Field><Title>Name</Title><Value>Known</Value></Field><Field><Title>InitialValue</Title><Value>True</Value></Field></Fields></UserVariable>
+  </UserVariables>
+  <Conversations>
+   <Conversation ID=""1"">
+    <Fields><Field><Title>Title</Title><Value>Test</Value></Field></Fields>
+    <DialogEntries>
+     <DialogEntry ID=""0"" IsRoot=""true"" IsGroup=""false"">
+      <Fields><Field><Title>Title</Title><Value>START</Value></Field></Fields>
+      <OutgoingLinks><Link DestinationDialogID=""1"" /></OutgoingLinks>
+     </DialogEntry>
+     <DialogEntry ID=""1"" IsRoot=""false"" IsGroup=""true"">
+      <Fields><Field><Title>Title</Title><Value>Greeting</Value></Field></Fields>
+      <OutgoingLinks><Link DestinationDialogID=""2"" /><Link DestinationDialogID=""3"" /></OutgoingLinks>
+     </DialogEntry>
+     <DialogEntry ID=""2"" IsRoot=""false"" IsGroup=""false"">
+      <Fields>
+       <Field><Title>Actor</Title><Value>1</Value></Field>
+       <Field><Title>Dialogue Text</Title><Value>Galina, at last.</Value></Field>
+       <Field><Title>SPA</Title><Value>Galina, por fin.</Value></Field>
+      </Fields>
+      <ConditionsString>Variable[""Known""] == ""True""</ConditionsString>
+      <OutgoingLinks><Link DestinationDialogID=""4"" /></OutgoingLinks>
+     </DialogEntry>
+     <DialogEntry ID=""3"" IsRoot=""false"" IsGroup=""false"">
+      <Fields>
+       <Field><Title>Actor</Title><Value>1</Value></Field>
+       <Field><Title>Dialogue Text</Title><Value>Who goes there?</Value></Field>
+       <Field><Title>SPA</Title><Value>¿Quién anda ahí?</Value></Field>
+      </Fields>
+     </DialogEntry>
+     <DialogEntry ID=""4"" IsRoot=""false"" IsGroup=""true"">
+      <Fields><Field><Title>Title</Title><Value>Answers</Value></Field></Fields>
+      <OutgoingLinks><Link DestinationDialogID=""5"" /><Link DestinationDialogID=""6"" /></OutgoingLinks>
+     </DialogEntry>
+     <DialogEntry ID=""5"" IsRoot=""false"" IsGroup=""false"">
+      <Fields>
+       <Field><Title>Menu Text</Title><Value>Let me pass.</Value></Field>
+       <Field><Title>SPA</Title><Value>Déjame pasar.</Value></Field>
+      </Fields>
+      <OutgoingLinks><Link DestinationDialogID=""7"" /></OutgoingLinks>
+     </DialogEntry>
+     <DialogEntry ID=""6"" IsRoot=""false"" IsGroup=""false"">
+      <Fields>
+       <Field><Title>Menu Text</Title><Value>Later.</Value></Field>
+       <Field><Title>SPA</Title><Value>Luego.</Value></Field>
+      </Fields>
+      <OutgoingLinks />
+     </DialogEntry>
+     <DialogEntry ID=""7"" IsRoot=""false"" IsGroup=""false"">
+      <Fields>
+       <Field><Title>Actor</Title><Value>1</Value></Field>
+       <Field><Title>Dialogue Text</Title><Value>Go on.</Value></Field>
+       <Field><Title>SPA</Title><Value>Adelante.</Value></Field>
+      </Fields>
+     </DialogEntry>
+    </DialogEntries>
+   </Conversation>
+  </Conversations>
+ </Assets>
+</ChatMapperProject>";
+
+    // The zone loads with a conversation whose answer has no links; the greeting that the variable's initial value opens
+    // is said, then both answers are offered and the first leads on.
+    [Fact]
+    public void VariableInitialValueChoosesTheLineAndAnAnswerWithoutLinksLoads()
+    {
+        WalkIntoTheConversation(skippable: false, VariableXml);
+        LineTyped();
+        Assert.Equal("Galina, por fin.", Shown);
+
+        Press(KeyCode.Return);
+        var options = box.Find("Options");
+        Assert.Equal(("Déjame pasar.", "Luego."), (TextAt(options.GetChild(0)), TextAt(options.GetChild(1))));
+        Press(KeyCode.Return);
+        LineTyped();
+        Assert.Equal("Adelante.", Shown);
+        Press(KeyCode.Return);
+        Assert.Equal(FSM.State.NodeWorld, State);
+        AssertNoErrors();
     }
 }
