@@ -152,6 +152,22 @@ public class EventTests : TestWorld
         AssertNoErrors();
     }
 
+    // E8: a treasure lying on the node (its ObjecOnFloor has no Glow) is given with its message, and the event ends.
+    [Fact]
+    public void TreasureOnTheFloorWithoutGlowIsGiven()
+    {
+        var ore = Item<ItemData>("Materials/CopperOre");
+        var zone = Corridor(new EventSO[] { Event<Event_Treasure>(e => { e.treasure = new Item(ore); e.itemAmount = 1; }) },
+            z => Child(z[0, 1].transform, "ObjecOnFloor"));
+        NewGame(zone);
+
+        Press(KeyCode.Return);
+        StepUntil(() => GameObject.Find("TreasureMessage(Clone)") != null);
+        Settle();
+        Assert.Equal((1, true), (Count(Bag, ore), zone[0, 1].myExecutedEvents[0]));
+        AssertNoErrors();
+    }
+
     // E9 / A3: the backers' weapons come only with the Kickstarter DLC. Without a Steam client nothing is installed: the
     // condition fails, the KickstarterChest hides itself and the event gives nothing. With Steam running, the DLC owned
     // and a Steam build's SteamManager (made as the zone loads, after the shipped one, which is off), the event gives the
