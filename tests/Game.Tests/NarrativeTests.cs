@@ -591,4 +591,18 @@ End()";
         Assert.Same(Item<WeaponItemData>("Weapons/StalosSpear"), stalos.stats.equipedWeapon);
         AssertNoErrors();
     }
+
+    // A blank line in the battle tutorial's script is passed over: the line after it runs.
+    [Fact]
+    public void TutorialScriptGoesOnPastABlankLine()
+    {
+        UnityEngine.Random.InitState(3);
+        const string script = "Spawn(\"Berani\", 1, 2)\n\nSpawn(\"Gorien\", 6, 2)\nWaitTime(100)";
+        NewGame(Ruins(z => z[0, 1].myEvents.Add(Asset<Event_TutorialCombat>(e => e.tutorialScript = new TextAsset(script)))));
+        Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Battle && BoardController.currentBoard != null && BoardController.currentBoard.aggroReferences.Count > 0, 900);
+        Engine.Step(5);
+        Assert.Equal(new[] { "Berani", "Gorien" }, BoardController.currentBoard.aggroReferences.Select(c => c.tag));
+        AssertNoErrors();
+    }
 }
