@@ -555,6 +555,30 @@ public class DungeonTests : TestWorld
         AssertNoErrors();
     }
 
+    // A device with a new target (newTarget) binds to it after its first use: the next use takes the party there, and the
+    // new device, bound back, holds the party as the first one did.
+    [Fact]
+    public void TeleportDeviceRebindsToItsNewTarget()
+    {
+        var zone = new Zone("Zone", 4, 1, z =>
+        {
+            z.Path(0, 0, NodeDirection.Right);
+            z.Path(1, 0, NodeDirection.Right);
+            Teleport(z[1, 0], z[2, 0]);
+            z[1, 0].GetComponent<TeletransportDevice>().newTarget = z[3, 0];
+            Teleport(z[2, 0], null);
+            Teleport(z[3, 0], z[1, 0]);
+        });
+        NewGame(zone);
+        Walk(KeyCode.RightArrow, KeyCode.Return);
+        Assert.Same(zone[2, 0], Here);
+
+        Walk(KeyCode.LeftArrow, KeyCode.Return);
+        Assert.Same(zone[3, 0], Here);
+        Assert.True(From(Party.galina, zone[3, 0], 0) < 0.05f);
+        AssertNoErrors();
+    }
+
     // X14: a room of hidden nodes shows its geometry once the door before it is open (again when the zone is rebuilt),
     // and a scene object a conversation switches on (ActivateObject) is on again when the party comes back to the zone.
     [Fact]

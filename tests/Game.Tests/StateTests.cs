@@ -266,6 +266,22 @@ public class StateTests : TestWorld
         AssertNoErrors();
     }
 
+    // At a rest node that does not lead to Shinn, the talk prompt (once Promaquina is available) keeps its button.
+    [Fact]
+    public void RestTalkPromptShowsItsButton()
+    {
+        NewGame(RestZone());
+        GameInfo.current.promaquinaAvailiable = true;
+        EnterRest();
+
+        var talk = Fsm.screen[3].transform.Find("Helpers/Image (0)");
+        var input = InputController.current;
+        Assert.Equal(LocalizedText.LocalizeCode("CTX_TALK"), TextAt(talk, "Text"));
+        Assert.True(input.instancesStorage[input.instancesTag.IndexOf("HelperButton0")] != null);
+        Assert.Same(talk, input.instancesStorage[input.instancesTag.IndexOf("HelperButton0")].transform.parent);
+        AssertNoErrors();
+    }
+
     // At a rest node that leads to Shinn, the map key travels to the Shinn flashback of the current time with Galina
     // alone, remembering the zone and node to come back to.
     [Fact]
