@@ -171,6 +171,7 @@ public class MenuStateSave : GameState
             string[] partyMemberName = new string[3];
 
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new GameInfo.SaveBinder();
             FileStream file = File.Open(savePath, FileMode.Open);
             SaveDataStrings data = (SaveDataStrings)bf.Deserialize(file);
             file.Close();
