@@ -55,6 +55,21 @@ public class MenuTests : TestWorld
         Assert.True(Screen(1).transform.Find("Equipment").gameObject.activeSelf);
     }
 
+    // Backspace closes the wheel (its menu fades out) and Escape opens it again: the menu fades back in.
+    [Fact]
+    public void WheelClosedAndOpenedAgainShowsItsMenu()
+    {
+        StartInWorld();
+        Press(KeyCode.Escape, 60);
+        Press(KeyCode.Backspace);
+        StepUntil(() => fsm.current == FSM.State.NodeWorld);
+        Engine.Step(60);
+
+        Press(KeyCode.Escape, 60);
+        Assert.Equal(FSM.State.SubMenu, fsm.current);
+        Assert.Equal(1f, Screen(1).transform.Find("Menu/SubmenuName").GetComponent<UnityEngine.UI.Text>().canvasRenderer.GetAlpha());
+    }
+
     // The Status menu shows the leader's real stats: Galina, a level up and hurt, with her health out of her maximum and
     // her current attack.
     [Fact]
@@ -94,6 +109,25 @@ public class MenuTests : TestWorld
         Assert.Equal(LocalizedText.LocalizeCode("DIA_T1"), TextAt(frame, "TurnTitle"));
         Press(KeyCode.Return);
         Assert.Equal(LocalizedText.LocalizeCode("DIA_T1_1"), TextAt(frame, "Text/Scroll View/Viewport/Content"));
+    }
+
+    // Leaving the diary (Backspace) and opening it again from the wheel leaves its page titles where they were.
+    [Fact]
+    public void DiaryTitlesStayInPlaceWhenTheDiaryIsLeftAndOpenedAgain()
+    {
+        StartInWorld();
+        OpenMenu(3);
+        var title = Screen(1).transform.Find("Diary/Frame/BackgroundTitles/Titles1");
+        var place = title.localPosition;
+        for (int i = 0; i < 2; i++)
+        {
+            Engine.Step(15);  // the menu's input cooldown
+            Press(KeyCode.Backspace, 60);
+            Assert.Equal(FSM.State.SubMenu, fsm.current);
+            Press(KeyCode.Return, 20);
+            Assert.Equal(FSM.State.Diary, fsm.current);
+        }
+        Assert.Equal(place, title.localPosition);
     }
 
     // In the inventory, the map key uses the catalyst under the cursor on the party leader: Galina heals 30% of her

@@ -246,6 +246,17 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
+    // A system message shown while another one is still up takes its place: its own text shows.
+    [Fact]
+    public void ASecondSystemMessageTakesThePlaceOfTheFirst()
+    {
+        PlayerPrefs.SetInt("languajeSet", 3);
+        NewGame(Ruins());
+        Run("SayMessage%OI_G7L5", "SayMessage%MN_BACK");
+        Assert.Equal("Volver", TextAt(GameObject.Find("MessageDisplay(Clone)").transform, "Image/Text"));
+        AssertNoErrors();
+    }
+
     // An actor told to follow the player joins the followers and walks after the party to a free standing point of the
     // node it steps to; told to stop, it leaves them. Followers can also be added by their prefab's name (W7): in the next
     // zone such a follower stands behind the party and walks a node with it each turn.
