@@ -172,6 +172,17 @@ public class EnemyTests : TestWorld
         AssertNoErrors();
     }
 
+    // One blow that takes the Obbemex boss from full health below half still makes it jump onto the middle of the board.
+    [Fact]
+    public void ObbemexBossHurtBelowHalfAtOnceJumpsOntoTheMiddle()
+    {
+        var board = BattleVs("ObbemexBoss", Boss);
+        var obbemex = board.activeEnemies[0];
+        obbemex.stats.hp = 0.4f * obbemex.stats.hpMax;
+        PlayUntil(() => obbemex.moving.posX == 6);
+        AssertNoErrors();
+    }
+
     // The Sphrinx boss holds the board's right edge; after a while it takes a break: it flies up, brings rocks down on the
     // board and comes down on the other edge. Berani, led by the keys, turns the mirror in the middle of the board with
     // his blows until its light falls on the Sphrinx, which it fells.

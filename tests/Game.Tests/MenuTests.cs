@@ -246,6 +246,21 @@ public class MenuTests : TestWorld
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
     }
 
+    // A bag of more rows than the shop shows at once (40 ore, then a catalyst in the sixth row): Down takes the cursor down
+    // the rows and past the fourth, scrolling, to the catalyst, whose name the shop shows.
+    [Fact]
+    public void CommerceCursorReachesTheRowsBelowTheWindow()
+    {
+        StartInWorld();
+        for (int i = 0; i < 40; i++) bag.slots.Add(new InventorySlot(Item<MineralData>("Materials/CopperOre"), 15, 1));
+        bag.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 1));
+        Asset<event_Commerce>(shop => shop.merchant = "Rory").Execute();
+        Engine.Step(2);
+
+        for (int i = 0; i < 5; i++) Press(KeyCode.DownArrow, 15);
+        Assert.Equal(LocalizedText.LocalizeCode("IT_CAT_VIT"), TextAt(Screen(2).transform, "Inventory/Info1/ObjText"));
+    }
+
     // A save point shows its prompt (localized) over the player who enters its trigger, and the pad's A opens the Save
     // screen (MenuStateSave with saving on): saving to slot 0 writes Saves/savedGame0.dat with the party's stats,
     // level tree, equipment and skill tokens, the bag and the diary. After the party walks to the next node, is hurt,
