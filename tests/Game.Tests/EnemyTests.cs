@@ -172,6 +172,17 @@ public class EnemyTests : TestWorld
         AssertNoErrors();
     }
 
+    // One blow that takes the Obbemex boss from full health below half still makes it jump onto the middle of the board.
+    [Fact]
+    public void ObbemexBossHurtBelowHalfAtOnceJumpsOntoTheMiddle()
+    {
+        var board = BattleVs("ObbemexBoss", Boss);
+        var obbemex = board.activeEnemies[0];
+        obbemex.stats.hp = 0.4f * obbemex.stats.hpMax;
+        PlayUntil(() => obbemex.moving.posX == 6);
+        AssertNoErrors();
+    }
+
     // The Sphrinx boss holds the board's right edge; after a while it takes a break: it flies up, brings rocks down on the
     // board and comes down on the other edge. Berani, led by the keys, turns the mirror in the middle of the board with
     // his blows until its light falls on the Sphrinx, which it fells.
@@ -398,6 +409,31 @@ public class EnemyTests : TestWorld
         PlayUntil(() => board.activeEnemies.Count == 2);
         Assert.Equal("Melkonet", board.activeEnemies[1].tag);
         Assert.Equal(heart.stats.hpMax, heart.stats.hp);
+        AssertNoErrors();
+    }
+
+    // Each wave waits its 30 s: Galina fells the Melkonet, then the one the heart brings back, and that one is not back
+    // before 30 s either.
+    [Fact]
+    public void GardenHeartWaitsAgainBeforeTheNextWave()
+    {
+        var fight = Fight("GardenHeart");
+        fight.useFixedEnemyParty = true;
+        fight.enemyList = new List<GameObject> { fight.enemyTypes[0], (GameObject)Resources.Load("Battle/Characters/MelkonetBattle") };
+        var board = EnterBattle(fight, "Galina");
+        var galina = board.activeAllies[0];
+        for (int wave = 0; wave < 2; wave++)
+        {
+            var melkonet = board.activeEnemies[1];
+            PlayUntil(() =>
+            {
+                if (Time.frameCount % 10 == 0) Strike(galina, melkonet.moving.posX, melkonet.moving.posY);
+                return melkonet.moving.death;
+            });
+            Engine.Step(60 * 29);
+            Assert.Single(board.activeEnemies);
+            PlayUntil(() => board.activeEnemies.Count == 2 && board.activeEnemies[1].moving != null);  // the new one started
+        }
         AssertNoErrors();
     }
 

@@ -55,6 +55,21 @@ public class MenuTests : TestWorld
         Assert.True(Screen(1).transform.Find("Equipment").gameObject.activeSelf);
     }
 
+    // Backspace closes the wheel (its menu fades out) and Escape opens it again: the menu fades back in.
+    [Fact]
+    public void WheelClosedAndOpenedAgainShowsItsMenu()
+    {
+        StartInWorld();
+        Press(KeyCode.Escape, 60);
+        Press(KeyCode.Backspace);
+        StepUntil(() => fsm.current == FSM.State.NodeWorld);
+        Engine.Step(60);
+
+        Press(KeyCode.Escape, 60);
+        Assert.Equal(FSM.State.SubMenu, fsm.current);
+        Assert.Equal(1f, Screen(1).transform.Find("Menu/SubmenuName").GetComponent<UnityEngine.UI.Text>().canvasRenderer.GetAlpha());
+    }
+
     // The Status menu shows the leader's real stats: Galina, a level up and hurt, with her health out of her maximum and
     // her current attack.
     [Fact]
@@ -96,6 +111,25 @@ public class MenuTests : TestWorld
         Assert.Equal(LocalizedText.LocalizeCode("DIA_T1_1"), TextAt(frame, "Text/Scroll View/Viewport/Content"));
     }
 
+    // Leaving the diary (Backspace) and opening it again from the wheel leaves its page titles where they were.
+    [Fact]
+    public void DiaryTitlesStayInPlaceWhenTheDiaryIsLeftAndOpenedAgain()
+    {
+        StartInWorld();
+        OpenMenu(3);
+        var title = Screen(1).transform.Find("Diary/Frame/BackgroundTitles/Titles1");
+        var place = title.localPosition;
+        for (int i = 0; i < 2; i++)
+        {
+            Engine.Step(15);  // the menu's input cooldown
+            Press(KeyCode.Backspace, 60);
+            Assert.Equal(FSM.State.SubMenu, fsm.current);
+            Press(KeyCode.Return, 20);
+            Assert.Equal(FSM.State.Diary, fsm.current);
+        }
+        Assert.Equal(place, title.localPosition);
+    }
+
     // In the inventory, the map key uses the catalyst under the cursor on the party leader: Galina heals 30% of her
     // maximum health and one catalyst is gone. Return puts the catalyst on the first free slot of the battle bar.
     [Fact]
@@ -117,6 +151,26 @@ public class MenuTests : TestWorld
         var bar = StatsGameObject.current.battleItems.slots;
         Assert.Equal((vitality, 1), (bar[0].data, bar[0].currentAmount));
         Assert.Equal(0, bag.slots[0].inBattle);
+    }
+
+    // The last catalyst, put on the battle bar (Return) and then used (the map key), leaves the bar too: its bar slot is
+    // empty, not still holding one catalyst.
+    [Fact]
+    public void InventoryUsingTheLastCatalystOnTheBattleBarEmptiesItsBarSlot()
+    {
+        StartInWorld();
+        var vitality = Item<CatalystData>("Catalysts/VitalityCatalyst");
+        bag.slots.Add(new InventorySlot(vitality, 15, 1));
+        galina.hp = 10;
+
+        OpenMenu(6);
+        Press(KeyCode.Return);
+        var bar = StatsGameObject.current.battleItems.slots;
+        Assert.Equal((vitality, 1), (bar[0].data, bar[0].currentAmount));
+
+        Press(KeyCode.M);
+        Assert.Equal(0, Count(bag, vitality));
+        Assert.Equal((null, 0), (bar[0].data, bar[0].currentAmount));
     }
 
     // Using the last catalyst of the last slot (the cursor one right, on the second slot) takes the slot away with the
@@ -190,6 +244,21 @@ public class MenuTests : TestWorld
         Press(KeyCode.Backspace);
         Press(KeyCode.Return);
         Assert.Equal(FSM.State.NodeWorld, fsm.current);
+    }
+
+    // A bag of more rows than the shop shows at once (40 ore, then a catalyst in the sixth row): Down takes the cursor down
+    // the rows and past the fourth, scrolling, to the catalyst, whose name the shop shows.
+    [Fact]
+    public void CommerceCursorReachesTheRowsBelowTheWindow()
+    {
+        StartInWorld();
+        for (int i = 0; i < 40; i++) bag.slots.Add(new InventorySlot(Item<MineralData>("Materials/CopperOre"), 15, 1));
+        bag.slots.Add(new InventorySlot(Item<CatalystData>("Catalysts/VitalityCatalyst"), 15, 1));
+        Asset<event_Commerce>(shop => shop.merchant = "Rory").Execute();
+        Engine.Step(2);
+
+        for (int i = 0; i < 5; i++) Press(KeyCode.DownArrow, 15);
+        Assert.Equal(LocalizedText.LocalizeCode("IT_CAT_VIT"), TextAt(Screen(2).transform, "Inventory/Info1/ObjText"));
     }
 
     // A save point shows its prompt (localized) over the player who enters its trigger, and the pad's A opens the Save

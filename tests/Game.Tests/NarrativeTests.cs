@@ -111,6 +111,17 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
+    // An actor looks at an object of the scene that is no narrative point (one of the container's): it turns to face it and
+    // the conversation goes on.
+    [Fact]
+    public void ActorLooksAtAnObjectOfTheSceneThatIsNoNarrativePoint()
+    {
+        NewGame(Ruins(z => Child(z.container, "Door").transform.position = new Vector3(2, 0, 12)));
+        Run("SpawnActor%Iquies%A%Left", "ActorLookAt%Iquies%Door%1");
+        Assert.True(Quaternion.Angle(Quaternion.LookRotation(Vector3.forward), GameObject.Find("IquiesWorld(Clone)").transform.localRotation) < 1);
+        AssertNoErrors();
+    }
+
     // The party is made anew from the names given; the inventory is put aside and given back later.
     [Fact]
     public void PartyIsRemadeAndTheInventoryPutAsideAndGivenBack()
@@ -157,6 +168,15 @@ public class NarrativeTests : TestWorld
         Run("StopMusic%Ruinas_Lorunc");
         Engine.Step(150);
         Assert.Equal(0f, sources[0].volume);
+        AssertNoErrors();
+    }
+
+    // A fade in or out of a clip that the zone's audio sequence does not hold is passed over: the conversation goes on.
+    [Fact]
+    public void AudioFadesOfAClipTheZoneLacksLetTheConversationGoOn()
+    {
+        NewGame(Ruins());
+        Run("FadeInAudio%Lluvia%1%0.5", "FadeOutAudio%Lluvia%1");
         AssertNoErrors();
     }
 
@@ -226,6 +246,17 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
+    // A system message shown while another one is still up takes its place: its own text shows.
+    [Fact]
+    public void ASecondSystemMessageTakesThePlaceOfTheFirst()
+    {
+        PlayerPrefs.SetInt("languajeSet", 3);
+        NewGame(Ruins());
+        Run("SayMessage%OI_G7L5", "SayMessage%MN_BACK");
+        Assert.Equal("Volver", TextAt(GameObject.Find("MessageDisplay(Clone)").transform, "Image/Text"));
+        AssertNoErrors();
+    }
+
     // An actor told to follow the player joins the followers and walks after the party to a free standing point of the
     // node it steps to; told to stop, it leaves them. Followers can also be added by their prefab's name (W7): in the next
     // zone such a follower stands behind the party and walks a node with it each turn.
@@ -279,6 +310,21 @@ public class NarrativeTests : TestWorld
         Assert.Equal(hpMax + gain, galina.hpMax);
         StepUntil(() => !Dm.typing);
         Assert.Equal("¡Más fuerte!", TextAt(GameObject.Find("DialogueCanvas(Clone)").transform, "Text"));
+        AssertNoErrors();
+    }
+
+    // A chapter's closing conversation ("13.-" and the others the story names) advances the story turn once, and the line
+    // after the action is still said.
+    [Fact]
+    public void ChapterEndConversationAdvancesTheStoryTurnOnce()
+    {
+        NewGame(Ruins());
+        var file = Script(new[] { "AdvanceNarrativeTurn" }, "Un nuevo día.");
+        file.name = "13.- Test";
+        Talk(file);
+        StepUntil(() => !Dm.typing && Dm.readyForInput);
+        Assert.Equal(1, GameInfo.current.currentNarrativeTurn);
+        Assert.Equal("Un nuevo día.", TextAt(GameObject.Find("DialogueCanvas(Clone)").transform, "Text"));
         AssertNoErrors();
     }
 
@@ -554,6 +600,20 @@ End()";
         Engine.Step(5);
         var stalos = BoardController.currentBoard.aggroReferences.Find(c => c.tag == "Stalos");
         Assert.Same(Item<WeaponItemData>("Weapons/StalosSpear"), stalos.stats.equipedWeapon);
+        AssertNoErrors();
+    }
+
+    // A blank line in the battle tutorial's script is passed over: the line after it runs.
+    [Fact]
+    public void TutorialScriptGoesOnPastABlankLine()
+    {
+        UnityEngine.Random.InitState(3);
+        const string script = "Spawn(\"Berani\", 1, 2)\n\nSpawn(\"Gorien\", 6, 2)\nWaitTime(100)";
+        NewGame(Ruins(z => z[0, 1].myEvents.Add(Asset<Event_TutorialCombat>(e => e.tutorialScript = new TextAsset(script)))));
+        Press(KeyCode.Return);
+        StepUntil(() => State == FSM.State.Battle && BoardController.currentBoard != null && BoardController.currentBoard.aggroReferences.Count > 0, 900);
+        Engine.Step(5);
+        Assert.Equal(new[] { "Berani", "Gorien" }, BoardController.currentBoard.aggroReferences.Select(c => c.tag));
         AssertNoErrors();
     }
 }

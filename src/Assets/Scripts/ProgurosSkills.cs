@@ -112,7 +112,14 @@ public class ProgurosSkills : Skill
 
     public override void StartCombat()
     {
-        actor.stats.StartCoroutine(ProgurosPassive());
+        if (actor.stats != null)
+        {
+            actor.stats.StartCoroutine(ProgurosPassive());
+        }
+        else
+        {
+            actor.StartCoroutine(ProgurosPassive());
+        }
     }
 
     IEnumerator ProgurosPassive()
@@ -683,7 +690,7 @@ public class ProgurosSkills : Skill
             reservedTiles.RemoveAt(0);
         }
 
-        if (counter < 3)
+        if (Mathf.Abs(counter) < 3)
         {
             float randomEffect = Random.Range(0, 100);
 

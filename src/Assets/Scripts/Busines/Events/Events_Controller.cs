@@ -66,6 +66,7 @@ public class NodeEventController : MonoBehaviour
 			{
 				if (node.enemyEvent != null)
 				{
+					Event_Combat.battlePosition position = node.enemyEvent.initialPosition;
 					if (node.enemyGO.GetComponent<EnemyInfo>().myNode.ambushedByBlindness == true)
 					{
 						node.enemyEvent.initialPosition = Event_Combat.battlePosition.Ambushed;
@@ -73,6 +74,7 @@ public class NodeEventController : MonoBehaviour
 					executingEvent = true;
 					worldEnemyEvent = true;
 					node.enemyEvent.Execute();
+					node.enemyEvent.initialPosition = position;
 
 					EnemyController.current.EnemyDead(node.enemyGO.GetComponent<EnemyInfo>().myNode);
 					Destroy(node.enemyGO, 6.0f);
@@ -110,8 +112,8 @@ public class NodeEventController : MonoBehaviour
 									}
 									else
 									{
-										nextEventTimer = StartCoroutine(EventTimer());
 										EndOfEventExecution(false);
+										nextEventTimer = StartCoroutine(EventTimer());
 									}
 								}
 								else // CONDITIONS COUNT = 0
@@ -130,7 +132,10 @@ public class NodeEventController : MonoBehaviour
 								}
 
 
-								nextEventTimer = StartCoroutine(EventTimer());
+								if (nextEventTimer == null)
+								{
+									nextEventTimer = StartCoroutine(EventTimer());
+								}
 							}
 							else
 							{
@@ -184,8 +189,8 @@ public class NodeEventController : MonoBehaviour
 							}
 							else
 							{
-								nextEventTimer = StartCoroutine(EventTimer());
 								EndOfEventExecution(false);
+								nextEventTimer = StartCoroutine(EventTimer());
 							}
 						}
 						else
@@ -194,7 +199,10 @@ public class NodeEventController : MonoBehaviour
 							events[counter].Execute();
 						}
 
-						nextEventTimer = StartCoroutine(EventTimer());
+						if (nextEventTimer == null)
+						{
+							nextEventTimer = StartCoroutine(EventTimer());
+						}
 					}
 					else
 					{
@@ -304,8 +312,6 @@ public class NodeEventController : MonoBehaviour
 							else
 							{
 								EndOfEventExecution(false);
-								nextEventTimer = StartCoroutine(EventTimer());
-								outIndex = 0;
 							}
 						}
 						else
@@ -327,8 +333,6 @@ public class NodeEventController : MonoBehaviour
 					else
 					{
 						EndOfEventExecution(false);
-						nextEventTimer = StartCoroutine(EventTimer());
-						outIndex = 0;
 					}
 				}
 			}
