@@ -389,7 +389,7 @@ public class TutorialController : MonoBehaviour
 					board.tiles [(int)position.x, (int)position.y].content = board.playerCharacters [i].GetComponent<CharacterController> ().idCharacter; // set the content of the tile to the character being spawned's ID
 					board.tiles [(int)position.x, (int)position.y].typeContent = "P"; // set the type of the content in the tile to "P" (Player controlled Character)
 
-					GameObject gao = (GameObject)Instantiate (board.playerCharacters [i], new Vector3 ((int)position.x * board.udW, 101.07f, (int)position.y * board.udH), Quaternion.identity); // instantiate the character where it is supposed to fall
+					GameObject gao = (GameObject)Instantiate (board.playerCharacters [i], new Vector3 ((int)position.x * board.udW, Constantes.VALOR_EJE_Y, (int)position.y * board.udH), Quaternion.identity); // instantiate the character where it is supposed to fall
 					gao.name = gao.tag = board.playerCharacters [i].GetComponent<CharacterController> ().idCharacter; // Don't forget to change the name of the instance, so that it can be referenced as done in the original game
 					gao.transform.SetParent (this.transform); // we want to keep all the characters within a unique same parent
 
@@ -455,7 +455,7 @@ public class TutorialController : MonoBehaviour
                 board.tiles[(int)position.x, (int)position.y].content = board.enemyCharacters[i].GetComponent<CharacterController>().idCharacter; // set the content of the tile to the character being spawned's ID
                 board.tiles[(int)position.x, (int)position.y].typeContent = "E"; // set the type of the content in the tile "E" (Enemy character)
 
-                GameObject gao = (GameObject)Instantiate(board.enemyCharacters[i], new Vector3((int)position.x* board.udW, 101.07f, (int)position.y* board.udH), Quaternion.identity);// instantiate the character where it is supposed to fall
+                GameObject gao = (GameObject)Instantiate(board.enemyCharacters[i], new Vector3((int)position.x* board.udW, Constantes.VALOR_EJE_Y, (int)position.y* board.udH), Quaternion.identity);// instantiate the character where it is supposed to fall
 
 				gao.name = "enemy" + board.numEnemy; // change the name of the instance, so that it can be referenced as done in the original game (apparently there is no better way to do this)
                 gao.tag = board.enemyCharacters[i].GetComponent<CharacterController>().idCharacter; // change the tag of the instance also

@@ -729,7 +729,7 @@ public class CatalystData : ConsumableItemData {
 
             float rnd = UnityEngine.Random.Range(0f, 1.2f);
 
-            Vector3 spawnPosition = new Vector3(arrowRainTiles[x].First * user.board.udH, 101.07f, arrowRainTiles[x].Second * user.board.udW);
+            Vector3 spawnPosition = new Vector3(arrowRainTiles[x].First * user.board.udH, Constantes.VALOR_EJE_Y, arrowRainTiles[x].Second * user.board.udW);
             GameObject arrow = Instantiate(arrowPrefab, spawnPosition, Quaternion.identity);
             arrow.GetComponent<ArdaliaArrowRainController>().posX = arrowRainTiles[x].First;
             arrow.GetComponent<ArdaliaArrowRainController>().posY = arrowRainTiles[x].Second;

@@ -602,7 +602,7 @@ public class StalosEnemyController : CharacterController {
             if ((stalosVars = ArtisticVariablesController.current.GetComponent<Stalos_Traps_Variables> ()) != null) {
                 if (stalosVars.trapModel != null) {
                     GameObject newTrap = Instantiate (stalosVars.trapModel,
-                        new Vector3 (target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                        new Vector3 (target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                     newTrap.transform.parent = board.gameObject.transform;
                     board.tiles [target.First, target.Second].stalosTrap = newTrap;
                     board.tiles [target.First, target.Second].stalosTrapType = trapSelection;
@@ -624,7 +624,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Lightning:
                         if (stalosVars.lightningTrapPrefab != null) {
                             trap = Instantiate(stalosVars.lightningTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.lightningTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.lightningTrapMaterial.mainTexture);
@@ -637,7 +637,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Wind:
                         if (stalosVars.windTrapPrefab != null) {
                             trap = Instantiate(stalosVars.windTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.windTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.windTrapMaterial.mainTexture);
@@ -650,7 +650,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Rock:
                         if (stalosVars.rockTrapPrefab != null) {
                             trap = Instantiate(stalosVars.rockTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.rockTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.rockTrapMaterial.mainTexture);
@@ -663,7 +663,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Toxic:
                         if (stalosVars.toxicTrapPrefab != null) {
                             trap = Instantiate(stalosVars.toxicTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.toxicTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.toxicTrapMaterial.mainTexture);
@@ -676,7 +676,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Light:
                         if (stalosVars.lightTrapPrefab != null) {
                             trap = Instantiate(stalosVars.lightTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.lightTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.lightTrapMaterial.mainTexture);
@@ -689,7 +689,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Ice:
                         if (stalosVars.iceTrapPrefab != null) {
                             trap = Instantiate(stalosVars.iceTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.iceTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.iceTrapMaterial.mainTexture);
@@ -702,7 +702,7 @@ public class StalosEnemyController : CharacterController {
                         case WeaponItemData.TrapType.Fire:
                         if (stalosVars.fireTrapPrefab != null) {
                             trap = Instantiate(stalosVars.fireTrapPrefab,
-                                new Vector3(target.First * board.udW, 101.07f, target.Second * board.udH), Quaternion.identity);
+                                new Vector3(target.First * board.udW, Constantes.VALOR_EJE_Y, target.Second * board.udH), Quaternion.identity);
                             trap.transform.parent = newTrap.transform;
                             if(stalosVars.fireTrapMaterial != null){
                                     newTrap.transform.Find ("GFX").Find ("Trampa_Stalos2").Find ("Cylinder001").GetComponent<MeshRenderer> ().materials[0].SetTexture("_MainTex", stalosVars.fireTrapMaterial.mainTexture);

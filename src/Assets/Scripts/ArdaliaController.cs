@@ -615,7 +615,7 @@ public class ArdaliaController : CharacterController
         float timeMoving = 0f;
         GameObject objectToMove = this.gameObject;
         moving.posX = targetTile.First;
-        Vector3 destination = new Vector3(board.udW * targetTile.First, 101.07f, board.udH * moving.posY);
+        Vector3 destination = new Vector3(board.udW * targetTile.First, Constantes.VALOR_EJE_Y, board.udH * moving.posY);
 
         while (objectToMove.transform.position != destination)
         {

@@ -1165,7 +1165,7 @@ public class BoardController : MonoBehaviour
                     {
                         if (tiles[i, j].typeContent != "O")
                         {
-                            tile = Instantiate(grid, new Vector3(udW * i, 101.07f, udH * j), Quaternion.Euler(90, 0, 0));
+                            tile = Instantiate(grid, new Vector3(udW * i, Constantes.VALOR_EJE_Y, udH * j), Quaternion.Euler(90, 0, 0));
                             tile.name = "tile_" + i + "_" + j;
                             tile.transform.SetParent(gridFather);
 
@@ -1179,7 +1179,7 @@ public class BoardController : MonoBehaviour
                             // Prefab for visual tile registry
                             if (useVisualRegistry)
                             {
-                                GameObject tileVisualRegistry = Instantiate(tileMarker, new Vector3(udW * i, 101.07f, udH * j), Quaternion.Euler(90, 0, 0));
+                                GameObject tileVisualRegistry = Instantiate(tileMarker, new Vector3(udW * i, Constantes.VALOR_EJE_Y, udH * j), Quaternion.Euler(90, 0, 0));
                                 tileVisualRegistry.transform.SetParent(gridFather); 
                                 tileVisualRegistry.GetComponent<BoardTileRegistryController>().board = this;
                                 tileVisualRegistry.GetComponent<BoardTileRegistryController>().positionX = i;
@@ -1221,7 +1221,7 @@ public class BoardController : MonoBehaviour
             tiles[i, j].content = obstTypes[0].tag;
             tiles[i, j].typeContent = "O";
             tiles[i, j].refGaOb = obstTypes[0];
-            Instantiate(obstTypes[0], new Vector3(udW * i, 101.07f, udH * j), Quaternion.Euler(90, 0, 0));
+            Instantiate(obstTypes[0], new Vector3(udW * i, Constantes.VALOR_EJE_Y, udH * j), Quaternion.Euler(90, 0, 0));
         }
     }
 
@@ -1316,7 +1316,7 @@ public class BoardController : MonoBehaviour
                 tutorialLoadedCharacters++;
             }
 
-            GameObject nJugador1 = Instantiate(ally, new Vector3(spawnX * udW, 101.07f, spawnY * udH), Quaternion.identity);
+            GameObject nJugador1 = Instantiate(ally, new Vector3(spawnX * udW, Constantes.VALOR_EJE_Y, spawnY * udH), Quaternion.identity);
             nJugador1.name = nJugador1.tag = ally.GetComponent<CharacterController>().idCharacter;
             nJugador1.transform.SetParent(transform);
             tiles[spawnX, spawnY].refGaOb = nJugador1;
@@ -1377,7 +1377,7 @@ public class BoardController : MonoBehaviour
             tiles[spawnX, spawnY].content = ally.GetComponent<CharacterController>().idCharacter;
             tiles[spawnX, spawnY].typeContent = "P";
 
-            GameObject nJugador1 = Instantiate(ally, new Vector3(spawnX * udW, 101.07f, spawnY * udH), Quaternion.identity);
+            GameObject nJugador1 = Instantiate(ally, new Vector3(spawnX * udW, Constantes.VALOR_EJE_Y, spawnY * udH), Quaternion.identity);
             nJugador1.name = nJugador1.tag = ally.GetComponent<CharacterController>().idCharacter;
             nJugador1.transform.SetParent(transform);
             tiles[spawnX, spawnY].refGaOb = nJugador1;
@@ -1397,7 +1397,7 @@ public class BoardController : MonoBehaviour
             tiles[spawnX, spawnY].content = companion.GetComponent<CharacterController>().idCharacter;
             tiles[spawnX, spawnY].typeContent = "P";
 
-            GameObject nJugador1 = Instantiate(companion, new Vector3(spawnX * udW, 101.07f, spawnY * udH), Quaternion.identity);
+            GameObject nJugador1 = Instantiate(companion, new Vector3(spawnX * udW, Constantes.VALOR_EJE_Y, spawnY * udH), Quaternion.identity);
             nJugador1.name = nJugador1.tag = companion.GetComponent<CharacterController>().idCharacter;
             nJugador1.transform.SetParent(transform);
             tiles[spawnX, spawnY].refGaOb = nJugador1;
@@ -1786,7 +1786,7 @@ public class BoardController : MonoBehaviour
     {
         if (ValidTile(posX, posY) && GetCharacterInTile(posX, posY) == null)
         {
-            newEnemy = Instantiate(enemyCharacters[indexPrefab], new Vector3(posX * udW, 101.07f, posY * udH), Quaternion.identity);
+            newEnemy = Instantiate(enemyCharacters[indexPrefab], new Vector3(posX * udW, Constantes.VALOR_EJE_Y, posY * udH), Quaternion.identity);
             newEnemy.name = "enemy" + countEnemy;
             newEnemy.tag = enemyCharacters[indexPrefab].GetComponent<CharacterController>().idCharacter;
             newEnemy.GetComponent<CharacterController>().typeCharacter = "E";
@@ -1860,7 +1860,7 @@ public class BoardController : MonoBehaviour
     {
         if (ValidTile(positionX, positionY) && GetCharacterInTile(positionX, positionY) == null)
         {
-            newEnemy = Instantiate(character, new Vector3(positionX * udW, 101.07f, positionY * udH), Quaternion.identity);
+            newEnemy = Instantiate(character, new Vector3(positionX * udW, Constantes.VALOR_EJE_Y, positionY * udH), Quaternion.identity);
             newEnemy.name = "enemy" + totalFinalEnemies;
             newEnemy.tag = character.GetComponent<CharacterController>().idCharacter;
             newEnemy.GetComponent<CharacterController>().typeCharacter = "E";
@@ -1949,7 +1949,7 @@ public class BoardController : MonoBehaviour
 
     public GameObject SpawnBlandEnemyAt(GameObject character, int positionX, int positionY)
     {
-        newEnemy = Instantiate(character, new Vector3(positionX * udW, 101.07f, positionY * udH), Quaternion.identity);
+        newEnemy = Instantiate(character, new Vector3(positionX * udW, Constantes.VALOR_EJE_Y, positionY * udH), Quaternion.identity);
         newEnemy.name = "RecolectableEnemy" + countEnemy;
         newEnemy.tag = character.GetComponent<CharacterController>().idCharacter;
         newEnemy.GetComponent<CharacterController>().typeCharacter = "E";
@@ -2091,7 +2091,7 @@ public class BoardController : MonoBehaviour
         int Y = indexY;
         if (X >= 0 && X < tilesX && Y >= 0 && Y < tilesY)
         {
-            GameObject blast = Instantiate(tileTypes[tileIndex], new Vector3(X * udW, 101.07f, Y * udH), Quaternion.Euler(90, 0, 0));
+            GameObject blast = Instantiate(tileTypes[tileIndex], new Vector3(X * udW, Constantes.VALOR_EJE_Y, Y * udH), Quaternion.Euler(90, 0, 0));
 
             if (time != 0)
             {

@@ -195,7 +195,7 @@ public class LoruncSkills : Skill
 
         actor.moving.posX = newPosition.First;
         actor.moving.posY = newPosition.Second;
-        actor.gameObject.transform.position = new Vector3(board.udW * newPosition.First, 101.07f, board.udH * newPosition.Second);
+        actor.gameObject.transform.position = new Vector3(board.udW * newPosition.First, Constantes.VALOR_EJE_Y, board.udH * newPosition.Second);
 
         actor.inmune = false;
     }
@@ -431,7 +431,7 @@ public class LoruncSkills : Skill
         }
         newShadow.positionX = newTileX;
         newShadow.positionY = newTileY;
-        newShadow.spawnPosition = new Vector3(board.udW * newTileX, 101.07f, board.udH * newTileY);
+        newShadow.spawnPosition = new Vector3(board.udW * newTileX, Constantes.VALOR_EJE_Y, board.udH * newTileY);
         newShadow.loruncController = actor;
         newShadow.board = board;
         return newShadow;
@@ -464,7 +464,7 @@ public class LoruncSkills : Skill
 
         if (actor.moving.facingRight)
         {
-            Vector3 destination = new Vector3(board.udW * (actor.moving.posX + 4), 101.07f, board.udH * actor.moving.posY);
+            Vector3 destination = new Vector3(board.udW * (actor.moving.posX + 4), Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
             while (timeToReachTarget >= 0)
             {
                 currentDeltaTime = Time.deltaTime;
@@ -488,7 +488,7 @@ public class LoruncSkills : Skill
         else
         {
             currentBoardTile = actor.moving.posX - 1;
-            Vector3 destination = new Vector3(board.udW * (actor.moving.posX - 4), 101.07f, board.udH * actor.moving.posY);
+            Vector3 destination = new Vector3(board.udW * (actor.moving.posX - 4), Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
             while (timeToReachTarget >= 0)
             {
                 currentDeltaTime = Time.deltaTime;

@@ -423,7 +423,7 @@ public class ProgurosSkills : Skill
             }
             else
             {
-                destination = new Vector3(board.udW * actor.moving.posX, 101.07f, board.udH * actor.moving.posY);
+                destination = new Vector3(board.udW * actor.moving.posX, Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
                 currentBoardTile = actor.moving.posX - 5;
                 targetBoardTile = actor.moving.posX;
             }

@@ -52,7 +52,7 @@ public class ProgurosController : CharacterController {
                 machine.GetComponent<ProgurosMachineController>().board = board;
                 machine.GetComponent<ProgurosMachineController>().positionX = pX;
                 machine.GetComponent<ProgurosMachineController>().positionY = board.tilesY - 1;
-                machine.transform.position = new Vector3(board.udW * pX, 101.07f, board.udH * (board.tilesY - 1));
+                machine.transform.position = new Vector3(board.udW * pX, Constantes.VALOR_EJE_Y, board.udH * (board.tilesY - 1));
                 board.tiles[pX, board.tilesY - 1].content = "ProgurosMachine";
                 board.tiles[pX, board.tilesY - 1].refGaOb = machine;
                 board.tiles[pX, board.tilesY - 1].typeContent = "M";
@@ -67,7 +67,7 @@ public class ProgurosController : CharacterController {
                 machine2.GetComponent<ProgurosMachineController>().board = board;
                 machine2.GetComponent<ProgurosMachineController>().positionX = pX;
                 machine2.GetComponent<ProgurosMachineController>().positionY = board.tilesY - 1;
-                machine2.transform.position = new Vector3(board.udW * pX, 101.07f, board.udH * (board.tilesY - 1));
+                machine2.transform.position = new Vector3(board.udW * pX, Constantes.VALOR_EJE_Y, board.udH * (board.tilesY - 1));
                 board.tiles[pX, board.tilesY - 1].content = "ProgurosMachine";
                 board.tiles[pX, board.tilesY - 1].refGaOb = machine2;
                 board.tiles[pX, board.tilesY - 1].typeContent = "M";
@@ -630,7 +630,7 @@ public class ProgurosController : CharacterController {
 
         if (found)
         {
-            gameObject.transform.position = new Vector3(board.udW * targetTile.First, 101.07f, board.udH * targetTile.Second);
+            gameObject.transform.position = new Vector3(board.udW * targetTile.First, Constantes.VALOR_EJE_Y, board.udH * targetTile.Second);
 
             CharacterController.MyData data;
             data.content = board.tiles[moving.posX, moving.posY].content;

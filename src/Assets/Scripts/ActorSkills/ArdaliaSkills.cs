@@ -318,7 +318,7 @@ public class ArdaliaSkills : Skill {
         for (int i = 0; i < arrowRainTiles.Count; i++)
         {
             float rnd = Random.Range(0f, 1.2f);
-            Vector3 spawnPosition = new Vector3(arrowRainTiles[i].First * board.udH, 101.07f, arrowRainTiles[i].Second * board.udW);
+            Vector3 spawnPosition = new Vector3(arrowRainTiles[i].First * board.udH, Constantes.VALOR_EJE_Y, arrowRainTiles[i].Second * board.udW);
             GameObject arrow = Object.Instantiate(((ArdaliaController)actor).ArrowPrefab, spawnPosition, Quaternion.identity);
             arrow.GetComponent<ArdaliaArrowRainController>().posX = arrowRainTiles[i].First;
             arrow.GetComponent<ArdaliaArrowRainController>().posY = arrowRainTiles[i].Second;

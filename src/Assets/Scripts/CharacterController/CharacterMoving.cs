@@ -1381,7 +1381,7 @@ public class CharacterMoving : MonoBehaviour
         this.posX = finalPosX;
         this.posY = finalPosY;
 
-        Vector3 destination = new Vector3(udW * finalPosX, 101.07f, udH * finalPosY);
+        Vector3 destination = new Vector3(udW * finalPosX, Constantes.VALOR_EJE_Y, udH * finalPosY);
         float timeMoving = 0.0f;
         while (actor.transform.position != destination)
         {

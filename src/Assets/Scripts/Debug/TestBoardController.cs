@@ -306,7 +306,7 @@ public class TestBoardController : BoardController
                         //Genera el objeto en la matriz
                         if (tiles[i, j].typeContent != "O")
                         {
-                            tileInstance = Instantiate(tileGrids[((int)sceneGridTile)], new Vector3((udW * i), 101.07f, (udH * j)), Quaternion.Euler(90f, 0f, 0f));
+                            tileInstance = Instantiate(tileGrids[((int)sceneGridTile)], new Vector3((udW * i), Constantes.VALOR_EJE_Y, (udH * j)), Quaternion.Euler(90f, 0f, 0f));
                             tileInstance.name = "tile_" + i + "_" + j;
                             tileInstance.transform.SetParent(gridFather);
                             tiles[i, j].indexX = i;
@@ -329,7 +329,7 @@ public class TestBoardController : BoardController
             tiles[(int)spawnPoint.x, (int)spawnPoint.y].content = character.GetComponent<CharacterController>().idCharacter;
             tiles[(int)spawnPoint.x, (int)spawnPoint.y].typeContent = character.GetComponent<CharacterController>().typeCharacter;
 
-            GameObject newCharacter = Instantiate(character, new Vector3((spawnPoint.x * udW), 101.07f, (spawnPoint.y * udH)), Quaternion.identity);
+            GameObject newCharacter = Instantiate(character, new Vector3((spawnPoint.x * udW), Constantes.VALOR_EJE_Y, (spawnPoint.y * udH)), Quaternion.identity);
             newCharacter.GetComponent<CharacterController>().tutorial = true;
             newCharacter.AddComponent<TestBoardCharacterController>();
             newCharacter.GetComponent<TestBoardCharacterController>().self = newCharacter.GetComponent<CharacterController>();
@@ -600,7 +600,7 @@ public class TestBoardController : BoardController
     protected void setEnemy(int indexPrefab, int posX, int posY, int position)
     {
         //Obtiene un nuevo enemigo
-        newEnemy = Instantiate(enemyCharacters[indexPrefab], new Vector3((posX * udW), 101.07f, (posY * udH)), Quaternion.identity);
+        newEnemy = Instantiate(enemyCharacters[indexPrefab], new Vector3((posX * udW), Constantes.VALOR_EJE_Y, (posY * udH)), Quaternion.identity);
 
         //Nombrado de los valores
         newEnemy.name = "enemy" + countEnemy;

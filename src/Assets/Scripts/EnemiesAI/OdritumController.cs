@@ -17,8 +17,8 @@ public class OdritumController : CharacterController {
     protected InputController.InputDirection bossCurrentSide; //current side of the "playfield" that odritum is
     protected OdritumBossPhase currentPhase; //current phase of the character (OnRightEdge, OnLeftEdge or OnCenter)
 
-    protected float myVerticalPosition = 101.07f; //real world coordinate of Odritum (y)
-    protected float defaultVerticalPosition = 101.07f; //real world coordinate of Odritum when moving up (y)
+    protected float myVerticalPosition = Constantes.VALOR_EJE_Y; //real world coordinate of Odritum (y)
+    protected float defaultVerticalPosition = Constantes.VALOR_EJE_Y; //real world coordinate of Odritum when moving up (y)
     protected OdritumBossPhase lastPhase; //oldPhase of the boss
 
     protected Coroutine jumpMovement; //used for boss mechanic
@@ -91,9 +91,9 @@ public class OdritumController : CharacterController {
                             if (movementUp)
                             {
                                 myVerticalPosition += 0.1f; //move up a little bit (for the lolz)
-                                if (myVerticalPosition >= 101.07f)
+                                if (myVerticalPosition >= Constantes.VALOR_EJE_Y)
                                 {
-                                    myVerticalPosition = 101.07f;
+                                    myVerticalPosition = Constantes.VALOR_EJE_Y;
                                     movementActive = false;
                                     OdritumEscapeReset(); //modify the booleans to say he has arrived to his destination
                                 }

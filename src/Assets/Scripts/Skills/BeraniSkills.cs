@@ -453,7 +453,7 @@ public class BeraniSkills : Skill
                 board.GetTile(targetController.moving.posX + counter, targetController.moving.posY, enemyData);
                 reservedTiles.Add(new Pair<int, int>(targetController.moving.posX + counter, targetController.moving.posY));
             }
-            destination = new Vector3(board.udW * (targetController.moving.posX + counter), 101.07F, board.udH * targetController.moving.posY);
+            destination = new Vector3(board.udW * (targetController.moving.posX + counter), Constantes.VALOR_EJE_Y, board.udH * targetController.moving.posY);
             updatePosX = counter;
             updatePosY = 0;
             timeToReachTarget *= counter;
@@ -470,7 +470,7 @@ public class BeraniSkills : Skill
                 board.GetTile(targetController.moving.posX + counter, targetController.moving.posY, enemyData);
                 reservedTiles.Add(new Pair<int, int>(targetController.moving.posX + counter, targetController.moving.posY));
             }
-            destination = new Vector3(board.udW * (targetController.moving.posX + counter), 101.07F, board.udH * targetController.moving.posY);
+            destination = new Vector3(board.udW * (targetController.moving.posX + counter), Constantes.VALOR_EJE_Y, board.udH * targetController.moving.posY);
             updatePosX = counter;
             updatePosY = 0;
             timeToReachTarget *= Mathf.Abs(counter);

@@ -27,7 +27,7 @@ public class GermasporaController : CharacterController
     public bool movementUp;
     public float movementCD;
     int newPositionX, newPositionY;
-    protected float myVerticalPosition = 101.07f;
+    protected float myVerticalPosition = Constantes.VALOR_EJE_Y;
     public float cooldownDeath = 0.1f;
     MyData myData;
 
@@ -199,9 +199,9 @@ public class GermasporaController : CharacterController
                                 spawnAnimation = false;
                             }
                             myVerticalPosition += 0.1f;
-                            if (myVerticalPosition >= 101.07f)
+                            if (myVerticalPosition >= Constantes.VALOR_EJE_Y)
                             {
-                                myVerticalPosition = 101.07f;
+                                myVerticalPosition = Constantes.VALOR_EJE_Y;
                                 movementActive = false;
                                 GermasporaMovementReset();
                                 movementCD = 25f + UnityEngine.Random.Range(0, 5);

@@ -172,7 +172,7 @@ public class BlackKnightSkills : Skill
         Vector3 destination;
         if (actor.moving.facingRight)
         {
-            destination = new Vector3(board.udW * (actor.moving.posX + 4), 101.07f, board.udH * actor.moving.posY);
+            destination = new Vector3(board.udW * (actor.moving.posX + 4), Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
             while (timeToReachTarget >= 0.0f)
             {
                 currentDeltaTime = Time.deltaTime;
@@ -196,7 +196,7 @@ public class BlackKnightSkills : Skill
         else
         {
             currentBoardTile = actor.moving.posX - 1;
-            destination = new Vector3(board.udW * (actor.moving.posX - 4), 101.07f, board.udH * actor.moving.posY);
+            destination = new Vector3(board.udW * (actor.moving.posX - 4), Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
             
             while (timeToReachTarget >= 0.0f)
             {

@@ -199,11 +199,11 @@ public class ObbemexSkills : Skill {
         Vector3 destination;
         if (!actor.boss) {
             if (actor.moving.facingRight) {
-                destination = new Vector3 (board.udW * (board.tilesX - 1), 101.07f, board.udH * actor.moving.posY);
+                destination = new Vector3 (board.udW * (board.tilesX - 1), Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
                 timeToReachTarget *= ((board.tilesX - 1) - actor.moving.posX);
                 actor.moving.posX = board.tilesX - 1;
             } else {
-                destination = new Vector3 (board.udW * 0f, 101.07f, board.udH * actor.moving.posY);
+                destination = new Vector3 (board.udW * 0f, Constantes.VALOR_EJE_Y, board.udH * actor.moving.posY);
                 timeToReachTarget *= actor.moving.posX;
                 actor.moving.posX = 0;
             }

@@ -1382,7 +1382,7 @@ public class StalosController: CharacterController
             {
                 if (stalosTrapVar.trapModel != null)
                 {
-                    GameObject trapInstance = GameObject.Instantiate(stalosTrapVar.trapModel, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                    GameObject trapInstance = GameObject.Instantiate(stalosTrapVar.trapModel, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                     trapInstance.transform.parent = this.board.gameObject.transform;
                     board.tiles[position.First, position.Second].stalosTrap = trapInstance;
                     board.tiles[position.First, position.Second].stalosTrapType = this.trapSelection;
@@ -1409,7 +1409,7 @@ public class StalosController: CharacterController
                             if (stalosTrapVar.lightningTrapPrefab != null)
                             {
 
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.lightningTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.lightningTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if(stalosTrapVar.lightningTrapMaterial != null)
                                 {
@@ -1425,7 +1425,7 @@ public class StalosController: CharacterController
                         case WeaponItemData.TrapType.Wind:
                             if (stalosTrapVar.windTrapPrefab != null)
                             {
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.windTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.windTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if (stalosTrapVar.windTrapMaterial != null)
                                 {
@@ -1441,7 +1441,7 @@ public class StalosController: CharacterController
                         case WeaponItemData.TrapType.Rock:
                             if (stalosTrapVar.rockTrapPrefab != null)
                             {
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.rockTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.rockTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if (stalosTrapVar.rockTrapMaterial != null)
                                 {
@@ -1457,7 +1457,7 @@ public class StalosController: CharacterController
                         case WeaponItemData.TrapType.Toxic:
                             if (stalosTrapVar.toxicTrapPrefab != null)
                             {
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.toxicTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.toxicTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if (stalosTrapVar.toxicTrapMaterial != null)
                                 {
@@ -1473,7 +1473,7 @@ public class StalosController: CharacterController
                         case WeaponItemData.TrapType.Light:
                             if (stalosTrapVar.lightTrapPrefab != null)
                             {
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.lightTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.lightTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if (stalosTrapVar.lightTrapMaterial != null)
                                 {
@@ -1489,7 +1489,7 @@ public class StalosController: CharacterController
                         case WeaponItemData.TrapType.Ice:
                             if (stalosTrapVar.iceTrapPrefab != null)
                             {
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.iceTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.iceTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if (stalosTrapVar.iceTrapMaterial != null)
                                 {
@@ -1505,7 +1505,7 @@ public class StalosController: CharacterController
                         case WeaponItemData.TrapType.Fire:
                             if (stalosTrapVar.fireTrapPrefab != null)
                             {
-                                trapEffect = GameObject.Instantiate(stalosTrapVar.fireTrapPrefab, new Vector3((position.First) * board.udW, 101.07f, (position.Second) * board.udH), Quaternion.identity);
+                                trapEffect = GameObject.Instantiate(stalosTrapVar.fireTrapPrefab, new Vector3((position.First) * board.udW, Constantes.VALOR_EJE_Y, (position.Second) * board.udH), Quaternion.identity);
                                 trapEffect.transform.parent = trapInstance.gameObject.transform;
                                 if (stalosTrapVar.fireTrapMaterial != null)
                                 {

@@ -84,9 +84,9 @@ public class TutorialGermasporaController : GermasporaController
                         spawnAnimation = false;
                     }
                     myVerticalPosition += 0.1f;
-                    if (myVerticalPosition >= 101.07f)
+                    if (myVerticalPosition >= Constantes.VALOR_EJE_Y)
                     {
-                        myVerticalPosition = 101.07f;
+                        myVerticalPosition = Constantes.VALOR_EJE_Y;
                         movementActive = false;
                         GermasporaMovementReset();
                         //Después de hacer la animación para taparse, establecemos un tiempo para el próximo movimiento

@@ -428,7 +428,7 @@ public class LoruncController : CharacterController
                 if(newPos.First != -1 && newPos.Second != -1)
                 {
                     this.moving.target = target;
-                    this.gameObject.transform.position = new Vector3(board.udW * newPos.First, 101.07f, board.udH * newPos.Second);
+                    this.gameObject.transform.position = new Vector3(board.udW * newPos.First, Constantes.VALOR_EJE_Y, board.udH * newPos.Second);
                     MyData myCurrentData;
                     myCurrentData.content = board.tiles[moving.posX, moving.posY].content;
                     myCurrentData.refGaOb = board.tiles[moving.posX, moving.posY].refGaOb;
@@ -481,7 +481,7 @@ public class LoruncController : CharacterController
         if (newPos.First != -1 && newPos.Second != -1)
         {
             this.moving.target = target;
-            this.gameObject.transform.position = new Vector3(board.udW * newPos.First, 101.07f, board.udH * newPos.Second);
+            this.gameObject.transform.position = new Vector3(board.udW * newPos.First, Constantes.VALOR_EJE_Y, board.udH * newPos.Second);
             MyData myCurrentData;
             myCurrentData.content = board.tiles[moving.posX, moving.posY].content;
             myCurrentData.refGaOb = board.tiles[moving.posX, moving.posY].refGaOb;
