@@ -269,8 +269,7 @@ public class NodeEventController : MonoBehaviour
 	//Tiempo de espera a la ejecución de otro Node Event.
 	private IEnumerator EventTimer()
 	{
-		int outIndex = -1;
-		while (counter < events.Count && outIndex < 0)
+		while (counter < events.Count)
 		{
 			var fadeAnim = MainCameraController.mainCam.cam_World.transform.Find("_Fades").Find("FadeImage").GetComponent<Animator>();
 			if (FSM.currentState.current == FSM.State.NodeWorld)
