@@ -97,6 +97,21 @@ public class SystemsTests : TestWorld
         AssertNoErrors();
     }
 
+    // The tokens achievement counts the skill tokens in the bag: three Alfil, three Caballo, three Torre and two Reina.
+    [Fact]
+    public void CollectingTheSkillTokensUnlocksTheirOwnAchievement()
+    {
+        SteamStandIn.clientRunning = true;
+        SteamBuild();
+        Prefab("GameInfo");
+        var bag = Prefab("GameStats").GetComponent<StatsGameObject>().playerInventory;
+        foreach (var token in new[] { 1, 1, 1, 2, 2, 2, 3, 3, 3, 4, 4 })
+            bag.AddItem(new Item(Asset<SkillTokenData>(t => t.token = (Skill.SkillToken)token)));
+        Assert.True(SteamStandIn.achievements["GetAllTokens"]);
+        Assert.False(SteamStandIn.achievements.ContainsKey("GetAllWeapons"));
+        AssertNoErrors();
+    }
+
     // ---------- Inventory and items (I1, I2) ----------
 
     // A new game in a zone of one node, Galina leading; the bag of the party.

@@ -635,7 +635,7 @@ public class GameInfo : MonoBehaviour, GameInfo.Isaveable<SaveData> {
                 if (collectedTokens[0] >= 3 && collectedTokens[1] >= 3 && collectedTokens[2] >= 3 && collectedTokens[3] >= 2) {
                     // TOKENS ACHIEVEMENT
                     if (SteamManager.IsSteamEnabled()) {
-                        SteamManager.UnlockSteamAchievement("GetAllWeapons");
+                        SteamManager.UnlockSteamAchievement("GetAllTokens");
                         tokensAchievementsCompleted = true;
                     }
                 }
