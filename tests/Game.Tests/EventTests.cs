@@ -168,6 +168,26 @@ public class EventTests : TestWorld
         AssertNoErrors();
     }
 
+    // E8: a treasure whose glowing object lies on another node records that node as picked, not the node of the event.
+    [Fact]
+    public void TreasureOfAnotherNodeIsRecordedAtThatNode()
+    {
+        var zone = new Zone("Zone", 1, 3, z =>
+        {
+            z.grid.name = z.name;  // the treasure finds its node under the scene's own name
+            z.Path(0, 0, NodeDirection.Forward);
+            z[0, 1].myEvents.Add(Event<Event_Treasure>(e => { e.treasure = new Item(Item<ItemData>("Materials/CopperOre")); e.itemAmount = 1; e.node = new IntVector3(0, 0, 2); }));
+            Child(Child(z[0, 2].transform, "ObjecOnFloor").transform, "Glow", typeof(ParticleSystem));
+        });
+        NewGame(zone);
+
+        Press(KeyCode.Return);
+        StepUntil(() => GameObject.Find("TreasureMessage(Clone)") != null);
+        Settle();
+        Assert.Equal(new IntVector3(0, 0, 2), Assert.Single(SceneController.scene.activeScene.pickedObjects).nodeIndex);
+        AssertNoErrors();
+    }
+
     // E9 / A3: the backers' weapons come only with the Kickstarter DLC. Without a Steam client nothing is installed: the
     // condition fails, the KickstarterChest hides itself and the event gives nothing. With Steam running, the DLC owned
     // and a Steam build's SteamManager (made as the zone loads, after the shipped one, which is off), the event gives the

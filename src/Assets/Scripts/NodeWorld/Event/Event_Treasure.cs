@@ -121,7 +121,7 @@ public class Event_Treasure : EventSO
         if (itemFloor!=null)
         {
 
-            SceneController.scene.activeScene.pickedObjects.Add(new SceneInfo.PickedObject(GameInfo.current.node.positionIndex));
+            SceneController.scene.activeScene.pickedObjects.Add(new SceneInfo.PickedObject(node != new IntVector3(0,0,0) ? node : GameInfo.current.node.positionIndex));
             itemFloor.Stop();
         }
         if (required != null)
