@@ -92,7 +92,7 @@ public class GameStateCinematic : GameState
 
         if (temp.selectedSubtitles == 0 || temp.selectedSubtitles == 1)
         {
-            if (temp.selectedSubtitles == 1 )
+            if (temp.selectedSubtitles == 1 && subtitles[cinematicIndex])
             {
                 if (subtitles[cinematicIndex])
                 {
