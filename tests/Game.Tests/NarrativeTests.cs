@@ -451,6 +451,22 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
+    // A tutorial prompt for the world skill button waits for that button: the world action button leaves it shown, the
+    // world skill button ends it.
+    [Fact]
+    public void TutorialPromptForAnotherButtonWaitsForThatButton()
+    {
+        NewGame(Ruins(z => z[0, 1].myEvents.Add(Asset<Event_ButtonTutorial>(e => { e.buttonToPress = InputController.InputButtonType.WorldSkill; e.actionLocCode = "OI_G7L5"; }))));
+        Press(KeyCode.Return);
+        StepUntil(() => GameObject.Find("TutorialMessage(Clone)") != null);
+        Press(KeyCode.Return);
+        Assert.NotNull(GameObject.Find("TutorialMessage(Clone)"));
+        Press(KeyCode.Backspace);
+        Assert.Null(GameObject.Find("TutorialMessage(Clone)"));
+        Assert.False(NodeEventController.eventController.executingEvent);
+        AssertNoErrors();
+    }
+
     // ---------- Conversations: the parser's rules and the scene's launchers ----------
 
     // Chat Mapper's rules as the parser reads them: the player's language (English: the "Dialogue Text"/"Menu Text" fields

@@ -182,6 +182,62 @@ public partial class InputController : MonoBehaviour
         public ButtonData anyKey;
     };
 
+    //Whether the player input has the button of the given type down on this frame (Movement and Attack: a direction held;
+    //none: the world action button)
+    public bool GetButtonDown(InputButtonType button)
+    {
+        switch (button)
+        {
+            case InputButtonType.Movement: return playerInput.characterMovement != InputDirection.None;
+            case InputButtonType.Attack: return playerInput.characterAttack != InputDirection.None;
+            case InputButtonType.Movement_Up: return playerInput.characterMovement == InputDirection.Up;
+            case InputButtonType.Movement_Down: return playerInput.characterMovement == InputDirection.Down;
+            case InputButtonType.Movement_Left: return playerInput.characterMovement == InputDirection.Left;
+            case InputButtonType.Movement_Right: return playerInput.characterMovement == InputDirection.Right;
+            case InputButtonType.Attack_Up: return playerInput.characterAttack == InputDirection.Up;
+            case InputButtonType.Attack_Down: return playerInput.characterAttack == InputDirection.Down;
+            case InputButtonType.Attack_Left: return playerInput.characterAttack == InputDirection.Left;
+            case InputButtonType.Attack_Right: return playerInput.characterAttack == InputDirection.Right;
+            case InputButtonType.BasicAction_A: return playerInput.basicAction_A.buttonDown;
+            case InputButtonType.BasicAction_B: return playerInput.basicAction_B.buttonDown;
+            case InputButtonType.BasicAction_C: return playerInput.basicAction_C.buttonDown;
+            case InputButtonType.SkillMode: return playerInput.skillMode.buttonDown;
+            case InputButtonType.Skill_A: return playerInput.skill_A.buttonDown;
+            case InputButtonType.Skill_B: return playerInput.skill_B.buttonDown;
+            case InputButtonType.Skill_C: return playerInput.skill_C.buttonDown;
+            case InputButtonType.Ultimate: return playerInput.ultimate.buttonDown;
+            case InputButtonType.BattleItems: return playerInput.item_A.buttonDown || playerInput.item_B.buttonDown || playerInput.item_C.buttonDown || playerInput.item_D.buttonDown;
+            case InputButtonType.BattleItems_0: return playerInput.item_A.buttonDown;
+            case InputButtonType.BattleItems_1: return playerInput.item_B.buttonDown;
+            case InputButtonType.BattleItems_2: return playerInput.item_C.buttonDown;
+            case InputButtonType.BattleItems_3: return playerInput.item_D.buttonDown;
+            case InputButtonType.BattlePause: return playerInput.battlePause.buttonDown;
+            case InputButtonType.BattleExit: return playerInput.battleExit.buttonDown;
+            case InputButtonType.Dodge: return playerInput.dodge.buttonDown;
+            case InputButtonType.Guard: return playerInput.guard.buttonDown;
+            case InputButtonType.ChangeCharacter: return playerInput.changeCharacter.buttonDown;
+            case InputButtonType.FlipCharacter: return playerInput.flipCharacter.buttonDown;
+            case InputButtonType.WorldSkill: return playerInput.worldSkill.buttonDown;
+            case InputButtonType.none:
+            case InputButtonType.WorldAction: return playerInput.worldAction.buttonDown;
+            case InputButtonType.WorlGameMenu: return playerInput.gameMenu.buttonDown;
+            case InputButtonType.WorldMap: return playerInput.worldMap.buttonDown;
+            case InputButtonType.GameMenuOption_0: return playerInput.gameMenuButton_0.buttonDown;
+            case InputButtonType.GameMenuOption_1: return playerInput.gameMenuButton_1.buttonDown;
+            case InputButtonType.GameMenuOption_2: return playerInput.gameMenuButton_2.buttonDown;
+            case InputButtonType.GameMenuOption_3: return playerInput.gameMenuButton_3.buttonDown;
+            case InputButtonType.TrapButton_A: return playerInput.trap_A.buttonDown;
+            case InputButtonType.TrapButton_B: return playerInput.trap_B.buttonDown;
+            case InputButtonType.TrapButton_X: return playerInput.trap_X.buttonDown;
+            case InputButtonType.TrapButton_Y: return playerInput.trap_Y.buttonDown;
+            case InputButtonType.TrapButton_LB: return playerInput.trap_LB.buttonDown;
+            case InputButtonType.TrapButton_RB: return playerInput.trap_RB.buttonDown;
+            case InputButtonType.TrapButton_LT: return playerInput.trap_LT.buttonDown;
+            case InputButtonType.TrapButton_RT: return playerInput.trap_RT.buttonDown;
+        }
+        return false;
+    }
+
     protected Vector2 GetCustomStick2Input(int index)
     {
         float ambientInputThreshold = 0.5f;

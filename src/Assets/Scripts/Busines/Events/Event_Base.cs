@@ -610,7 +610,7 @@ public class NodeEvent
 			}
 			else
 			{
-				if (InputController.current.playerInput.worldAction.buttonDown && GameInfo.current.isSkipping == false)
+				if (InputController.current.GetButtonDown(button) && GameInfo.current.isSkipping == false)
 				{
 					buttonPressed = true;
 				}

@@ -25,7 +25,7 @@ public class Event_ButtonTutorial : EventSO {
 					buttonPressed = true;
 				}
 			}else{
-				if(InputController.current.playerInput.worldAction.buttonDown && !GameInfo.current.isSkipping){
+				if(InputController.current.GetButtonDown(button) && !GameInfo.current.isSkipping){
 					buttonPressed = true;
 				}
 			}
