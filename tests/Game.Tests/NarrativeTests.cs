@@ -467,6 +467,23 @@ public class NarrativeTests : TestWorld
         AssertNoErrors();
     }
 
+    // A tutorial message shown low, alone or in place of one shown up, has its own canvas with its text.
+    [Fact]
+    public void TutorialMessageShownLowHasItsOwnCanvas()
+    {
+        PlayerPrefs.SetInt("languajeSet", 3);
+        NewGame(Ruins());
+        TutorialMessage.ShowTutorialMessage("OI_G7L5", InputController.InputButtonType.WorldAction, false);
+        Engine.Step(2);
+        Assert.Equal("Cambiar personaje", TextAt(GameObject.Find("TutorialMessage(Clone)").transform, "Text"));
+        TutorialMessage.ShowTutorialMessage("MN_BACK", InputController.InputButtonType.WorldAction);
+        Engine.Step(2);
+        TutorialMessage.ShowTutorialMessage("DIA_TURN", InputController.InputButtonType.WorldAction, false);
+        Engine.Step(2);
+        Assert.Equal("Turno", TextAt(GameObject.Find("TutorialMessage(Clone)").transform, "Text"));
+        AssertNoErrors();
+    }
+
     // ---------- Conversations: the parser's rules and the scene's launchers ----------
 
     // Chat Mapper's rules as the parser reads them: the player's language (English: the "Dialogue Text"/"Menu Text" fields

@@ -26,9 +26,10 @@ public class TutorialMessage : MonoBehaviour
             Destroy(tutorialCanvas);
         }
 
+        tutorialCanvas = Instantiate(Resources.Load("TutorialMessage")) as GameObject;
+
         if (up)
         {
-            tutorialCanvas = Instantiate(Resources.Load("TutorialMessage")) as GameObject;
             tutorialCanvas.transform.Find("Image").localPosition = tutorialCanvas.transform.Find("UpPosition").localPosition;
         }
 
