@@ -478,6 +478,29 @@ public class BattleMechanicsTests : TestWorld
         AssertNoErrors();
     }
 
+    // Level node 4 gives Galina her recreation minus (K): her blows synchronise her with the training dummy and, with the
+    // Reina token, the recreation raises on it a negative throne of its synchrony level (1), not of her own with herself (0).
+    [Fact]
+    public void GalinaReinaRecreationMinusRaisesAThroneOfTheEnemySyncLevel()
+    {
+        var board = StartBattle(Fight("Dummie"), "Galina");
+        var galina = (GalinaController)board.activeAllies[0];
+        galina.stats.tree.AddLevel(4);
+        StatsGameObject.current.galinaStats.equipedTokens[1] = Skill.SkillToken.Reina;
+        var dummie = WalkToEnemy(board, galina);
+        var key = galina.moving.facingRight ? KeyCode.D : KeyCode.A;
+        StepUntil(() =>
+        {
+            if (Time.frameCount % 30 == 0 && !galina.moving.isPerformingAction) InputFeed.Press(key);
+            return galina.enemySyncLevel.Count > 0 && galina.enemySyncLevel[0] == 1;
+        }, 600);
+        StepUntil(() => !galina.moving.isPerformingAction);
+        UseSkill(KeyCode.K, 40);
+        var throne = galina.negativeThrones[0].GetComponent<GalinaSkill_ThroneController>();
+        Assert.Equal((dummie, 1), (throne.myTarget, throne.mySynch));
+        AssertNoErrors();
+    }
+
     // Level node 3 gives Berani the passive that may double the energy a blow gives him: emptied before each of his blows
     // on the Melkonet, he once has 2 after one.
     [Fact]

@@ -602,7 +602,7 @@ public class GalinaSkills : Skill
 
                             if (target == ((GalinaController)actor).enemySyncTargets[i])
                             {
-                                syncTargetLevel = ((GalinaController)actor).allySyncLevel[i];
+                                syncTargetLevel = ((GalinaController)actor).enemySyncLevel[i];
                             }
                         }
                         
