@@ -214,6 +214,32 @@ public class BattleMechanicsTests : TestWorld
         AssertNoErrors();
     }
 
+    // Against the Odritum boss, holding the board's last column, an ally left to its AI heads for the nearest free tile of
+    // the column before it: Berani's AI takes 10,4, then, Berani on the keys, Galina's makes for 10,3 along her row. Berani
+    // steps into her way at 9,3: she goes round him to the column's tile now nearest, 10,2, and stays there.
+    [Fact]
+    public void AIAllyCutOffOnItsWayToTheBossGoesRoundToTheNearestTileBeforeIt()
+    {
+        var combat = Fight("OdritumBoss");
+        combat.bossBattle = true;
+        var board = StartBattle(combat, () => { combat.useCustomGridDimension = true; combat.gridXDimension = 12; combat.gridYDimension = 7; }, "Galina", "Berani");
+        var galina = Ally(board, "Galina");
+        var berani = Ally(board, "Berani");
+        StepUntil(() => berani.moving.posX == 10, 1200);
+        SwitchTo(berani);
+        StepUntil(() => galina.moving.foundWay);
+        Assert.Equal((new Vector2(10, 3), 3), (galina.moving.targetLocation, galina.moving.posY));
+        StepUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) InputFeed.Press(berani.moving.posX == 10 ? KeyCode.LeftArrow : KeyCode.DownArrow);
+            return berani.moving.posY == 3;
+        });
+        StepUntil(() => galina.moving.posX == 10, 1200);
+        Engine.Step(120);
+        Assert.Equal((10, 2), (galina.moving.posX, galina.moving.posY));
+        AssertNoErrors();
+    }
+
     // B11: beside the Melkonet, Stalos's J picks his lightning trap (2 on his weapon) and the attack key throws it on the
     // Melkonet's tile, where it goes off: damage and discharge. Galina's recreation with the Reina token raises a throne on
     // the synchronised ally (herself) that heals the party around her every second.

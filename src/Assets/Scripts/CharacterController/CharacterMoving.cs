@@ -46,6 +46,7 @@ public class CharacterMoving : MonoBehaviour
     public Vector2 startLocation;
     public Vector2 targetLocation;
     public List<int> endPath = new List<int>();
+    private System.Action<bool, bool> replanPath;   // The planner whose path execPath follows: finds another way when the next tile is taken
     public List<Vector2> path;
     public List<Vector2> openNodes;
     public List<Vector2> closeNodes;
@@ -189,6 +190,7 @@ public class CharacterMoving : MonoBehaviour
 
     public void AICharacterMove(bool forceHorizontal, bool evadeHorizontal = false)
     {
+        replanPath = AICharacterMove;
         if (!foundWay)
         {
             if (actor != null)
@@ -313,6 +315,7 @@ public class CharacterMoving : MonoBehaviour
 
     public void AICharacterMoveToPosition(Vector2 targetPosition)
     {
+        replanPath = (f, e) => AICharacterMoveToPosition(targetPosition);
         if (!foundWay)
         {
             if (actor != null)
@@ -369,6 +372,7 @@ public class CharacterMoving : MonoBehaviour
 
     public void AICharacterMoveToBossPosition(bool evadeHorizontal)
     {
+        replanPath = (f, e) => AICharacterMoveToBossPosition(evadeHorizontal);
         if (!foundWay)
         {
             if (actor != null)
@@ -1003,7 +1007,7 @@ public class CharacterMoving : MonoBehaviour
                     else
                     {
                         foundWay = false;
-                        AICharacterMove(forceHorizontal, evadeHorizontal);
+                        replanPath(forceHorizontal, evadeHorizontal);
                     }
                     break;
                 case 1:
@@ -1014,7 +1018,7 @@ public class CharacterMoving : MonoBehaviour
                     else
                     {
                         foundWay = false;
-                        AICharacterMove(forceHorizontal, evadeHorizontal);
+                        replanPath(forceHorizontal, evadeHorizontal);
                     }
                     break;
                 case 2:
@@ -1025,7 +1029,7 @@ public class CharacterMoving : MonoBehaviour
                     else
                     {
                         foundWay = false;
-                        AICharacterMove(forceHorizontal, evadeHorizontal);
+                        replanPath(forceHorizontal, evadeHorizontal);
                     }
                     break;
                 case 3:
@@ -1036,7 +1040,7 @@ public class CharacterMoving : MonoBehaviour
                     else
                     {
                         foundWay = false;
-                        AICharacterMove(forceHorizontal, evadeHorizontal);
+                        replanPath(forceHorizontal, evadeHorizontal);
                     }
                     break;
                 default:
