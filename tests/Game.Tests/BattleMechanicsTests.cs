@@ -240,6 +240,29 @@ public class BattleMechanicsTests : TestWorld
         AssertNoErrors();
     }
 
+    // Against the Proguros, struck by Galina's AI until it erupts from the board's left edge, her AI makes for the far
+    // corner, 7,4, where Berani, on the keys, has walked: she finds no way onto his tile and waits where she is, no longer
+    // seeking one endlessly (which overflowed the stack).
+    [Fact]
+    public void AIAllyMakingForTheEruptionCornerAnAllyHoldsFindsNoWay()
+    {
+        var board = StartBattle(Fight("Proguros"), "Berani", "Galina");
+        var berani = Ally(board, "Berani");
+        var galina = Ally(board, "Galina");
+        var proguros = (ProgurosController)board.activeEnemies[0];
+        StepUntil(() =>
+        {
+            if (Time.frameCount % 10 == 0) InputFeed.Press(berani.moving.posX == 7 ? KeyCode.UpArrow : berani.moving.posY > 0 ? KeyCode.DownArrow : KeyCode.RightArrow);
+            return (berani.moving.posX, berani.moving.posY) == (7, 4);
+        }, 2400);
+        StepUntil(() => proguros.EruptionMode);
+        Engine.Step(120);
+        Assert.True(proguros.EruptionMode);
+        Assert.False(galina.moving.foundWay);
+        Assert.Equal((7, 4), (berani.moving.posX, berani.moving.posY));
+        AssertNoErrors();
+    }
+
     // B11: beside the Melkonet, Stalos's J picks his lightning trap (2 on his weapon) and the attack key throws it on the
     // Melkonet's tile, where it goes off: damage and discharge. Galina's recreation with the Reina token raises a throne on
     // the synchronised ally (herself) that heals the party around her every second.

@@ -851,7 +851,7 @@ public class CharacterMoving : MonoBehaviour
                 nodes[x, y].isWalkable = map[x, y];
             }
         }
-        writeHCost(nodes[(int)targetLocation.x, (int)targetLocation.y]);
+        if (map[(int)targetLocation.x, (int)targetLocation.y]) writeHCost(nodes[(int)targetLocation.x, (int)targetLocation.y]); //A una casilla no disponible no hay camino
     }
 
     public void writeHCost(Node targetNode)
