@@ -94,10 +94,7 @@ public class GameStateCinematic : GameState
         {
             if (temp.selectedSubtitles == 1 && subtitles[cinematicIndex])
             {
-                if (subtitles[cinematicIndex])
-                {
-                    subtitleSource = Instantiate (subtitles[cinematicIndex], Vector3.zero, Quaternion.identity, this.transform) as GameObject;
-                }
+                subtitleSource = Instantiate (subtitles[cinematicIndex], Vector3.zero, Quaternion.identity, this.transform) as GameObject;
                 switch (temp.selectedVideo)
                 {
                     case 1:
